@@ -1,0 +1,6 @@
+namespace Handelabra.AeonsEnd.View
+{
+    public class AdjustDamageActionView: GameActionView
+    {
+    }
+}

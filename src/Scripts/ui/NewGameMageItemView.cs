@@ -1,0 +1,35 @@
+using Handelabra.AeonsEnd.Engine;
+using Handelabra.AeonsEnd.Engine.Controller;
+using Handelabra.AeonsEnd.Engine.Model;
+using Handelabra.AeonsEnd.Engine.Model.Cards;
+using Handelabra.TouchToPlay.Managers;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Handelabra.AeonsEnd.View
+{
+    public class NewGameMageItemView : MageView
+    {
+        public ShowFullCard ShowFullCard;
+
+        public DoubleClickToggle Toggle;
+
+        public GameObject RequiresPurchaseIndicator;
+        public Image RequiresPurchaseImage;
+
+        public override void Configure(TurnTakerController ttc, bool hideCardLocations = false)
+        {
+            base.Configure(ttc, hideCardLocations);
+
+            UpdatePurchaseIndicator();
+        }
+
+        public void UpdatePurchaseIndicator()
+        {
+            if (RequiresPurchaseIndicator != null)
+            {
+                RequiresPurchaseIndicator.SetActive(!DLCHelper.IsMagePlayable(MageController.Identifier));
+            }
+        }
+    }
+}

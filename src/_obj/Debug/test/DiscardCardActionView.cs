@@ -1,0 +1,9 @@
+using Handelabra.AeonsEnd.Engine.Controller;
+using UnityEngine;
+
+namespace Handelabra.AeonsEnd.View
+{
+	public class DiscardCardActionView : GameActionView
+	{
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+// Attach to any script. The version should show up on screen.
+
+namespace Handelabra {
+	public class VersionLabel : MonoBehaviour {
+
+		public string Prefix;
+
+		void Start() {
+			string s = Prefix + BuildInfo.VersionString;
+			Text t = GetComponent<Text>();
+			if (t != null) {
+				t.text = s;
+			}
+			TextMeshProUGUI tmpUGUI = GetComponent<TextMeshProUGUI>();
+			if (tmpUGUI != null) {
+				tmpUGUI.text = s;
+			}
+		}
+	}
+}
