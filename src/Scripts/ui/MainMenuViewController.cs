@@ -157,7 +157,7 @@ namespace Handelabra.AeonsEnd.View
 
         public void AbandonContinuePressed()
         {
-            var game = GameSerializer.LoadContinueGame();
+            var game = GameSerializer.LoadContinueGame(null);
             if (game != null)
             {
                 AESocialHelper.RecordAbandonedGame(game);

@@ -223,7 +223,7 @@ namespace Handelabra {
       }
 		}
 
-		private static void AddGooglePlayMapping(string googleID, string ourID) {
+		protected static void AddGooglePlayMapping(string googleID, string ourID) {
 			_googlePlayIDMap[googleID] = ourID;
 			_googlePlayIDReverseMap[ourID] = googleID;
 		}

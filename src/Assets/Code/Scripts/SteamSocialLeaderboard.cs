@@ -21,7 +21,7 @@ namespace Handelabra
 			}
 		}
 		public uint maxRange {get; private set;}
-		public Range range {get; set;}
+		public UnityEngine.SocialPlatforms.Range range {get; set;}
 		public IScore[] scores {get; private set;}
 		public TimeScope timeScope {get; set;}
 		public string title {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
@@ -432,7 +431,7 @@ namespace Handelabra.AeonsEnd.View
                 }
 
                 AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
-                result = binaryFormatter.UnsafeDeserialize(stream, null);
+                result = binaryFormatter.Deserialize(stream);
                 Debug.Log("Successfully loaded data from " + name + " (" + path + ")");
             }
             catch (Exception ex)

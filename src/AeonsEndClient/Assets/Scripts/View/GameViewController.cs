@@ -856,7 +856,7 @@ namespace Handelabra.AeonsEnd.View
         {
             foreach (PlayCardActivation gemActivation in GetPlayGemActivations(true).ToList())
             {
-                IntentManager.AddIntent(gemActivation, true);
+                IntentManager.AddIntent(gemActivation, true, null);
             }
             UpdatePlayAllGemsVisibility();
         }

@@ -123,7 +123,7 @@ namespace Handelabra.AeonsEnd.View
             if (card != null)
             {
                 var actualViewType = GetActualCardViewType(card, viewType);
-                cardView = CardViewFactory.CreateCardView(card, actualViewType);
+                cardView = CardViewFactory.CreateCardView(card, actualViewType, CardParent);
                 cardView.ShowOwnerIndicator(ShowOwner);
 
                 // If no context is provided, inherit from parent
@@ -368,6 +368,6 @@ namespace Handelabra.AeonsEnd.View
             }
         }
 
-        public enum InspectorAnchor { None, Left, Middle, Right }
+        public enum InspectorAnchor { None, Left, Middle, Right, Center }
     }
 }

@@ -6,7 +6,7 @@ namespace Handelabra.AeonsEnd.View
 {
     public static class TextHelper
     {
-        public static string ReplaceTemplates(string text, string hexColor = null, bool shortText = false, bool flavorText = false)
+        public static string ReplaceTemplates(this string text, string hexColor = null, bool shortText = false, bool flavorText = false)
         {
             if (string.IsNullOrEmpty(text))
             {

@@ -64,7 +64,7 @@ namespace Handelabra.AeonsEnd.View
 
             if (this.GameBackground != null)
             {
-                this.GameBackground.AdjustGraveholdLife(adjustment, graveholdController);
+                this.GameBackground.AdjustGraveholdLife(adjustment, graveholdController, true);
             }
         }
     }

@@ -335,18 +335,18 @@ namespace Handelabra.AeonsEnd.View
             {
                 if (CanCastSpell(null))
                 {
-                    SetHighlighted(value: true, 0);
+                    SetHighlighted(highlighted: true, 0);
                     flag = true;
                 }
             }
             else if (CanGainCard())
             {
-                SetHighlighted(value: false, 0);
-                SetHighlighted(value: true, GetGainHighlightIndex());
+                SetHighlighted(highlighted: false, 0);
+                SetHighlighted(highlighted: true, GetGainHighlightIndex());
             }
             if (!flag)
             {
-                ShowTutorialEffects(value: false);
+                ShowTutorialEffects(show: false);
             }
             return flag;
         }
@@ -402,7 +402,7 @@ namespace Handelabra.AeonsEnd.View
                 Debug.Log("PlayerCardView.OnBeginDrag cast spell: " + base.name, this);
                 _draggingCardView = this;
                 _draggingActualCard = false;
-                SetInFront(value: true);
+                SetInFront(inFront: true);
                 if (LineRenderer != null)
                 {
                     LineRenderer.gameObject.SetActive(value: true);
@@ -464,7 +464,7 @@ namespace Handelabra.AeonsEnd.View
             }
             else
             {
-                SetInFront(value: false);
+                SetInFront(inFront: false);
                 if (LineRenderer != null)
                 {
                     LineRenderer.Points = null;

@@ -1,0 +1,69 @@
+// Stand-in for UnityEngine (UnityEngine.SocialPlatforms): a plain replacement written from its callers in src/.
+using System;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IAchievement
+    {
+    }
+
+    public interface IAchievementDescription
+    {
+    }
+
+    public interface ILeaderboard
+    {
+        string id { get; set; }
+        void SetUserFilter(string[] p0);
+        void LoadScores(Action<bool> callback);
+        bool loading { get; }
+        TimeScope timeScope { get; set; }
+        IScore localUserScore { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        void Authenticate(Action<bool> callback);
+        void Authenticate(Action<bool, string> callback);
+        bool authenticated { get; }
+    }
+
+    public interface IScore
+    {
+        long value { get; set; }
+    }
+
+    public interface ISocialPlatform
+    {
+    }
+
+    public interface IUserProfile
+    {
+        string id { get; }
+        string userName { get; }
+    }
+
+    public struct Range
+    {
+        public int from;
+        public int count;
+    }
+
+    public enum TimeScope
+    {
+        AllTime,
+    }
+
+    public enum UserScope
+    {
+        FriendsOnly,
+    }
+
+    public enum UserState
+    {
+        OnlineAndAway,
+        OnlineAndBusy,
+        Online,
+        Offline,
+    }
+}
