@@ -16,31 +16,31 @@ namespace Handelabra.AeonsEnd.Engine
 
     public static class CardIdentity
     {
-        public static string BasicBashCopy { get; set; }
-        public static string TutorialDragonopterContinuous { get; set; }
-        public static string TutorialCraftedDamageCopy { get; set; }
-        public static string TutorialExtraSupply { get; set; }
-        public static string TutorialInvulnerability { get; set; }
-        public static string TutorialSpellbookCopy { get; set; }
-        public static string TutorialCraftedDamage { get; set; }
-        public static string TutorialShuffleOneCardDragonling { get; set; }
-        public static string TutorialDestroyCardDeck { get; set; }
-        public static string TutorialDragonling { get; set; }
-        public static string TutorialDragonopter { get; set; }
-        public static string TutorialNormalSupply { get; set; }
-        public static string BasicBeatCopy { get; set; }
-        public static string BasicHawkCopy { get; set; }
-        public static string BasicHowlCopy { get; set; }
-        public static string BasicPoisonCopy { get; set; }
-        public static string BasicPoundCopy { get; set; }
-        public static string BasicRendCopy { get; set; }
-        public static string BasicSlamCopy { get; set; }
-        public static string BasicThrashCopy { get; set; }
-        public static string BasicTrashCopy { get; set; }
-        public static string BasicWeaveCopy { get; set; }
-        public static string ResearchCopy { get; set; }
-        public static string Flawcarver { get; set; }
-        public static string ConcentratedBlades { get; set; }
+        public static string BasicBashCopy { get; } = "BasicBashCopy";
+        public static string TutorialDragonopterContinuous { get; } = "TutorialDragonopterContinuous";
+        public static string TutorialCraftedDamageCopy { get; } = "TutorialCraftedDamageCopy";
+        public static string TutorialExtraSupply { get; } = "TutorialExtraSupply";
+        public static string TutorialInvulnerability { get; } = "TutorialInvulnerability";
+        public static string TutorialSpellbookCopy { get; } = "TutorialSpellbookCopy";
+        public static string TutorialCraftedDamage { get; } = "TutorialCraftedDamage";
+        public static string TutorialShuffleOneCardDragonling { get; } = "TutorialShuffleOneCardDragonling";
+        public static string TutorialDestroyCardDeck { get; } = "TutorialDestroyCardDeck";
+        public static string TutorialDragonling { get; } = "TutorialDragonling";
+        public static string TutorialDragonopter { get; } = "TutorialDragonopter";
+        public static string TutorialNormalSupply { get; } = "TutorialNormalSupply";
+        public static string BasicBeatCopy { get; } = "BasicBeatCopy";
+        public static string BasicHawkCopy { get; } = "BasicHawkCopy";
+        public static string BasicHowlCopy { get; } = "BasicHowlCopy";
+        public static string BasicPoisonCopy { get; } = "BasicPoisonCopy";
+        public static string BasicPoundCopy { get; } = "BasicPoundCopy";
+        public static string BasicRendCopy { get; } = "BasicRendCopy";
+        public static string BasicSlamCopy { get; } = "BasicSlamCopy";
+        public static string BasicThrashCopy { get; } = "BasicThrashCopy";
+        public static string BasicTrashCopy { get; } = "BasicTrashCopy";
+        public static string BasicWeaveCopy { get; } = "BasicWeaveCopy";
+        public static string ResearchCopy { get; } = "ResearchCopy";
+        public static string Flawcarver { get; } = "Flawcarver";
+        public static string ConcentratedBlades { get; } = "ConcentratedBlades";
     }
 
     public enum CardType
@@ -138,38 +138,38 @@ namespace Handelabra.AeonsEnd.Engine
 
     public static class MageIdentity
     {
-        public static string Akash { get; set; }
-        public static string Dendrox { get; set; }
-        public static string Diamon { get; set; }
-        public static string Dovetail { get; set; }
-        public static string Haast { get; set; }
-        public static string Lash { get; set; }
-        public static string Rionn { get; set; }
-        public static string Verek { get; set; }
-        public static string Fume { get; set; }
-        public static string Seril { get; set; }
-        public static string Core { get; set; }
-        public static string Vykona { get; set; }
-        public static string Umbra { get; set; }
-        public static string Auric { get; set; }
-        public static string Briar { get; set; }
-        public static string Arc { get; set; }
-        public static string CoreTwo { get; set; }
-        public static string DovetailTwo { get; set; }
-        public static string LashTwo { get; set; }
-        public static string SrilTutorial { get; set; }
-        public static string Cat { get; set; }
+        public static string Akash { get; } = "Akash";
+        public static string Dendrox { get; } = "Dendrox";
+        public static string Diamon { get; } = "Diamon";
+        public static string Dovetail { get; } = "Dovetail";
+        public static string Haast { get; } = "Haast";
+        public static string Lash { get; } = "Lash";
+        public static string Rionn { get; } = "Rionn";
+        public static string Verek { get; } = "Verek";
+        public static string Fume { get; } = "Fume";
+        public static string Seril { get; } = "Seril";
+        public static string Core { get; } = "Core";
+        public static string Vykona { get; } = "Vykona";
+        public static string Umbra { get; } = "Umbra";
+        public static string Auric { get; } = "Auric";
+        public static string Briar { get; } = "Briar";
+        public static string Arc { get; } = "Arc";
+        public static string CoreTwo { get; } = "CoreTwo";
+        public static string DovetailTwo { get; } = "DovetailTwo";
+        public static string LashTwo { get; } = "LashTwo";
+        public static string SrilTutorial { get; } = "SrilTutorial";
+        public static string Cat { get; } = "Cat";
     }
 
     public static class NemesisCardSleeveIdentity
     {
-        public static string Copaper { get; set; }
-        public static string Dragonbone { get; set; }
-        public static string Gold { get; set; }
-        public static string Iron { get; set; }
-        public static string Platinum { get; set; }
-        public static string Silver { get; set; }
-        public static string Adamantine { get; set; }
+        public static string Copaper { get; } = "Copaper";
+        public static string Dragonbone { get; } = "Dragonbone";
+        public static string Gold { get; } = "Gold";
+        public static string Iron { get; } = "Iron";
+        public static string Platinum { get; } = "Platinum";
+        public static string Silver { get; } = "Silver";
+        public static string Adamantine { get; } = "Adamantine";
     }
 
     public enum NemesisCardType
@@ -182,48 +182,48 @@ namespace Handelabra.AeonsEnd.Engine
 
     public static class NemesisIdentity
     {
-        public static string AstralMaw { get; set; }
-        public static string CitadelOfBlood { get; set; }
-        public static string CovetousDeep { get; set; }
-        public static string DoomOfEphemera { get; set; }
-        public static string ManaFamine { get; set; }
-        public static string PartingOfTheDeep { get; set; }
-        public static string PoisonsWeb { get; set; }
-        public static string RainOfMadness { get; set; }
-        public static string TheHungry { get; set; }
-        public static string TideOfIron { get; set; }
-        public static string PrinceOfGluttony { get; set; }
-        public static string RageborneHorde { get; set; }
-        public static string SkyTyrantAlabath { get; set; }
-        public static string TheWayward { get; set; }
+        public static string AstralMaw { get; } = "AstralMaw";
+        public static string CitadelOfBlood { get; } = "CitadelOfBlood";
+        public static string CovetousDeep { get; } = "CovetousDeep";
+        public static string DoomOfEphemera { get; } = "DoomOfEphemera";
+        public static string ManaFamine { get; } = "ManaFamine";
+        public static string PartingOfTheDeep { get; } = "PartingOfTheDeep";
+        public static string PoisonsWeb { get; } = "PoisonsWeb";
+        public static string RainOfMadness { get; } = "RainOfMadness";
+        public static string TheHungry { get; } = "TheHungry";
+        public static string TideOfIron { get; } = "TideOfIron";
+        public static string PrinceOfGluttony { get; } = "PrinceOfGluttony";
+        public static string RageborneHorde { get; } = "RageborneHorde";
+        public static string SkyTyrantAlabath { get; } = "SkyTyrantAlabath";
+        public static string TheWayward { get; } = "TheWayward";
     }
 
     public static class PlayerCardSleeveIdentity
     {
-        public static string Fang { get; set; }
-        public static string Cosmic { get; set; }
-        public static string Mechanaught { get; set; }
-        public static string Frost { get; set; }
-        public static string Ruby { get; set; }
-        public static string Sapphire { get; set; }
-        public static string Amethyst { get; set; }
-        public static string Emerald { get; set; }
-        public static string Sunstone { get; set; }
-        public static string Amber { get; set; }
-        public static string Obsidian { get; set; }
-        public static string Onyx { get; set; }
-        public static string Onyx2 { get; set; }
-        public static string TimbalBlade { get; set; }
-        public static string DiamonOriginal { get; set; }
-        public static string OnyxAlt { get; set; }
-        public static string VykonaArmored { get; set; }
-        public static string UmbraOriginal { get; set; }
-        public static string AurumOriginal { get; set; }
-        public static string AzalinaArtisan { get; set; }
-        public static string VitalityAquatic { get; set; }
-        public static string FireAquatic { get; set; }
-        public static string FurySleeve { get; set; }
-        public static string Arclight { get; set; }
+        public static string Fang { get; } = "Fang";
+        public static string Cosmic { get; } = "Cosmic";
+        public static string Mechanaught { get; } = "Mechanaught";
+        public static string Frost { get; } = "Frost";
+        public static string Ruby { get; } = "Ruby";
+        public static string Sapphire { get; } = "Sapphire";
+        public static string Amethyst { get; } = "Amethyst";
+        public static string Emerald { get; } = "Emerald";
+        public static string Sunstone { get; } = "Sunstone";
+        public static string Amber { get; } = "Amber";
+        public static string Obsidian { get; } = "Obsidian";
+        public static string Onyx { get; } = "Onyx";
+        public static string Onyx2 { get; } = "Onyx2";
+        public static string TimbalBlade { get; } = "TimbalBlade";
+        public static string DiamonOriginal { get; } = "DiamonOriginal";
+        public static string OnyxAlt { get; } = "OnyxAlt";
+        public static string VykonaArmored { get; } = "VykonaArmored";
+        public static string UmbraOriginal { get; } = "UmbraOriginal";
+        public static string AurumOriginal { get; } = "AurumOriginal";
+        public static string AzalinaArtisan { get; } = "AzalinaArtisan";
+        public static string VitalityAquatic { get; } = "VitalityAquatic";
+        public static string FireAquatic { get; } = "FireAquatic";
+        public static string FurySleeve { get; } = "FurySleeve";
+        public static string Arclight { get; } = "Arclight";
     }
 
     public enum PlayerCardType
@@ -281,20 +281,20 @@ namespace Handelabra.AeonsEnd.Engine
 
     public static class SupplyDeckIdentity
     {
-        public static string Crux { get; set; }
-        public static string Fire { get; set; }
-        public static string Protection { get; set; }
-        public static string Force { get; set; }
-        public static string Ruin { get; set; }
-        public static string Spirit { get; set; }
-        public static string Time { get; set; }
-        public static string Tools { get; set; }
-        public static string Vitality { get; set; }
-        public static string Illusion { get; set; }
-        public static string Highrisers { get; set; }
-        public static string Flint { get; set; }
-        public static string Hazard { get; set; }
-        public static string Metamorphosis { get; set; }
+        public static string Crux { get; } = "Crux";
+        public static string Fire { get; } = "Fire";
+        public static string Protection { get; } = "Protection";
+        public static string Force { get; } = "Force";
+        public static string Ruin { get; } = "Ruin";
+        public static string Spirit { get; } = "Spirit";
+        public static string Time { get; } = "Time";
+        public static string Tools { get; } = "Tools";
+        public static string Vitality { get; } = "Vitality";
+        public static string Illusion { get; } = "Illusion";
+        public static string Highrisers { get; } = "Highrisers";
+        public static string Flint { get; } = "Flint";
+        public static string Hazard { get; } = "Hazard";
+        public static string Metamorphosis { get; } = "Metamorphosis";
     }
 
     public struct TurnOrder

@@ -1,9 +1,9 @@
-// Stand-in for RFX4 (Global): a plain replacement written from its callers in src/.
+// Stand-in for the RFX4 particle effects pack (RFX4_ParticleTrail): the trail keeps its target and turbulence settings; no particles are simulated.
 using UnityEngine;
 
 public class RFX4_ParticleTrail : MonoBehaviour
 {
     public GameObject Target { get; set; }
     public bool RandomTurbulenceOffset { get; set; }
-    public int TurbulenceStrength { get; set; }
+    public float TurbulenceStrength { get; set; }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UIExtensions (UnityEngine.UI.Extensions): a plain replacement written from its callers in src/.
+// Stand-in for the Unity UI Extensions package (UnityEngine.UI.Extensions): UILineRenderer keeps its points; no line is drawn.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,6 +6,7 @@ namespace UnityEngine.UI.Extensions
 {
     public class UILineRenderer : MaskableGraphic
     {
+        /// <summary>The points of the line, in local coordinates (null for no line).</summary>
         public Vector2[] Points { get; set; }
     }
 }

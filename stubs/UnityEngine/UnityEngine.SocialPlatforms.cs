@@ -35,6 +35,11 @@ namespace UnityEngine.SocialPlatforms
 
     public interface ISocialPlatform
     {
+        ILocalUser localUser { get; }
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void ReportScore(long score, string board, Action<bool> callback);
+        ILeaderboard CreateLeaderboard();
+        void ShowAchievementsUI();
     }
 
     public interface IUserProfile

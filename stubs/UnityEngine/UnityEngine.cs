@@ -1,275 +1,370 @@
-// Stand-in for UnityEngine (UnityEngine): a plain replacement written from its callers in src/.
+// Stand-in for UnityEngine's services: Application (the licence check answers "not genuine"), Debug (to the console),
+// PlayerPrefs (a file under Application.persistentDataPath), Input (keys pressed for one frame), Screen, QualitySettings,
+// Resources (the host's table, and text files), Social, and the plain components and assets (Camera, Canvas, Sprite …).
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using UnityEngine.SceneManagement;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
 {
-    public class AnimationCurve
+    public enum RuntimePlatform
     {
-        public AnimationCurve(params Keyframe[] keys) { }
-        public virtual float Evaluate(float time) { throw new NotImplementedException(); }
-        public virtual int AddKey(float time, float value) { throw new NotImplementedException(); }
-        public virtual void SmoothTangents(int index, float weight) { throw new NotImplementedException(); }
+        OSXPlayer,
+        WindowsPlayer,
+        IPhonePlayer,
+        Android,
+        LinuxPlayer,
     }
 
     public class Application
     {
-        public static RuntimePlatform platform { get; }
-        public static bool isEditor { get; }
-        public static bool isMobilePlatform { get; }
-        public static bool genuine { get; }
-        public static bool genuineCheckAvailable { get; }
-        public static string persistentDataPath { get; }
-        public static string temporaryCachePath { get; }
-        public static void OpenURL(string url) { throw new NotImplementedException(); }
-        public static void Quit() { throw new NotImplementedException(); }
+        private static string dataPath;
+
+        public static RuntimePlatform platform
+        {
+            get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
+        }
+
+        public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return false; } }
+        public static bool genuineCheckAvailable { get { return true; } }
+
+        /// <summary>This build is not the signed player of the store, so the licence check always fails.</summary>
+        public static bool genuine { get { return false; } }
+
+        /// <summary>The data folder: the host and the tests set it (AEONSEND_DATA, else the user's local application data).</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (dataPath == null)
+                {
+                    dataPath = Environment.GetEnvironmentVariable("AEONSEND_DATA");
+                    if (string.IsNullOrEmpty(dataPath)) dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "AeonsEnd");
+                }
+                Directory.CreateDirectory(dataPath);
+                return dataPath;
+            }
+            set { dataPath = value; PlayerPrefs.Reload(); }
+        }
+
+        public static string temporaryCachePath { get { var p = Path.Combine(Path.GetTempPath(), "AeonsEnd"); Directory.CreateDirectory(p); return p; } }
+
+        /// <summary>The URLs opened, latest last (nothing is launched).</summary>
+        public static readonly List<string> OpenedURLs = new List<string>();
+
+        public static event Action quitting;
+        public static bool isQuitting { get; private set; }
+
+        public static void OpenURL(string url)
+        {
+            OpenedURLs.Add(url);
+            Debug.Log("OpenURL: " + url);
+        }
+
+        public static void Quit()
+        {
+            isQuitting = true;
+            PlayerPrefs.Save();
+            quitting?.Invoke();
+        }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class Debug
     {
+        /// <summary>Every line logged since the start, as a crash or user report would attach it.</summary>
+        public static readonly List<string> History = new List<string>();
+
+        private static void Write(string level, object message)
+        {
+            string line = level + message;
+            lock (History) History.Add(line);
+            Console.Error.WriteLine(line);
+        }
+
+        public static void Break() { }
+        public static void Log(object message) { Write("", message); }
+        public static void Log(object message, Object context) { Write("", message); }
+        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
+        public static void LogWarning(object message) { Write("Warning: ", message); }
+        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+        public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
+        public static void LogError(object message) { Write("Error: ", message); }
+        public static void LogError(object message, Object context) { Write("Error: ", message); }
+        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
+        public static void LogException(Exception exception) { Write("Exception: ", exception); }
     }
 
-    public class Behaviour : Component
+    /// <summary>Player preferences kept in PlayerPrefs.json under Application.persistentDataPath, written on every change.</summary>
+    public class PlayerPrefs
     {
-        public bool enabled { get; set; }
-        public bool isActiveAndEnabled { get; }
+        private static Dictionary<string, JsonElement> values;
+
+        private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
+        private static Dictionary<string, JsonElement> Values
+        {
+            get
+            {
+                if (values == null)
+                {
+                    values = File.Exists(FilePath)
+                        ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
+                        : new Dictionary<string, JsonElement>();
+                }
+                return values;
+            }
+        }
+
+        internal static void Reload() { values = null; }
+
+        private static void Set(string key, object value)
+        {
+            Values[key] = JsonSerializer.SerializeToElement(value);
+            Save();
+        }
+
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out int i) ? i : defaultValue; }
+        public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue; }
+        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue; }
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+        public static void Save() { if (values != null) File.WriteAllText(FilePath, JsonSerializer.Serialize(values)); }
+    }
+
+    public enum KeyCode
+    {
+        None,
+        Escape,
+        Menu,
+        Return,
+        Space,
+    }
+
+    /// <summary>Keys pressed by the host last for one frame; the mouse is never down.</summary>
+    public class Input
+    {
+        private static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> pressedNext = new HashSet<KeyCode>();
+
+        public static void PressKey(KeyCode key) { pressedNext.Add(key); }
+        public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
+        public static bool GetKey(KeyCode key) { return pressed.Contains(key); }
+        public static bool GetMouseButton(int button) { return false; }
+        public static Vector3 mousePosition { get; set; }
+
+        internal static void EndFrame()
+        {
+            pressed.Clear();
+            pressed.UnionWith(pressedNext);
+            pressedNext.Clear();
+        }
+    }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+        public override string ToString() { return width + " x " + height; }
+    }
+
+    /// <summary>A window of the host: its size and full screen flag are kept; the offered resolutions are the usual desktop ones.</summary>
+    public class Screen
+    {
+        public static int width { get; private set; } = 1920;
+        public static int height { get; private set; } = 1080;
+        public static bool fullScreen { get; set; } = true;
+
+        public static Resolution[] resolutions
+        {
+            get
+            {
+                return new[] { (1280, 720), (1366, 768), (1600, 900), (1920, 1080), (2560, 1440) }
+                    .Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60 }).ToArray();
+            }
+        }
+
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+    }
+
+    /// <summary>The quality levels of a Unity project's default settings.</summary>
+    public class QualitySettings : Object
+    {
+        private static int level = 0;
+
+        public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
+        public static int GetQualityLevel() { return level; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+    }
+
+    public class Cursor
+    {
+        public static bool visible { get; set; } = true;
+    }
+
+    /// <summary>Assets by path: the host's table gives the type made for a path; text assets are read from the Resources folder beside the program.</summary>
+    public static class Resources
+    {
+        /// <summary>The host's table: the type of asset that a path holds, or null where nothing is there.</summary>
+        public static Func<string, Type> typeAt;
+
+        private static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static Object Load(string path, Type requested)
+        {
+            if (loaded.TryGetValue(path, out var asset) && asset) return asset;
+            if (requested == typeof(TextAsset) || requested == typeof(Object))
+            {
+                var file = new[] { ".json", ".txt", ".bytes" }.Select(ext => Path.Combine(AppContext.BaseDirectory, "Resources", path + ext)).FirstOrDefault(File.Exists);
+                if (file != null) return loaded[path] = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+            }
+            var type = typeAt?.Invoke(path);
+            if (type == null || !requested.IsAssignableFrom(type) && !(typeof(Component).IsAssignableFrom(type) && requested == typeof(GameObject))) return null;
+            asset = SceneManager.CreateAsset(type, path);
+            if ((requested == typeof(GameObject) || requested == typeof(Object)) && asset is Component c) asset = c.gameObject;
+            return loaded[path] = asset;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var op = new AsyncOperation();
+            op.Complete();
+            return op;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; private set; }
     }
 
     public class Camera : Behaviour
     {
-        public static Camera main { get; }
+        public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
+    }
+
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay,
+        ScreenSpaceCamera,
+        WorldSpace,
     }
 
     public class Canvas : Behaviour
     {
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
-        public string sortingLayerName { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
     }
 
     public class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; }
-        public bool interactable { get; set; }
-        public bool blocksRaycasts { get; set; }
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
     }
 
-    public struct Color
+    public class RectTransform : Transform
     {
-        public float r;
-        public float g;
-        public float b;
-        public float a;
-        public Color(float r, float g, float b, float a) { }
-        public static Color white;
-        public static Color black;
-        public static Color clear;
-        public static Color operator *(Color a, Color b) { throw new NotImplementedException(); }
-        public override bool Equals(object other) { throw new NotImplementedException(); }
-        public override int GetHashCode() { throw new NotImplementedException(); }
+        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 offsetMin { get; set; }
+        public Vector2 offsetMax { get; set; }
+        public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            var r = rect;
+            var p = position;
+            fourCornersArray[0] = p + new Vector3(r.x, r.y, 0);
+            fourCornersArray[1] = p + new Vector3(r.x, r.y + r.height, 0);
+            fourCornersArray[2] = p + new Vector3(r.x + r.width, r.y + r.height, 0);
+            fourCornersArray[3] = p + new Vector3(r.x + r.width, r.y, 0);
+        }
     }
 
-    public class Component : Object
+    /// <summary>Screen and world space are the same plane here: no camera projection.</summary>
+    public class RectTransformUtility
     {
-        public GameObject gameObject { get; }
-        public Transform transform { get; }
-        public virtual T GetComponent<T>() { throw new NotImplementedException(); }
-        public virtual T[] GetComponents<T>() { throw new NotImplementedException(); }
-        public virtual T GetComponentInChildren<T>() { throw new NotImplementedException(); }
-        public virtual T GetComponentInChildren<T>(bool includeInactive) { throw new NotImplementedException(); }
-        public virtual T[] GetComponentsInChildren<T>() { throw new NotImplementedException(); }
-        public virtual T[] GetComponentsInChildren<T>(bool includeInactive) { throw new NotImplementedException(); }
-        public virtual T GetComponentInParent<T>() { throw new NotImplementedException(); }
-    }
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            worldPoint = screenPoint;
+            return true;
+        }
 
-    public class Coroutine : YieldInstruction
-    {
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) { return worldPoint; }
     }
 
     public class CreateAssetMenuAttribute : Attribute
     {
-    }
-
-    public class Cursor
-    {
-        public static bool visible { get; set; }
-    }
-
-    public class Debug
-    {
-        public static void Break() { throw new NotImplementedException(); }
-        public static void Log(object message) { throw new NotImplementedException(); }
-        public static void Log(object message, Object context) { throw new NotImplementedException(); }
-        public static void LogFormat(string format, params object[] args) { throw new NotImplementedException(); }
-        public static void LogWarning(object message) { throw new NotImplementedException(); }
-        public static void LogWarning(object message, Object context) { throw new NotImplementedException(); }
-        public static void LogWarningFormat(string format, params object[] args) { throw new NotImplementedException(); }
-        public static void LogError(object message) { throw new NotImplementedException(); }
-        public static void LogError(object message, Object context) { throw new NotImplementedException(); }
-        public static void LogErrorFormat(string format, params object[] args) { throw new NotImplementedException(); }
-        public static void LogException(Exception exception) { throw new NotImplementedException(); }
-    }
-
-    public class GameObject : Object
-    {
-        public GameObject() { }
-        public GameObject(string name) { }
-        public GameObject(string name, params Type[] components) { }
-        public Transform transform { get; }
-        public bool activeSelf { get; }
-        public bool activeInHierarchy { get; }
-        public virtual void SetActive(bool value) { throw new NotImplementedException(); }
-        public virtual T AddComponent<T>() where T : Component { throw new NotImplementedException(); }
-        public virtual T GetComponent<T>() { throw new NotImplementedException(); }
-        public GameObject gameObject { get; set; }
-    }
-
-    public class HeaderAttribute : PropertyAttribute
-    {
-        public HeaderAttribute(string header) { }
-    }
-
-    public class Input
-    {
-        public static bool GetMouseButton(int button) { throw new NotImplementedException(); }
-    }
-
-    public struct Keyframe
-    {
-    }
-
-    public class Material : Object
-    {
-    }
-
-    public struct Mathf
-    {
-        public static float Abs(float f) { throw new NotImplementedException(); }
-        public static bool Approximately(float a, float b) { throw new NotImplementedException(); }
-        public static float Atan2(float y, float x) { throw new NotImplementedException(); }
-        public static int CeilToInt(float f) { throw new NotImplementedException(); }
-        public static float Clamp(float value, float min, float max) { throw new NotImplementedException(); }
-        public static int Clamp(int value, int min, int max) { throw new NotImplementedException(); }
-        public static float Lerp(float a, float b, float t) { throw new NotImplementedException(); }
-        public static float Min(float a, float b) { throw new NotImplementedException(); }
-    }
-
-    public class MeshRenderer : Renderer
-    {
-    }
-
-    public class MonoBehaviour : Behaviour
-    {
-        public virtual Coroutine StartCoroutine(IEnumerator routine) { throw new NotImplementedException(); }
-        public virtual void StopAllCoroutines() { throw new NotImplementedException(); }
-        public virtual void Invoke(string methodName, float time) { throw new NotImplementedException(); }
-        public virtual void CancelInvoke(string methodName) { throw new NotImplementedException(); }
-    }
-
-    public class Object
-    {
-        public string name { get; set; }
-        public static implicit operator bool(Object exists) { throw new NotImplementedException(); }
-        public static bool operator ==(Object x, Object y) { throw new NotImplementedException(); }
-        public static bool operator !=(Object x, Object y) { throw new NotImplementedException(); }
-        public override bool Equals(object other) { throw new NotImplementedException(); }
-        public override int GetHashCode() { throw new NotImplementedException(); }
-        public static T Instantiate<T>(T original) where T : Object { throw new NotImplementedException(); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { throw new NotImplementedException(); }
-        public static void Destroy(Object obj) { throw new NotImplementedException(); }
-        public static void DontDestroyOnLoad(Object target) { throw new NotImplementedException(); }
-    }
-
-    public class ParticleSystem : Component
-    {
-        public ParticleSystemMainModule /* real: ParticleSystem.MainModule (nested struct) */ main { get; set; }
-    }
-
-    public class ParticleSystemMainModule
-    {
-        public float simulationSpeed { get; set; }
-        public float startSizeMultiplier { get; set; }
-        public float startSpeedMultiplier { get; set; }
-        public ParticleSystemMinMaxGradient /* real: ParticleSystem.MinMaxGradient */ startColor { get; set; }
-    }
-
-    public class ParticleSystemMinMaxGradient
-    {
-        public Color color { get; set; }
-        public Color colorMax { get; set; }
-        public Color colorMin { get; set; }
-    }
-
-    public class PlayerPrefs
-    {
-        public static int GetInt(string key) { throw new NotImplementedException(); }
-        public static bool HasKey(string key) { throw new NotImplementedException(); }
+        public string fileName { get; set; }
+        public string menuName { get; set; }
     }
 
     public class PropertyAttribute : Attribute
     {
     }
 
-    public class QualitySettings : Object
+    public class HeaderAttribute : PropertyAttribute
     {
-        public static string[] names { get; }
-        public static int GetQualityLevel() { throw new NotImplementedException(); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { throw new NotImplementedException(); }
+        public readonly string header;
+        public HeaderAttribute(string header) { this.header = header; }
     }
 
-    public struct Quaternion
+    public class Material : Object
     {
-        public static Quaternion identity;
-        public Vector3 eulerAngles { get; set; }
-        public static Quaternion Euler(float x, float y, float z) { throw new NotImplementedException(); }
-        public static Quaternion Euler(Vector3 euler) { throw new NotImplementedException(); }
-        public override bool Equals(object other) { throw new NotImplementedException(); }
-        public override int GetHashCode() { throw new NotImplementedException(); }
     }
 
-    public static class Random
+    public class Sprite : Object
     {
-        public static float Range(float minInclusive, float maxInclusive) { throw new NotImplementedException(); }
-        public static int Range(int minInclusive, int maxExclusive) { throw new NotImplementedException(); }
-        public static float value { get; }
-        public static Vector2 insideUnitCircle { get; }
-        public static void InitState(int seed) { throw new NotImplementedException(); }
     }
 
-    public struct Rect
+    public class Texture : Object
     {
-        public Vector2 size { get; set; }
-        public float width { get; set; }
-        public float height { get; set; }
+        public int width { get; protected set; }
+        public int height { get; protected set; }
     }
 
-    public class RectTransform : Transform
+    public class Texture2D : Texture
     {
-        public Rect rect { get; }
-        public Vector2 anchoredPosition { get; set; }
-        public Vector3 anchoredPosition3D { get; set; }
-        public Vector2 sizeDelta { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
-        public Vector2 pivot { get; set; }
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
-        public virtual void GetWorldCorners(Vector3[] fourCornersArray) { throw new NotImplementedException(); }
-    }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
-    public class RectTransformUtility
-    {
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint) { throw new NotImplementedException(); }
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) { throw new NotImplementedException(); }
-    }
-
-    public enum RenderMode
-    {
-        ScreenSpaceCamera,
+        /// <summary>Keeps the encoded image; its size is read from a PNG header when there is one.</summary>
+        public bool LoadImage(byte[] bytes)
+        {
+            if (bytes == null || bytes.Length < 24 || bytes[1] != 'P' || bytes[2] != 'N' || bytes[3] != 'G') return false;
+            width = (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19];
+            height = (bytes[20] << 24) | (bytes[21] << 16) | (bytes[22] << 8) | bytes[23];
+            return true;
+        }
     }
 
     public class Renderer : Component
@@ -277,148 +372,38 @@ namespace UnityEngine
         public Material material { get; set; }
     }
 
-    public class RequireComponent : Attribute
-    {
-        public RequireComponent(Type requiredComponent) { }
-    }
-
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-    }
-
-    public static class Resources
-    {
-        public static T Load<T>(string path) where T : Object { throw new NotImplementedException(); }
-        public static Object Load(string path) { throw new NotImplementedException(); }
-        public static AsyncOperation UnloadUnusedAssets() { throw new NotImplementedException(); }
-    }
-
-    public enum RuntimePlatform
-    {
-        IPhonePlayer,
-    }
-
-    public class Screen
-    {
-        public static int width { get; }
-        public static int height { get; }
-        public static bool fullScreen { get; set; }
-        public static Resolution[] resolutions { get; }
-        public static void SetResolution(int width, int height, bool fullscreen) { throw new NotImplementedException(); }
-    }
-
-    public class ScriptableObject : Object
+    public class MeshRenderer : Renderer
     {
     }
 
+    public class ParticleSystem : Component
+    {
+        public ParticleSystemMainModule /* real: ParticleSystem.MainModule (nested struct) */ main { get; set; } = new ParticleSystemMainModule();
+    }
+
+    public class ParticleSystemMainModule
+    {
+        public float simulationSpeed { get; set; } = 1f;
+        public float startSizeMultiplier { get; set; } = 1f;
+        public float startSpeedMultiplier { get; set; } = 1f;
+        public ParticleSystemMinMaxGradient /* real: ParticleSystem.MinMaxGradient */ startColor { get; set; } = new ParticleSystemMinMaxGradient();
+    }
+
+    public class ParticleSystemMinMaxGradient
+    {
+        public Color color { get; set; } = Color.white;
+        public Color colorMax { get; set; } = Color.white;
+        public Color colorMin { get; set; } = Color.white;
+    }
+
+    /// <summary>The social facade: every call goes to Social.Active.</summary>
     public class Social
     {
         public static ISocialPlatform Active { get; set; }
-        public static ILocalUser localUser { get; set; }
-        public static void ReportProgress(string identifier, double percentCompleted, Action<bool> callback) { throw new NotImplementedException(); }
-        public static ILeaderboard CreateLeaderboard() { throw new NotImplementedException(); }
-        public static void ReportScore(long score, string identifier, Action<bool> p2) { throw new NotImplementedException(); }
-        public static void ShowAchievementsUI() { throw new NotImplementedException(); }
-    }
-
-    public class Sprite : Object
-    {
-    }
-
-    public class TextAsset : Object
-    {
-        public string text { get; }
-    }
-
-    public class Texture : Object
-    {
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { }
-        public virtual void LoadImage(byte[] bytes) { throw new NotImplementedException(); }
-    }
-
-    public class Time
-    {
-        public static float time { get; }
-        public static float deltaTime { get; }
-    }
-
-    public class Transform : Component
-    {
-        public Vector3 position { get; set; }
-        public Vector3 localPosition { get; set; }
-        public Vector3 localScale { get; set; }
-        public Quaternion rotation { get; set; }
-        public Quaternion localRotation { get; set; }
-        public Transform parent { get; set; }
-        public int childCount { get; }
-        public virtual void SetParent(Transform parent) { throw new NotImplementedException(); }
-        public virtual Transform GetChild(int index) { throw new NotImplementedException(); }
-        public virtual Transform Find(string n) { throw new NotImplementedException(); }
-        public virtual int GetSiblingIndex() { throw new NotImplementedException(); }
-        public virtual void SetSiblingIndex(int index) { throw new NotImplementedException(); }
-        public virtual void SetAsFirstSibling() { throw new NotImplementedException(); }
-        public virtual void SetAsLastSibling() { throw new NotImplementedException(); }
-        public virtual Vector3 InverseTransformPoint(Vector3 position) { throw new NotImplementedException(); }
-    }
-
-    public struct Vector2
-    {
-        public float this[int index] { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-        public float x;
-        public float y;
-        public Vector2(float x, float y) { }
-        public static Vector2 zero;
-        public static Vector2 one;
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { throw new NotImplementedException(); }
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta) { throw new NotImplementedException(); }
-        public static Vector2 operator +(Vector2 a, Vector2 b) { throw new NotImplementedException(); }
-        public static Vector2 operator -(Vector2 a, Vector2 b) { throw new NotImplementedException(); }
-        public static Vector2 operator -(Vector2 a) { throw new NotImplementedException(); }
-        public static implicit operator Vector3(Vector2 v) { throw new NotImplementedException(); }
-        public static implicit operator Vector2(Vector3 v) { throw new NotImplementedException(); }
-        public override bool Equals(object other) { throw new NotImplementedException(); }
-        public override int GetHashCode() { throw new NotImplementedException(); }
-    }
-
-    public struct Vector3
-    {
-        public float x;
-        public float z;
-        public Vector3(float x, float y, float z) { }
-        public static Vector3 zero;
-        public static Vector3 one;
-        public static Vector3 up;
-        public static Vector3 down;
-        public static Vector3 left;
-        public static Vector3 right;
-        public static Vector3 back;
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { throw new NotImplementedException(); }
-        public static float Distance(Vector3 a, Vector3 b) { throw new NotImplementedException(); }
-        public static Vector3 operator +(Vector3 a, Vector3 b) { throw new NotImplementedException(); }
-        public static Vector3 operator -(Vector3 a) { throw new NotImplementedException(); }
-        public static Vector3 operator *(Vector3 a, float d) { throw new NotImplementedException(); }
-        public static Vector3 operator *(float d, Vector3 a) { throw new NotImplementedException(); }
-        public static Vector3 operator /(Vector3 a, float d) { throw new NotImplementedException(); }
-        public override bool Equals(object other) { throw new NotImplementedException(); }
-        public override int GetHashCode() { throw new NotImplementedException(); }
-    }
-
-    public class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public class WaitForSeconds : YieldInstruction
-    {
-        public WaitForSeconds(float seconds) { }
-    }
-
-    public class YieldInstruction
-    {
+        public static ILocalUser localUser { get { return Active?.localUser; } }
+        public static void ReportProgress(string identifier, double percentCompleted, Action<bool> callback) { Active.ReportProgress(identifier, percentCompleted, callback); }
+        public static ILeaderboard CreateLeaderboard() { return Active.CreateLeaderboard(); }
+        public static void ReportScore(long score, string identifier, Action<bool> callback) { Active.ReportScore(score, identifier, callback); }
+        public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
     }
 }

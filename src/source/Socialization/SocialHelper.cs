@@ -16,7 +16,13 @@ namespace Handelabra
         public static void ReportHashsetProgress(string achievement_DefeatCore, string nemesisKey, int p2, int p3) { throw new NotImplementedException(); }
         public static void IncrementStat(string stat) { throw new NotImplementedException(); }
         public static void SaveStats() { throw new NotImplementedException(); }
-        public static void SetInstanceIfNull(AESocialHelper p0) { throw new NotImplementedException(); }
+        public static void SetInstanceIfNull(AESocialHelper helper)
+        {
+            if (_instance == null)
+            {
+                _instance = helper;
+            }
+        }
         public static void IncrementStat(string stat_DamageTakenMages, int amount) { throw new NotImplementedException(); }
     }
 }

@@ -20,7 +20,7 @@ namespace Handelabra {
 
 #region Singleton Instance
 
-		private static SocialHelperBase _instance;
+		protected static SocialHelperBase _instance;
 		public static SocialHelperBase Instance {
 			get { return _instance; }
 		}	

@@ -1,12 +1,16 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 
-namespace Handelabra
-{
-    public static class AndroidHelper
-    {
-        public static bool IsBackButtonPressed() { throw new NotImplementedException(); }
-        public static bool IsMenuButtonPressed() { throw new NotImplementedException(); }
-    }
+// Android's hardware Back and Menu buttons arrive as the Escape and Menu keys.
+
+namespace Handelabra {
+	public static class AndroidHelper {
+
+		public static bool IsBackButtonPressed() {
+			return Input.GetKeyDown(KeyCode.Escape);
+		}
+
+		public static bool IsMenuButtonPressed() {
+			return Input.GetKeyDown(KeyCode.Menu);
+		}
+	}
 }
