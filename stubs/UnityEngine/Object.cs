@@ -381,8 +381,18 @@ namespace UnityEngine
                 foreach (var item in list) copy.Add(Remap(item, map));
                 return copy;
             }
+            if (value is Events.UnityEventBase) return Activator.CreateInstance(value.GetType(), true); // runtime listeners are not copied
+            if (value != null && !(value is string) && value.GetType().IsClass && value.GetType().IsSerializable && !(value is Delegate))
+            {
+                var copy = MemberwiseClone.Invoke(value, null);
+                foreach (var f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!f.IsInitOnly) f.SetValue(copy, Remap(f.GetValue(value), map));
+                return copy;
+            }
             return value;
         }
+
+        private static readonly MethodInfo MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         private static bool IsUnityObjectType(Type t) { return typeof(Object).IsAssignableFrom(t); }
 
