@@ -1,15 +1,14 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace Handelabra.AeonsEnd.View
 {
-    public class Purchaser
+    /// <summary>
+    /// The store's product identifiers of the downloadable packs (the keys of GameConstants.SteamProductIDs).
+    /// </summary>
+    public static class Purchaser
     {
-        public static string ArtworkPack01Identifier { get; set; }
-        public static string SouvenirPack01Identifier { get; set; }
-        public static string ShareYourOwnWorldPackIdentifier { get; set; }
-        public static string MapsPropsTokenCardsPackIdentifier { get; set; }
-        public static string Alternate20StatCardsPackIdentifier { get; set; }
+        public const string ArtworkPack01Identifier = "ArtworkPack01";
+        public const string SouvenirPack01Identifier = "SouvenirPack01";
+        public const string ShareYourOwnWorldPackIdentifier = "ShareYourOwnWorldPack";
+        public const string MapsPropsTokenCardsPackIdentifier = "MapsPropsTokenCardsPack";
+        public const string Alternate20StatCardsPackIdentifier = "Alternate20StatCardsPack";
     }
 }
