@@ -98,8 +98,8 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public string ShortTitle { get; set; }
         public GameController GameController { get; set; }
         public bool IsOpen { get; set; }
-        public int OpenCost { get; set; }
-        public int FocusCost { get; set; }
+        public int? OpenCost { get; set; }
+        public int? FocusCost { get; set; }
         public int? AdjustDamage { get; set; }
         public IEnumerable<BreachController> AdjacentBreaches { get; set; }
         public int Number { get; set; }
@@ -541,7 +541,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
 
     public class SelectTurnTakerActivation : Activation
     {
-        public int Amount { get; set; }
+        public int? Amount { get; set; }
         public SelectTurnTakerReason SelectTurnTakerReason { get; set; }
         public IEnumerable<TurnTakerController> TurnTakerChoices { get; set; }
         public virtual void GiveInfo(TurnTakerController p0) { throw new NotImplementedException(); }
