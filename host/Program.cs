@@ -131,10 +131,11 @@ namespace Handelabra.AeonsEnd.Host
                 .SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).ToArray();
         }
 
+        // The objects kept across scenes (MenuController, the audio controller) share the scene of MenuController.
         private static GameObject[] DontDestroyOnLoadRoots()
         {
             var menu = MenuController.Instance;
-            return menu != null ? new[] { menu.transform.root.gameObject } : new GameObject[0];
+            return menu != null ? menu.gameObject.scene.GetRootGameObjects() : new GameObject[0];
         }
 
         /// <summary>The active objects with their labels, toggles and values, indented by depth.</summary>

@@ -1,23 +1,39 @@
 // Stand-in for Store (Handelabra.Sentinels.Engine): a plain replacement written from its callers in src/.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Purchasing.Extension;
 
 namespace Handelabra.Sentinels.Engine
 {
+    /// <summary>The maker's key store: nothing is kept here, so there is nothing to set up.</summary>
     public static class KeyChain
     {
-        public static void Initialize() { throw new NotImplementedException(); }
+        public static void Initialize() { }
     }
 
-    public class SteamPurchasingModule : IPurchasingModule
+    /// <summary>The purchasing module over the Steam DLC ids: product id (key) to Steam DLC id (value).</summary>
+    public class SteamPurchasingModule : IPurchasingModule, IProductIdSource
     {
-        public SteamPurchasingModule(Dictionary<string, string> steamProductIDs) { }
+        private readonly Dictionary<string, string> _steamProductIDs;
+
+        public SteamPurchasingModule(Dictionary<string, string> steamProductIDs)
+        {
+            _steamProductIDs = steamProductIDs != null
+                ? new Dictionary<string, string>(steamProductIDs)
+                : new Dictionary<string, string>();
+        }
+
+        IEnumerable<string> IProductIdSource.ProductIds => _steamProductIDs.Keys.ToList();
     }
 
+    /// <summary>
+    /// The Steam store. Steam is not running here, so there is no store: Instance stays null (its callers
+    /// check for that) and a check for purchases finds nothing owned.
+    /// </summary>
     public class SteamStore
     {
-        public virtual void CheckForPurchase() { throw new NotImplementedException(); }
+        public virtual void CheckForPurchase() { }
         public static SteamStore Instance { get; set; }
     }
 }

@@ -198,13 +198,11 @@ namespace UnityEngine.SceneManagement
                     foreach (var c in g.components) queue.Enqueue((c, g.transform, scene.isAsset));
         }
 
-        static int DEBUGCOUNT;
         internal void FillAll()
         {
             while (queue.Count > 0)
             {
                 var (owner, under, template) = queue.Dequeue();
-                if (++DEBUGCOUNT > 20000) throw new Exception("DEBUG " + owner.GetType() + " under " + string.Join("/", Enumerable.Range(0,1).SelectMany(_ => { var l = new List<string>(); for (var t = under; t != null; t = t.parent) l.Add(t.name); return l; })));
                 if (owner.GetType().Assembly == typeof(Object).Assembly) continue;
                 Fill(owner, under, template, 0);
             }

@@ -2,19 +2,67 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Purchasing.Extension;
 
 namespace UnityEngine.Purchasing
 {
+    /// <summary>Gathers the products the store will offer: those of its modules and of the catalog.</summary>
     public class ConfigurationBuilder
     {
+        private readonly List<ProductDefinition> _products = new List<ProductDefinition>();
+
         public bool useCatalogProvider { get; set; }
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { throw new NotImplementedException(); }
+
+        internal IEnumerable<ProductDefinition> Products => _products;
+
+        internal void AddProduct(string id, string title, string description, IEnumerable<PayoutDefinition> payouts)
+        {
+            if (string.IsNullOrEmpty(id)) return;
+            var existing = _products.FirstOrDefault(p => p.id == id);
+            if (existing == null)
+            {
+                _products.Add(new ProductDefinition
+                {
+                    id = id,
+                    title = string.IsNullOrEmpty(title) ? id : title,
+                    description = description ?? "",
+                    payouts = (payouts ?? Enumerable.Empty<PayoutDefinition>()).ToList(),
+                });
+                return;
+            }
+            if (!string.IsNullOrEmpty(title)) existing.title = title;
+            if (!string.IsNullOrEmpty(description)) existing.description = description;
+            if (payouts != null && payouts.Any()) existing.payouts = payouts.ToList();
+        }
+
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        {
+            var builder = new ConfigurationBuilder();
+            var modules = new[] { first }.Concat(rest ?? Array.Empty<IPurchasingModule>());
+            foreach (var source in modules.OfType<IProductIdSource>())
+            {
+                foreach (var id in source.ProductIds)
+                {
+                    builder.AddProduct(id, null, null, null);
+                }
+            }
+            return builder;
+        }
     }
 
     public static class IAPConfigurationHelper
     {
-        public static void PopulateConfigurationBuilder(ref ConfigurationBuilder builder, ProductCatalog catalog) { throw new NotImplementedException(); }
+        /// <summary>Adds every catalog item to the builder (titles, descriptions and payouts from the item).</summary>
+        public static void PopulateConfigurationBuilder(ref ConfigurationBuilder builder, ProductCatalog catalog)
+        {
+            if (builder == null || catalog?.allProducts == null) return;
+            foreach (var item in catalog.allProducts)
+            {
+                if (item == null) continue;
+                builder.AddProduct(item.id, item.defaultDescription?.Title, item.defaultDescription?.Description, item.Payouts);
+            }
+        }
     }
 
     public interface IAppleExtensions
@@ -36,6 +84,10 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreListener
     {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
     }
 
     public enum InitializationFailureReason
@@ -70,27 +122,31 @@ namespace UnityEngine.Purchasing
         public bool hasReceipt { get; set; }
     }
 
+    /// <summary>The product catalog. This build ships no catalog file, so the default catalog has no items.</summary>
     public class ProductCatalog
     {
-        public IEnumerable<ProductCatalogItem> allProducts { get; set; }
-        public static ProductCatalog LoadDefaultCatalog() { throw new NotImplementedException(); }
+        public IEnumerable<ProductCatalogItem> allProducts { get; set; } = new List<ProductCatalogItem>();
+        public static ProductCatalog LoadDefaultCatalog() => new ProductCatalog();
     }
 
     public class ProductCatalogItem
     {
         public string id { get; set; }
-        public LocalizedProductDescription defaultDescription { get; set; }
+        public LocalizedProductDescription defaultDescription { get; set; } = new LocalizedProductDescription();
+        internal List<PayoutDefinition> Payouts { get; set; } = new List<PayoutDefinition>();
     }
 
     public class ProductCollection
     {
-        public IEnumerable<Product> all { get; set; }
+        public IEnumerable<Product> all { get; set; } = new List<Product>();
     }
 
     public class ProductDefinition
     {
-        public IEnumerable<PayoutDefinition> payouts { get; set; }
+        public IEnumerable<PayoutDefinition> payouts { get; set; } = new List<PayoutDefinition>();
         public string id { get; set; }
+        internal string title { get; set; }
+        internal string description { get; set; }
     }
 
     public class ProductMetadata
@@ -121,8 +177,77 @@ namespace UnityEngine.Purchasing
         Complete,
     }
 
+    /// <summary>
+    /// Unity IAP's entry point. Initialize answers at once: the listener's OnInitialized with a controller holding
+    /// every product of the builder, none paid for (no receipt). A purchase never goes through: the listener's
+    /// OnPurchaseFailed with PaymentDeclined. Only a test's own call of MarkBoughtForTest gives a product a receipt.
+    /// </summary>
     public abstract class UnityPurchasing
     {
-        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) { throw new NotImplementedException(); }
+        private static readonly HashSet<string> s_boughtForTest = new HashSet<string>();
+        private static readonly List<StoreController> s_controllers = new List<StoreController>();
+
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            if (listener == null) throw new ArgumentNullException(nameof(listener));
+            var products = (builder?.Products ?? Enumerable.Empty<ProductDefinition>())
+                .Select(d => MakeProduct(d, s_boughtForTest.Contains(d.id)))
+                .ToList();
+            var controller = new StoreController(listener, products);
+            s_controllers.Add(controller);
+            listener.OnInitialized(controller, new ExtensionProvider());
+        }
+
+        /// <summary>
+        /// FOR TESTS ONLY: marks the product of that id bought (or, with false, not bought) in every store started
+        /// so far and in those started later. The product is replaced by a new Product object, so answers
+        /// callers cached for the old object do not carry over. Nothing in the game calls this.
+        /// </summary>
+        public static void MarkBoughtForTest(string productId, bool bought = true)
+        {
+            if (bought) s_boughtForTest.Add(productId);
+            else s_boughtForTest.Remove(productId);
+            foreach (var controller in s_controllers)
+            {
+                controller.products.all = controller.products.all
+                    .Select(p => p.definition.id == productId ? MakeProduct(p.definition, bought) : p)
+                    .ToList();
+            }
+        }
+
+        private static Product MakeProduct(ProductDefinition definition, bool hasReceipt) => new Product
+        {
+            definition = definition,
+            hasReceipt = hasReceipt,
+            metadata = new ProductMetadata
+            {
+                localizedTitle = definition.title ?? definition.id,
+                localizedDescription = definition.description ?? "",
+                localizedPriceString = "",
+            },
+        };
+
+        private sealed class StoreController : IStoreController
+        {
+            private readonly IStoreListener _listener;
+
+            public StoreController(IStoreListener listener, List<Product> products)
+            {
+                _listener = listener;
+                this.products = new ProductCollection { all = products };
+            }
+
+            public ProductCollection products { get; set; }
+
+            public void InitiatePurchase(Product product)
+            {
+                _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+            }
+        }
+
+        private sealed class ExtensionProvider : IExtensionProvider
+        {
+            public T GetExtension<T>() => default;
+        }
     }
 }

@@ -6,6 +6,7 @@ namespace Handelabra
 {
     public static class ParseManager
     {
-        public static bool Initialized { get; set; }
+        /// <summary>Whether the Parse client is set up: here, whether the stand-in knows the news file's folder.</summary>
+        public static bool Initialized { get { return Parse.ParseClient.IsInitialized; } }
     }
 }
