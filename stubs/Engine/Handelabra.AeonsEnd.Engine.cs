@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Handelabra.AeonsEnd.Engine.Model;
 
 namespace Handelabra.AeonsEnd.Engine
@@ -45,23 +46,24 @@ namespace Handelabra.AeonsEnd.Engine
 
     public enum CardType
     {
-        NemesisEvent,
-        Supply,
-        NemesisDeck,
-        NemesisTarget,
-        Nemesis,
-        Player,
-        TurnOrder,
-        PlayerCard,
+        Player = 0,
+        PlayerCard = Player,
+        Supply = Player,
+        Nemesis = 1,
+        NemesisDeck = Nemesis,
+        NemesisEvent = Nemesis,
+        NemesisTarget = Nemesis,
+        TurnOrder = 2,
     }
 
+    /// <summary>What the engine knows how to build: every identifier DefinitionCache reads.</summary>
     public static class Constants
     {
-        public static string[] AvailableMageIdentifiers { get; set; }
-        public static string[] AvailableSupplyIdentifiers { get; set; }
-        public static IEnumerable<string> AvailableNemesisIdentifiers { get; set; }
-        public static string[] AvailableBasicNemesisCardIdentifiers { get; set; }
-        public static IEnumerable<string> AvailableMarketSetupIdentifiers { get; set; }
+        public static string[] AvailableMageIdentifiers { get { return typeof(MageIdentity).GetProperties().Select(p => (string)p.GetValue(null)).ToArray(); } }
+        public static string[] AvailableSupplyIdentifiers { get { return typeof(SupplyDeckIdentity).GetProperties().Select(p => (string)p.GetValue(null)).ToArray(); } }
+        public static IEnumerable<string> AvailableNemesisIdentifiers { get { return typeof(NemesisIdentity).GetProperties().Select(p => (string)p.GetValue(null)); } }
+        public static string[] AvailableBasicNemesisCardIdentifiers { get { return typeof(CardIdentity).GetProperties().Select(p => (string)p.GetValue(null)).Where(i => i.StartsWith("Basic")).ToArray(); } }
+        public static IEnumerable<string> AvailableMarketSetupIdentifiers { get { return Model.Definitions.DefinitionCache.MarketSetupIdentifiers; } }
     }
 
     public enum ContinueReason
@@ -77,58 +79,66 @@ namespace Handelabra.AeonsEnd.Engine
 
     public enum Difficulty
     {
-        Easy,
-        Heroic,
-        Casual,
-        Expert,
-        Extinction,
-        Medium,
-        Hard,
-        SuperHard,
-        NORMAL,
+        Easy = 0,
+        Casual = Easy,
+        Medium = 1,
+        NORMAL = Medium,
+        Hard = 2,
+        Expert = Hard,
+        SuperHard = 3,
+        Extinction = SuperHard,
+        Heroic = SuperHard,
     }
 
     public enum EndingResult
     {
-        AchievedRuleLimit,
-        DefeatedNemesisHouse,
-        NemesisWin,
-        MageWin,
-        VictoryAeons,
-        DefeatDoomGravehold,
-        HeroesWin,
+        // The mages won: the nemesis is defeated.
+        VictoryAeons = 0,
+        MageWin = VictoryAeons,
+        NemesisWin = VictoryAeons,
+        AchievedRuleLimit = VictoryAeons,
+        DefeatedNemesisHouse = VictoryAeons,
+        // The mages lost: Gravehold fell or every mage is exhausted.
+        DefeatDoomGravehold = 1,
+        HeroesWin = DefeatDoomGravehold,
     }
 
     public enum LocationType
     {
-        HeroDeck,
-        PlayArea,
-        HeroHand,
-        PrepArea,
-        Breach,
-        Discard,
-        Play,
-        Villain,
+        Deck,
+        HeroDeck = Deck,
         Hand,
+        HeroHand = Hand,
+        Discard,
+        PlayArea,
+        Play = PlayArea,
+        Breach,
+        PrepArea = Breach,
+        OutOfGame,
+        Destroyed = OutOfGame,
+        Villain,
+        Creature,
         PlayerUses,
         HeroCharacterCard,
         Reveal,
-        OutOfGame,
-        Deck,
-        Creature,
-        TurnOrderDiscard,
         TurnOrderDeck,
-        Destroyed,
+        TurnOrderDiscard,
         Dungeon,
         TemptationDeck,
+        Supply,
     }
 
+    /// <summary>The engine's log: each message goes to the delegates of its level.</summary>
     public static class Log
     {
         public static event Action<string> DebugDelegate;
         public static event Action<string> WarningDelegate;
         public static event Action<string> ErrorDelegate;
         public static LogLevel Level { get; set; }
+
+        internal static void Debug(string message) { DebugDelegate?.Invoke(message); }
+        internal static void Warning(string message) { WarningDelegate?.Invoke(message); }
+        internal static void Error(string message) { ErrorDelegate?.Invoke(message); }
     }
 
     public enum LogLevel
@@ -297,12 +307,21 @@ namespace Handelabra.AeonsEnd.Engine
         public static string Metamorphosis { get; } = "Metamorphosis";
     }
 
+    /// <summary>What a turn order card stands for: the identifiers of the turn takers (or the nemesis) it names.</summary>
+    [Serializable]
     public struct TurnOrder
     {
-        public TurnOrder(params string[] cardIdentifiers) { }
+        private readonly string[] identifiers;
+
+        public TurnOrder(params string[] cardIdentifiers) { identifiers = cardIdentifiers ?? new string[0]; NemesisEffect = false; }
+
+        public IEnumerable<string> Identifiers { get { return identifiers ?? new string[0]; } }
         public bool NemesisEffect { get; set; }
-        public static TurnOrder Villainous { get; set; }
-        public static bool operator ==(TurnOrder a, TurnOrder b) { throw new NotImplementedException(); }
-        public static bool operator !=(TurnOrder a, TurnOrder b) { throw new NotImplementedException(); }
+        public static TurnOrder Villainous { get { return new TurnOrder("Nemesis") { NemesisEffect = true }; } }
+        public static bool operator ==(TurnOrder a, TurnOrder b) { return a.NemesisEffect == b.NemesisEffect && a.Identifiers.SequenceEqual(b.Identifiers); }
+        public static bool operator !=(TurnOrder a, TurnOrder b) { return !(a == b); }
+        public override bool Equals(object obj) { return obj is TurnOrder t && t == this; }
+        public override int GetHashCode() { return string.Join(",", Identifiers).GetHashCode(); }
+        public override string ToString() { return string.Join(", ", Identifiers); }
     }
 }

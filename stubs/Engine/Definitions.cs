@@ -1,0 +1,221 @@
+// Stand-in for the rules engine's definitions (Handelabra.AeonsEnd.Engine.Model.Definitions): not the real game's cards,
+// but a plain set read from the identifiers: each mage, nemesis and supply identifier gets a simple definition.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace Handelabra.AeonsEnd.Engine.Model.Definitions
+{
+    [Serializable]
+    public class BaseDefinition
+    {
+        public string Identifier { get; set; }
+        public string Title { get; set; }
+        public IEnumerable<string> EffectBody { get; set; } = new string[0];
+    }
+
+    /// <summary>A player card: gems give aether, spells deal damage when cast, and some cards carry one simple effect.</summary>
+    [Serializable]
+    public class PlayerCardDefinition : BaseDefinition
+    {
+        public PlayerCardType PlayerCardType { get; set; }
+        public int? Cost { get; set; }
+        public int Aether { get; set; }
+        public int Damage { get; set; }
+        public CardEffect Effect { get; set; }
+    }
+
+    /// <summary>The simple card effects the stand-in knows; each asks the players one kind of choice.</summary>
+    public enum CardEffect
+    {
+        None,
+        ChooseAetherOrCharge,   // select an effect
+        DestroyCardInHand,      // destroy a card
+        FocusAnyBreach,         // select a breach
+        ReturnFromDiscard,      // select a card
+        AllyGainsLife,          // select a mage
+        DealDamageToAny,        // select a target
+        AetherWhilePrepped,     // while prepped
+        GraveholdDamage,        // nemesis: Gravehold suffers damage
+        AnyMageDamage,          // nemesis: the players choose a mage who suffers damage
+        DiscardCard,            // nemesis: the active mage discards a card
+        LoseCharges,            // nemesis: the mage with the most charges loses charges
+        DestroyCard,            // nemesis: the active mage destroys a card in hand
+    }
+
+    [Serializable]
+    public class NemesisCardDefinition : BaseDefinition
+    {
+        public NemesisCardType Type { get; set; }
+        public string NemesisIdentifier { get; set; }
+        public int Tier { get; set; }
+        public int Amount { get; set; }
+        public int Life { get; set; }
+        public int PowerCount { get; set; }
+        public int DiscardCost { get; set; }
+        public CardEffect Effect { get; set; }
+    }
+
+    [Serializable]
+    public class MageDefinition : BaseDefinition
+    {
+        public IEnumerable<PlayerCardDefinition> StartingHandDefinitions { get; set; }
+        public IEnumerable<PlayerCardDefinition> StartingDeckDefinitions { get; set; }
+        public int AbilityRequiredCharges { get; set; } = 4;
+        public int AbilityDamage { get; set; } = 4;
+    }
+
+    [Serializable]
+    public class NemesisDefinition : BaseDefinition
+    {
+        public IEnumerable<NemesisCardDefinition> NemesisDeckDefinitions { get; set; }
+        public IEnumerable<NemesisCardDefinition> NemesisSpecificDeckCardDefinitions { get; set; } = new NemesisCardDefinition[0];
+        public string NemesisSpecificDeckTitle { get; set; }
+        public IEnumerable<NemesisCardDefinition> NemesisCardDefinitions { get { return NemesisDeckDefinitions.Concat(NemesisSpecificDeckCardDefinitions); } }
+        public int MaxLife { get; set; } = 30;
+    }
+
+    public class MarketSetupDefinition
+    {
+        public string Identifier { get; set; }
+        public IEnumerable<MarketSetupSlot> Slots { get; set; }
+        public string Title { get; set; }
+    }
+
+    public class MarketSetupSlot
+    {
+        public PlayerCardType CardType { get; set; }
+        public int? MinimumCost { get; set; }
+        public int? MaximumCost { get; set; }
+    }
+
+    public static class DefinitionCache
+    {
+        // identifier: type, cost, aether, damage, effect. The starting cards, every supply identifier and the tutorial's supply.
+        private static readonly Dictionary<string, PlayerCardDefinition> PlayerCards = new[]
+        {
+            Player("Crystal", PlayerCardType.Gem, 0, aether: 1),
+            Player("Spark", PlayerCardType.Spell, 0, damage: 1),
+            Player(SupplyDeckIdentity.Crux, PlayerCardType.Gem, 2, aether: 1, effect: CardEffect.ChooseAetherOrCharge),
+            Player(SupplyDeckIdentity.Tools, PlayerCardType.Gem, 3, aether: 2),
+            Player(SupplyDeckIdentity.Spirit, PlayerCardType.Gem, 4, aether: 3),
+            Player(SupplyDeckIdentity.Protection, PlayerCardType.Relic, 3, effect: CardEffect.DestroyCardInHand),
+            Player(SupplyDeckIdentity.Time, PlayerCardType.Relic, 5, effect: CardEffect.FocusAnyBreach),
+            Player(SupplyDeckIdentity.Force, PlayerCardType.Spell, 3, damage: 2, effect: CardEffect.ReturnFromDiscard),
+            Player(SupplyDeckIdentity.Fire, PlayerCardType.Spell, 4, damage: 3),
+            Player(SupplyDeckIdentity.Vitality, PlayerCardType.Spell, 5, damage: 2, effect: CardEffect.AllyGainsLife),
+            Player(SupplyDeckIdentity.Ruin, PlayerCardType.Spell, 6, damage: 4, effect: CardEffect.AetherWhilePrepped),
+            Player(SupplyDeckIdentity.Flint, PlayerCardType.Gem, 2, aether: 1),
+            Player(SupplyDeckIdentity.Highrisers, PlayerCardType.Gem, 3, aether: 2),
+            Player(SupplyDeckIdentity.Metamorphosis, PlayerCardType.Relic, 4, effect: CardEffect.DealDamageToAny),
+            Player(SupplyDeckIdentity.Illusion, PlayerCardType.Spell, 5, damage: 3),
+            Player(SupplyDeckIdentity.Hazard, PlayerCardType.Spell, 7, damage: 5),
+            Player(CardIdentity.ResearchCopy, PlayerCardType.Gem, 3, aether: 2),
+            Player(CardIdentity.Flawcarver, PlayerCardType.Relic, 3, effect: CardEffect.DealDamageToAny),
+            Player(CardIdentity.ConcentratedBlades, PlayerCardType.Spell, 4, damage: 3),
+        }.ToDictionary(d => d.Identifier);
+
+        // The basic nemesis cards: tier, type, amount, and minion life / power count / cost to discard.
+        private static readonly Dictionary<string, NemesisCardDefinition> BasicNemesisCards = new[]
+        {
+            Nemesis(CardIdentity.BasicBashCopy, 1, NemesisCardType.Strike, CardEffect.GraveholdDamage, 3),
+            Nemesis(CardIdentity.BasicBeatCopy, 1, NemesisCardType.Strike, CardEffect.AnyMageDamage, 2),
+            Nemesis(CardIdentity.BasicHowlCopy, 1, NemesisCardType.Strike, CardEffect.DiscardCard, 1),
+            Nemesis(CardIdentity.BasicHawkCopy, 1, NemesisCardType.Minion, CardEffect.GraveholdDamage, 1, life: 5),
+            Nemesis(CardIdentity.BasicPoisonCopy, 1, NemesisCardType.Bacstian, CardEffect.GraveholdDamage, 4, powerCount: 2, discardCost: 3),
+            Nemesis(CardIdentity.BasicPoundCopy, 2, NemesisCardType.Strike, CardEffect.GraveholdDamage, 4),
+            Nemesis(CardIdentity.BasicRendCopy, 2, NemesisCardType.Strike, CardEffect.LoseCharges, 2),
+            Nemesis(CardIdentity.BasicSlamCopy, 2, NemesisCardType.Minion, CardEffect.GraveholdDamage, 2, life: 7),
+            Nemesis(CardIdentity.BasicThrashCopy, 2, NemesisCardType.Bacstian, CardEffect.GraveholdDamage, 5, powerCount: 2, discardCost: 4),
+            Nemesis(CardIdentity.BasicTrashCopy, 3, NemesisCardType.Strike, CardEffect.DestroyCard, 1),
+            Nemesis(CardIdentity.BasicWeaveCopy, 3, NemesisCardType.Minion, CardEffect.GraveholdDamage, 3, life: 9),
+        }.ToDictionary(d => d.Identifier);
+
+        private static readonly Dictionary<string, MarketSetupDefinition> MarketSetups = new[]
+        {
+            new MarketSetupDefinition
+            {
+                Identifier = "AllRandom", Title = "All Random",
+                Slots = Slots(PlayerCardType.Gem, null, null, 3).Concat(Slots(PlayerCardType.Relic, null, null, 2)).Concat(Slots(PlayerCardType.Spell, null, null, 4)).ToList(),
+            },
+            new MarketSetupDefinition
+            {
+                Identifier = "Balanced", Title = "Balanced",
+                Slots = Slots(PlayerCardType.Gem, null, 3, 1).Concat(Slots(PlayerCardType.Gem, null, null, 1)).Concat(Slots(PlayerCardType.Gem, 4, null, 1))
+                    .Concat(Slots(PlayerCardType.Relic, null, null, 2))
+                    .Concat(Slots(PlayerCardType.Spell, null, 4, 1)).Concat(Slots(PlayerCardType.Spell, null, null, 2)).Concat(Slots(PlayerCardType.Spell, 5, null, 1)).ToList(),
+            },
+        }.ToDictionary(m => m.Identifier);
+
+        public static IEnumerable<string> MarketSetupIdentifiers { get { return MarketSetups.Keys; } }
+
+        public static PlayerCardDefinition GetPlayerCardDefinition(string identifier)
+        {
+            return identifier != null && PlayerCards.TryGetValue(identifier, out var definition) ? definition : null;
+        }
+
+        public static MageDefinition GetMageDefinition(string id)
+        {
+            if (id == null) return null;
+            return new MageDefinition
+            {
+                Identifier = id,
+                Title = TitleOf(id),
+                StartingHandDefinitions = new[] { "Crystal", "Crystal", "Crystal", "Crystal", "Spark" }.Select(GetPlayerCardDefinition).ToList(),
+                StartingDeckDefinitions = new[] { "Crystal", "Crystal", "Crystal", "Spark", "Spark" }.Select(GetPlayerCardDefinition).ToList(),
+            };
+        }
+
+        /// <summary>A nemesis: its own three cards (one of each kind, one per tier) beside the basic cards it is dealt.</summary>
+        public static NemesisDefinition GetNemesisDefinition(string identifier)
+        {
+            if (identifier == null) return null;
+            return new NemesisDefinition
+            {
+                Identifier = identifier,
+                Title = TitleOf(identifier),
+                NemesisDeckDefinitions = new[]
+                {
+                    Nemesis(identifier + "Strike", 1, NemesisCardType.Strike, CardEffect.GraveholdDamage, 2, nemesis: identifier),
+                    Nemesis(identifier + "Minion", 2, NemesisCardType.Minion, CardEffect.AnyMageDamage, 1, life: 6, nemesis: identifier),
+                    Nemesis(identifier + "Power", 3, NemesisCardType.Bacstian, CardEffect.GraveholdDamage, 6, powerCount: 2, discardCost: 5, nemesis: identifier),
+                },
+            };
+        }
+
+        public static BaseDefinition GetNemesisCardDefinition(string identifier)
+        {
+            if (identifier == null) return null;
+            if (BasicNemesisCards.TryGetValue(identifier, out var basic)) return basic;
+            return Constants.AvailableNemesisIdentifiers.Select(GetNemesisDefinition).SelectMany(n => n.NemesisCardDefinitions).FirstOrDefault(d => d.Identifier == identifier);
+        }
+
+        public static MarketSetupDefinition GetMarketSetupDefinition(string identifier)
+        {
+            return identifier != null && MarketSetups.TryGetValue(identifier, out var setup) ? setup : null;
+        }
+
+        /// <summary>"SkyTyrantAlabath" reads "Sky Tyrant Alabath".</summary>
+        internal static string TitleOf(string identifier) { return Regex.Replace(identifier, "(?<=[a-z])(?=[A-Z0-9])", " "); }
+
+        private static PlayerCardDefinition Player(string id, PlayerCardType type, int cost, int aether = 0, int damage = 0, CardEffect effect = CardEffect.None)
+        {
+            return new PlayerCardDefinition { Identifier = id, Title = TitleOf(id), PlayerCardType = type, Cost = cost, Aether = aether, Damage = damage, Effect = effect };
+        }
+
+        private static NemesisCardDefinition Nemesis(string id, int tier, NemesisCardType type, CardEffect effect, int amount, int life = 0, int powerCount = 0, int discardCost = 0, string nemesis = null)
+        {
+            return new NemesisCardDefinition
+            {
+                Identifier = id, Title = TitleOf(id.Replace("Copy", "")), NemesisIdentifier = nemesis, Tier = tier, Type = type,
+                Effect = effect, Amount = amount, Life = life, PowerCount = powerCount, DiscardCost = discardCost,
+            };
+        }
+
+        private static IEnumerable<MarketSetupSlot> Slots(PlayerCardType type, int? min, int? max, int count)
+        {
+            return Enumerable.Range(0, count).Select(_ => new MarketSetupSlot { CardType = type, MinimumCost = min, MaximumCost = max });
+        }
+    }
+}
