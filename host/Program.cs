@@ -86,7 +86,7 @@ namespace Handelabra.AeonsEnd.Host
                 .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == typeName || t.FullName == typeName);
             if (type == null) throw new ArgumentException("no type " + typeName);
             var method = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional && !IsParams(p)) <= args.Length && (m.GetParameters().Length >= args.Length || m.GetParameters().Any(IsParams)));
             if (method == null) throw new ArgumentException("no method " + target + " taking " + args.Length + " arguments");
             object instance = null;
             if (!method.IsStatic)
@@ -95,10 +95,12 @@ namespace Handelabra.AeonsEnd.Host
                 if (instance == null) throw new ArgumentException("no active " + typeName + " on the screen");
             }
             var parameters = method.GetParameters();
-            var values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            var values = parameters.Select((p, i) => IsParams(p) ? args.Skip(i).ToArray() : i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
             var result = method.Invoke(instance, values);
             if (result is IEnumerator routine) ((instance as MonoBehaviour) ?? AllObjects().SelectMany(g => g.GetComponents<MonoBehaviour>()).First()).StartCoroutine(routine);
         }
+
+        private static bool IsParams(ParameterInfo p) { return p.IsDefined(typeof(ParamArrayAttribute), false); }
 
         private static object Convert(string value, Type type)
         {
@@ -106,10 +108,10 @@ namespace Handelabra.AeonsEnd.Host
             return System.Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Clicks the active object of that name: its button, its toggle, or its pointer-click handlers.</summary>
+        /// <summary>Clicks the active object of that name (or "Parent/Name"): its button, its toggle, or its pointer-click handlers.</summary>
         public static void Click(string name)
         {
-            var go = AllObjects().FirstOrDefault(g => g.name == name);
+            var go = AllObjects().FirstOrDefault(g => PathOf(g).EndsWith("/" + name));
             if (go == null) throw new ArgumentException("nothing active named " + name);
             var button = go.GetComponent<Button>();
             var toggle = go.GetComponent<Toggle>();
@@ -121,6 +123,14 @@ namespace Handelabra.AeonsEnd.Host
                 if (handlers.Length == 0) throw new ArgumentException(name + " has nothing to click");
                 foreach (var h in handlers) h.OnPointerClick(new PointerEventData { button = PointerEventData.InputButton.Left, clickCount = 1 });
             }
+        }
+
+        // "Parent/Child" names an object by its last names, for objects that share a name.
+        private static string PathOf(GameObject go)
+        {
+            string path = "";
+            for (var t = go.transform; t != null; t = t.parent) path = "/" + t.name + path;
+            return path;
         }
 
         /// <summary>Every active object of every loaded scene, in tree order.</summary>

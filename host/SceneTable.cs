@@ -21,7 +21,7 @@ namespace Handelabra.AeonsEnd.Host
 
         private static readonly Dictionary<string, Type[]> RootObjects = new Dictionary<string, Type[]>
         {
-            { "MainMenu", new[] { typeof(MenuController) } },
+            { "MainMenu", new[] { typeof(MenuController), typeof(DLCManager), typeof(NewsPanel) } },
         };
 
         // Objects a scene starts with switched off: popups and panels that its scripts show.
@@ -29,12 +29,21 @@ namespace Handelabra.AeonsEnd.Host
         {
             { "SplashScreen", new[] { "LicenseErrorPanel", "DownloadPanel", "DownloadRetryButton" } },
             { "MainMenu", new[] { "TutorialPopup", "QuitConfirmPopup", "AbandonContinuePanel" } },
+            { "NewGame", new[] { "PurchasePanel" } },
         };
 
         private static readonly Dictionary<string, Type> Assets = new Dictionary<string, Type>
         {
             { "CardViewPrefabs", typeof(CardViewPrefabs) },
             { "AudioController", typeof(AudioController) },
+        };
+
+        // Values a scene's file sets on its objects: the options' prefs controls and toggle handlers, the credits' pages.
+        private static readonly Dictionary<string, Action<Scene, GameObject>> Setups = new Dictionary<string, Action<Scene, GameObject>>
+        {
+            { "Options", (scene, root) => SetUpOptions(scene, root.GetComponent<OptionsViewController>()) },
+            { "GameView", (scene, root) => SetUpGameView(root.GetComponent<GameViewController>()) },
+            { "Credits", (scene, root) => root.GetComponent<CreditsViewController>().Contents = new[] { "Credits/Credits", "Credits/Software" }.Select(Resources.Load<TextAsset>).ToArray() },
         };
 
         public static void Register()
@@ -51,12 +60,76 @@ namespace Handelabra.AeonsEnd.Host
                 {
                     bar.BackButton.gameObject.AddComponent<BackButton>();
                 }
+                if (Setups.TryGetValue(scene.name, out var setup)) setup(scene, root);
                 if (Inactive.TryGetValue(scene.name, out var names))
                 {
                     foreach (var t in root.GetComponentsInChildren<Transform>(true).Where(t => names.Contains(t.name))) t.gameObject.SetActive(false);
                 }
             };
             Resources.typeAt = path => Assets.TryGetValue(path, out var type) ? type : null;
+        }
+
+        // The game screen: every action and activation view beside its factory, a location view for each supply pile.
+        private static void SetUpGameView(GameViewController game)
+        {
+            foreach (var (factory, viewType) in new (Component, Type)[] { (game.GameActionViewFactory, typeof(GameActionView)), (game.ActivationViewFactory, typeof(ActivationView)) })
+            {
+                foreach (var type in viewType.Assembly.GetTypes().Where(t => viewType.IsAssignableFrom(t) && !t.IsAbstract && t != viewType))
+                    factory.gameObject.AddComponent(type);
+            }
+            // A breach's overlays turn at one speed, and its blocking hemisphere turns a quarter for each focus.
+            foreach (var breach in new[] { game.ActiveMageView.BreachViewPrefab, game.InactiveMageViewPrefab.BreachViewPrefab })
+            {
+                breach.Overlay1Speeds = breach.Overlay2Speeds = breach.Overlay3Speeds = new[] { 30f, 30f, 30f, 30f, 30f };
+                breach.BlockingRotations = new[] { 0f, 0f, 90f, 180f, 270f };
+            }
+            game.BackgroundLibrary.Backgrounds["Default"] = (GameBackground)SceneManager.CreateAsset(typeof(GameBackground), "Default");
+            game.SupplyView.LocationViews = Enumerable.Range(1, 9).Select(i =>
+            {
+                var pile = new GameObject("SupplyPile" + i);
+                pile.transform.SetParent(game.SupplyView.transform, false);
+                return pile.AddComponent<LocationView>();
+            }).ToArray();
+        }
+
+        // The options screen: a checkbox or slider for each bool or float pref the game reads, the quality button, the version.
+        private static void SetUpOptions(Scene scene, OptionsViewController options)
+        {
+            options.FullScreenToggle.onValueChanged.AddListener(on => options.FullScreenToggled());
+            options.EnableHintsToggle.onValueChanged.AddListener(on => options.EnableHintsToggled());
+            Checkbox(scene, options, GameConstants.ConfirmEndMainPhaseKey, GameConstants.ConfirmEndMainPhaseDefaultValue);
+            Checkbox(scene, options, GameConstants.AutoEndMainPhaseKey, GameConstants.AutoEndMainPhaseDefaultValue);
+            Slider(scene, options, GameConstants.MusicVolumeKey, GameConstants.MusicVolumeDefaultValue, true);
+            Slider(scene, options, GameConstants.EffectsVolumeKey, GameConstants.EffectsVolumeDefaultValue, true);
+            Slider(scene, options, GameConstants.AnimationSpeedKey, GameConstants.AnimationSpeedDefaultValue, false);
+            Slider(scene, options, GameConstants.FullCardDurationKey, GameConstants.FullCardDurationDefaultValue, false);
+            var quality = Place(scene, options, "ToggleQualityButton").AddComponent<ToggleQualityButton>();
+            quality.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(quality.ToggleQualityClicked);
+            Place(scene, options, "VersionLabel").AddComponent<TMPro.TextMeshProUGUI>().gameObject.AddComponent<VersionLabel>();
+        }
+
+        private static void Checkbox(Scene scene, Component parent, string key, bool defaultValue)
+        {
+            var checkbox = Place(scene, parent, key).AddComponent<OptionsCheckbox>();
+            checkbox.PlayerPrefsKey = key;
+            checkbox.DefaultValue = defaultValue;
+            checkbox.Toggle = checkbox.GetComponent<UnityEngine.UI.Toggle>();
+        }
+
+        private static void Slider(Scene scene, Component parent, string key, float defaultValue, bool updateVolume)
+        {
+            var slider = Place(scene, parent, key).AddComponent<OptionsSlider>();
+            slider.PlayerPrefsKey = key;
+            slider.DefaultValue = defaultValue;
+            slider.UpdateVolume = updateVolume;
+            slider.Slider = slider.GetComponent<UnityEngine.UI.Slider>();
+        }
+
+        private static GameObject Place(Scene scene, Component parent, string name)
+        {
+            var go = SceneManager.CreateRoot(scene, name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
         }
     }
 }

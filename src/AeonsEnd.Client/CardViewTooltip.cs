@@ -1,14 +1,23 @@
-using System;
-using System.Collections.Generic;
 using Handelabra.AeonsEnd.Engine.Controller;
-using Handelabra.AeonsEnd.Engine.Model;
+using TMPro;
 using UnityEngine;
 
 namespace Handelabra.AeonsEnd.View
 {
+    /// <summary>
+    /// The tooltip beside a card or mage view: the card's title and its rules text.
+    /// </summary>
     public class CardViewTooltip : MonoBehaviour
     {
-        public virtual void Configure(CardController card, string p1) { throw new NotImplementedException(); }
-        public float ScaleFactor { get; set; }
+        public TextMeshProUGUI TitleLabel;
+        public TextMeshProUGUI BodyLabel;
+
+        public float ScaleFactor { get; set; } = 1f;
+
+        public void Configure(CardController card, string bodyText)
+        {
+            TitleLabel.text = card?.Title;
+            BodyLabel.text = bodyText;
+        }
     }
 }

@@ -142,9 +142,9 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
             new MarketSetupDefinition
             {
                 Identifier = "Balanced", Title = "Balanced",
-                Slots = Slots(PlayerCardType.Gem, null, 3, 1).Concat(Slots(PlayerCardType.Gem, null, null, 1)).Concat(Slots(PlayerCardType.Gem, 4, null, 1))
-                    .Concat(Slots(PlayerCardType.Relic, null, null, 2))
-                    .Concat(Slots(PlayerCardType.Spell, null, 4, 1)).Concat(Slots(PlayerCardType.Spell, null, null, 2)).Concat(Slots(PlayerCardType.Spell, 5, null, 1)).ToList(),
+                Slots = Slots(PlayerCardType.Gem, null, 2, 1).Concat(Slots(PlayerCardType.Gem, 3, 3, 1)).Concat(Slots(PlayerCardType.Gem, 4, null, 1))
+                    .Concat(Slots(PlayerCardType.Relic, null, 4, 1)).Concat(Slots(PlayerCardType.Relic, 5, null, 1))
+                    .Concat(Slots(PlayerCardType.Spell, null, 3, 1)).Concat(Slots(PlayerCardType.Spell, 4, 4, 1)).Concat(Slots(PlayerCardType.Spell, 5, 5, 1)).Concat(Slots(PlayerCardType.Spell, 6, null, 1)).ToList(),
             },
         }.ToDictionary(m => m.Identifier);
 

@@ -233,6 +233,28 @@ namespace Parse
 
 public static class ParseTaskExtensions
 {
-    /// <summary>The host runs on one thread, so the task is handed back unchanged.</summary>
-    public static Task<T> OnMainThread<T>(this Task<T> task) { return task; }
+    /// <summary>The task, its continuations to run on the main thread (the caller's: the host runs on one thread).</summary>
+    public static MainThreadTask<T> OnMainThread<T>(this Task<T> task) { return new MainThreadTask<T>(task); }
+}
+
+/// <summary>A task whose continuation runs on the main thread: at once, as the stand-in's queries answer at once;
+/// like a task's continuation, what it throws ends up in the returned task.</summary>
+public class MainThreadTask<T>
+{
+    private readonly Task<T> task;
+
+    public MainThreadTask(Task<T> task) { this.task = task; }
+
+    public Task ContinueWith(Action<Task<T>> continuation)
+    {
+        try
+        {
+            continuation(task);
+            return Task.CompletedTask;
+        }
+        catch (Exception e)
+        {
+            return Task.FromException(e);
+        }
+    }
 }

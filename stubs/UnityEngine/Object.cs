@@ -79,7 +79,8 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            _transform = (Transform)AddComponentInternal(typeof(Transform), false);
+            // Every object of this UI-only game is laid out on a canvas, so its transform is a RectTransform.
+            _transform = (Transform)AddComponentInternal(typeof(RectTransform), false);
             AttachToScene(SceneManager.ActiveSceneData);
             foreach (var t in components) AddComponent(t);
         }

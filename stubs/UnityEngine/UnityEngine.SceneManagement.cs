@@ -239,6 +239,7 @@ namespace UnityEngine.SceneManagement
         private Object Make(Type type, string name, object owner, Transform under, bool template, bool prefabField)
         {
             bool prefab = template || prefabField;
+            if (typeof(Component).IsAssignableFrom(type)) type = RequireComponent.Concrete(type) ?? type;
             if (type.IsAbstract || type == typeof(Object)) return null;
             if (typeof(Component).IsAssignableFrom(type))
             {
@@ -247,12 +248,7 @@ namespace UnityEngine.SceneManagement
                     IEnumerable<GameObject> where;
                     if (prefabField) where = SceneManager.AssetScene.roots; // one prefab of a kind, shared as assets are
                     else if (!template) where = scene.roots;
-                    else
-                    {
-                        // A prefab holds no reference to a scene's objects: that stays unset, as in Unity.
-                        if (SceneManager.LoadedScenes.Concat(new[] { scene }).SelectMany(s => s.roots).Any(r => r.GetComponentsInChildren<Component>(true).Any(type.IsInstanceOfType))) return null;
-                        where = new[] { under.root.gameObject };
-                    }
+                    else where = new[] { under.root.gameObject }; // within the prefab itself
                     if (prefabField || Cloner.SerializedFields(owner.GetType()).Count(f => f.FieldType == type) == 1)
                     {
                         var existing = where.ToList().SelectMany(r => r.GetComponentsInChildren<Component>(true)).FirstOrDefault(type.IsInstanceOfType);
