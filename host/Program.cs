@@ -108,13 +108,14 @@ namespace Handelabra.AeonsEnd.Host
             return System.Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Clicks the active object of that name (or "Parent/Name"): its button, its toggle, or its pointer-click handlers.</summary>
+        /// <summary>Clicks the active object of that name (or "Parent/Name"): its button (or its first button, as a card's), its toggle, or its pointer-click handlers.</summary>
         public static void Click(string name)
         {
             var go = AllObjects().FirstOrDefault(g => PathOf(g).EndsWith("/" + name));
             if (go == null) throw new ArgumentException("nothing active named " + name);
-            var button = go.GetComponent<Button>();
             var toggle = go.GetComponent<Toggle>();
+            var button = go.GetComponent<Button>() ?? (toggle == null ? go.GetComponentsInChildren<Button>().FirstOrDefault() : null);
+            if (button != null && !button.interactable) throw new ArgumentException(name + " is not enabled now");
             if (button != null) button.onClick.Invoke();
             else if (toggle != null) toggle.isOn = !toggle.isOn;
             else

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Handelabra.AeonsEnd.View;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -67,6 +68,59 @@ namespace Handelabra.AeonsEnd.Host
                 }
             };
             Resources.typeAt = path => Assets.TryGetValue(path, out var type) ? type : null;
+            SceneManager.fieldTypeOf = PrefabTypeOf;
+            PlayerLoop.onFirstWake = script =>
+            {
+                WireButtons(script);
+                if (script is LocationView location) ShowCards(location);
+            };
+        }
+
+        // The card view prefabs are of the card view class of what they show.
+        private static Type PrefabTypeOf(FieldInfo field)
+        {
+            if (field.DeclaringType != typeof(CardViewPrefabs)) return null;
+            string name = field.Name;
+            if (name.StartsWith("TaintedJade")) return typeof(TaintedJadeCardView);
+            if (name.Contains("Back")) return name.StartsWith("TurnOrder") || field.FieldType == typeof(CardView) ? typeof(CardBackView) : null;
+            if (name.StartsWith("Player") || name.Contains("Spell")) return typeof(PlayerCardView);
+            if (name.StartsWith("Minion")) return typeof(MinionCardView);
+            if (name.StartsWith("Nemesis") || name.StartsWith("Strike")) return field.FieldType == typeof(CardView) ? typeof(NemesisCardView) : typeof(NemesisView);
+            if (name.StartsWith("TurnOrder")) return typeof(TurnOrderCardView);
+            if (name.StartsWith("Mage")) return typeof(MageView);
+            return null;
+        }
+
+        // Which cards a location view shows, and how: hands, play areas and breaches all their cards; decks their top card's back;
+        // discard piles, supply piles and the rest their top card.
+        private static void ShowCards(LocationView view)
+        {
+            if (view is HandView || view is PlayAreaView || view is BreachView)
+            {
+                view.ShowAllCards = true;
+                view.CardViewType = view is BreachView ? CardViewFactory.CardViewType.PreppedSpellCard : CardViewFactory.CardViewType.SmallCardFront;
+            }
+            else if (!(view is RevealAreaView) && !view.ShowAllCards)
+            {
+                view.ShowTopCard = true;
+                view.CardViewType = view is DeckView ? CardViewFactory.CardViewType.SmallCardBack : CardViewFactory.CardViewType.SmallCardFront;
+            }
+        }
+
+        // A scene's button calls the handler named after it, as its saved click listener does: FocusButton calls FocusClicked,
+        // SelectButton calls SelectButtonClicked, a card view's Button calls Clicked.
+        private static void WireButtons(MonoBehaviour script)
+        {
+            var type = script.GetType();
+            if (type.Assembly == typeof(GameObject).Assembly) return;
+            foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.FieldType == typeof(UnityEngine.UI.Button)))
+            {
+                var button = field.GetValue(script) as UnityEngine.UI.Button;
+                string name = field.Name.EndsWith("Button") ? field.Name.Substring(0, field.Name.Length - "Button".Length) : field.Name;
+                var handler = new[] { name + "Clicked", field.Name + "Clicked" }
+                    .Select(n => type.GetMethod(n, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null)).FirstOrDefault(m => m != null);
+                if (button != null && handler != null) button.onClick.AddListener(() => handler.Invoke(script, null));
+            }
         }
 
         // The game screen: every action and activation view beside its factory, a location view for each supply pile.
@@ -83,6 +137,9 @@ namespace Handelabra.AeonsEnd.Host
                 breach.Overlay1Speeds = breach.Overlay2Speeds = breach.Overlay3Speeds = new[] { 30f, 30f, 30f, 30f, 30f };
                 breach.BlockingRotations = new[] { 0f, 0f, 90f, 180f, 270f };
             }
+            var nemesisTarget = new GameObject("NemesisTarget");
+            nemesisTarget.transform.SetParent(game.NemesisView.transform, false);
+            game.NemesisView.DamageTargetViews = new[] { nemesisTarget.AddComponent<DamageTargetView>() };
             game.BackgroundLibrary.Backgrounds["Default"] = (GameBackground)SceneManager.CreateAsset(typeof(GameBackground), "Default");
             game.SupplyView.LocationViews = Enumerable.Range(1, 9).Select(i =>
             {

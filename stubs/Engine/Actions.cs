@@ -114,7 +114,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public CastSpellAction(CardController spell, DamageTargetController target) { SpellBeingCast = spell; DamageTarget = target; }
         public CardController SpellBeingCast { get; private set; }
         public DamageTargetController DamageTarget { get; private set; }
-        internal override void Perform() { Record(new CastSpellJournalEntry { SpellCast = SpellBeingCast.Card }); }
+        internal override void Perform() { Record(new CastSpellJournalEntry { SpellCast = SpellBeingCast.ToPlayerCard() }); }
     }
 
     public class DealDamageAction : GameAction
@@ -242,7 +242,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         {
             CardToGain.Owner = MageGainingCard.Mage;
             Destination.Location.AddCard(CardToGain);
-            Record(new GainCardJournalEntry { CardGained = CardController.Card });
+            Record(new GainCardJournalEntry { CardGained = CardController.ToPlayerCard() });
         }
     }
 

@@ -126,8 +126,9 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public CastSpellActivation(SpellPlayerCardController spell) : base("CastSpell-" + spell.InstanceIdentifier) { SpellToCast = spell; SourceCardController = spell; }
         public CardController SpellToCast { get; private set; }
         private SpellPlayerCardController Spell { get { return (SpellPlayerCardController)SpellToCast; } }
-        public bool DelayedTargeting { get { return false; } }
-        public bool UsesDelayedTargeting { get { return false; } }
+        /// <summary>The spell is cast first and its target chosen after, when there is more than one.</summary>
+        public bool DelayedTargeting { get { return true; } }
+        public bool UsesDelayedTargeting { get { return true; } }
         public bool IsTargetAllowed(DamageTargetController target) { return target != null && target.IsTargettable; }
         public int? GetDamageAmountPreview(DamageTargetController target, bool includeModifiers) { return IsTargetAllowed(target) ? Spell.Definition.Damage : (int?)null; }
         public void GiveInfo(DamageTargetController target) { this.target = target; }
@@ -136,7 +137,12 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         protected override IEnumerator Perform()
         {
             var mage = Mage;
-            var to = IsTargetAllowed(target) ? target : GameController.NemesisController;
+            var to = IsTargetAllowed(target) ? target : null;
+            var enemies = GameController.Enemies().ToList();
+            if (to == null && enemies.Count == 1) to = enemies[0];
+            else if (to == null && enemies.Count > 1)
+                yield return GameController.Run(GameController.Choose(new Activation[] { new SelectTargetActivation(enemies, Spell.Definition.Damage, chosen => to = chosen) { SourceCardController = Spell } }));
+            if (to == null) yield break;
             yield return Do(new CastSpellAction(Spell, to) { SourceCardController = Spell });
             yield return Do(new DealDamageAction(Spell, to, Spell.Definition.Damage) { SourceCardController = Spell });
             yield return Do(new MoveCardAction(Spell, mage.Discard) { SourceCardController = Spell });
@@ -346,7 +352,15 @@ namespace Handelabra.AeonsEnd.Engine.Controller
 
     public class SelectTargetActivation : SelectionActivation<DamageTargetController>
     {
-        public SelectTargetActivation(IEnumerable<DamageTargetController> choices, int damage) : base("SelectTarget") { TargetChoices = choices.ToList(); DamageAmount = damage; }
+        private readonly Action<DamageTargetController> targetChosen;
+
+        /// <summary>Deals the damage to the chosen target, or, given targetChosen, only hands the choice on (a spell's target).</summary>
+        public SelectTargetActivation(IEnumerable<DamageTargetController> choices, int damage, Action<DamageTargetController> targetChosen = null) : base("SelectTarget")
+        {
+            TargetChoices = choices.ToList();
+            DamageAmount = damage;
+            this.targetChosen = targetChosen;
+        }
         public IEnumerable<DamageTargetController> TargetChoices { get; private set; }
         public int DamageAmount { get; private set; }
         public int? GetDamageAmountPreview(DamageTargetController target, bool includeModifiers) { return TargetChoices.Contains(target) ? DamageAmount : (int?)null; }
@@ -354,8 +368,9 @@ namespace Handelabra.AeonsEnd.Engine.Controller
 
         protected override IEnumerator Perform()
         {
-            if (Choice != null && TargetChoices.Contains(Choice))
-                yield return Do(new DealDamageAction(SourceCardController ?? (object)Mage, Choice, DamageAmount) { SourceCardController = SourceCardController });
+            if (Choice == null || !TargetChoices.Contains(Choice)) yield break;
+            if (targetChosen != null) targetChosen(Choice);
+            else yield return Do(new DealDamageAction(SourceCardController ?? (object)Mage, Choice, DamageAmount) { SourceCardController = SourceCardController });
         }
     }
 

@@ -240,7 +240,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public virtual CardType CardType { get { return CardType.Player; } }
         public bool IsPlayerCard { get { return CardModel is PlayerCard; } }
         public bool IsTurnOrderCard { get { return CardModel is TurnOrderCard; } }
-        public PlayerCard Card { get { return CardModel as PlayerCard; } }
+        public Card Card { get { return CardModel; } }
         public PlayerCard ToPlayerCard() { return CardModel as PlayerCard; }
         public NemesisCard ToNemesisCard() { return CardModel as NemesisCard; }
         public LocationController OwnerLocationController { get { return CardModel.OwnerLocation == null ? null : GameController?.ControllerFor(CardModel.OwnerLocation); } }
@@ -339,9 +339,9 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                 {
                     case CardEffect.GraveholdDamage: return "Gravehold suffers " + Definition.Amount + " damage.";
                     case CardEffect.AnyMageDamage: return "Any mage suffers " + Definition.Amount + " damage.";
-                    case CardEffect.DiscardCard: return "The active mage discards a card in hand.";
+                    case CardEffect.DiscardCard: return "The mage who played last discards a card in hand.";
                     case CardEffect.LoseCharges: return "The mage with the most charges loses " + Definition.Amount + " charges.";
-                    case CardEffect.DestroyCard: return "The active mage destroys a card in hand.";
+                    case CardEffect.DestroyCard: return "The mage who played last destroys a card in hand.";
                     default: return "";
                 }
             }

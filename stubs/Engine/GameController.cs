@@ -382,7 +382,8 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                     break;
                 case Model.Definitions.CardEffect.DiscardCard:
                 case Model.Definitions.CardEffect.DestroyCard:
-                    var mage = living.OrderByDescending(m => m.Hand.NumberOfCards).FirstOrDefault(m => m.Hand.NumberOfCards > 0);
+                    // the mage who played last, as the one in front of the players
+                    var mage = living.Where(m => m.Hand.NumberOfCards > 0).OrderByDescending(m => GetLastTurnForTurnTaker(m) ?? -1).FirstOrDefault();
                     if (mage == null) break;
                     var choices = mage.Hand.CardControllers.Select(c => def.Effect == Model.Definitions.CardEffect.DiscardCard
                         ? (Activation)new DiscardPlayerCardActivation(c) : new DestroyCardActivation(c)).ToList();
@@ -428,6 +429,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                 if (state.StateType == StateType.CloseCasting) wanted = CastingChoices(state.OwnerMageController);
                 else if (state.StateType == StateType.LightYourCasters) wanted = MainPhaseChoices(state.OwnerMageController);
             }
+            foreach (var w in wanted) w.GameController = this;
             var kept = wanted.Select(w => activations.FirstOrDefault(a => a.InstanceIdentifier == w.InstanceIdentifier) ?? w).ToList();
             SetActivations(kept);
             var changed = new List<Activation>();

@@ -47,6 +47,8 @@ namespace Handelabra.AeonsEnd.Engine.Model
         public bool IsInPlay { get { return OwnerLocation?.LocationType == LocationType.PlayArea || OwnerLocation?.LocationType == LocationType.Breach; } }
         public void SetKnownExistence(bool known) { KnownExistence = known; }
         public void SetKnownOrdering(bool known) { KnownOrdering = known; }
+        /// <summary>A printed property of the card by name, or null where it has none.</summary>
+        public virtual string GetPropertyString(string property) { return null; }
         public override string ToString() { return InstanceIdentifier; }
     }
 
@@ -69,7 +71,7 @@ namespace Handelabra.AeonsEnd.Engine.Model
         public int? Durability { get; private set; }
         public void SetDurability(int durability) { Durability = durability; }
 
-        public string GetPropertyString(string property)
+        public override string GetPropertyString(string property)
         {
             switch (property)
             {

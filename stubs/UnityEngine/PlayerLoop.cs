@@ -73,6 +73,9 @@ namespace UnityEngine
 
     public static class PlayerLoop
     {
+        /// <summary>The host's table: called for each script before its first Awake, as a prefab's saved event listeners would be there.</summary>
+        public static Action<MonoBehaviour> onFirstWake;
+
         /// <summary>Called once a frame after LateUpdate (tweens hook here).</summary>
         public static event Action Updated;
 
@@ -152,6 +155,7 @@ namespace UnityEngine
             if (!mb.awoken)
             {
                 mb.awoken = true;
+                onFirstWake?.Invoke(mb);
                 Send(mb, "Awake");
             }
             if (mb.isActiveAndEnabled) Send(mb, "OnEnable");

@@ -52,6 +52,9 @@ namespace UnityEngine.SceneManagement
         /// <summary>The host's table: the root controller type of a scene whose class does not follow the naming convention.</summary>
         public static Func<string, Type> rootTypeOf;
 
+        /// <summary>The host's table: the class of the object a field holds where it is a subclass of the field's type (a prefab's script).</summary>
+        public static Func<FieldInfo, Type> fieldTypeOf;
+
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
@@ -188,6 +191,7 @@ namespace UnityEngine.SceneManagement
     internal class SceneFiller
     {
         private readonly SceneData scene;
+        private static Func<FieldInfo, Type> fieldTypeOf { get { return SceneManager.fieldTypeOf; } }
         private readonly Queue<(object owner, Transform under, bool template)> queue = new Queue<(object, Transform, bool)>();
 
         internal SceneFiller(SceneData scene, bool fillExisting)
@@ -222,7 +226,7 @@ namespace UnityEngine.SceneManagement
                 {
                     if (value is Object o && o) continue;
                     bool prefabField = owner is ScriptableObject || f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
-                    var made = Make(ft, f.Name, owner, template || !prefabField ? under : null, template, prefabField);
+                    var made = Make(fieldTypeOf?.Invoke(f) ?? ft, f.Name, owner, template || !prefabField ? under : null, template, prefabField);
                     if (made != null) f.SetValue(owner, made);
                     continue;
                 }

@@ -123,7 +123,7 @@ namespace Handelabra.AeonsEnd.View
             if (card != null)
             {
                 var actualViewType = GetActualCardViewType(card, viewType);
-                cardView = CardViewFactory.CreateCardView(card, actualViewType, CardParent);
+                cardView = CardViewFactory.CreateCardView(card, actualViewType, null);
                 cardView.ShowOwnerIndicator(ShowOwner);
 
                 // If no context is provided, inherit from parent
