@@ -13,10 +13,12 @@ namespace Handelabra.AeonsEnd.Tests
     /// <summary>A fresh start of the program for each test: its own data folder, no objects, the host's scene table.</summary>
     public abstract class Player : IDisposable
     {
-        protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "AeonsEndTests", Guid.NewGuid().ToString("N"));
+        // One data folder for the run, emptied before each test: the program reads its path once, as Unity's never changes.
+        protected static readonly string DataPath = Path.Combine(Path.GetTempPath(), "AeonsEndTests", Environment.ProcessId.ToString());
 
         protected Player()
         {
+            if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
             Application.persistentDataPath = DataPath;
             PlayerLoop.Reset();
             SceneTable.Register();
@@ -44,7 +46,6 @@ namespace Handelabra.AeonsEnd.Tests
         public void Dispose()
         {
             PlayerLoop.Reset();
-            try { Directory.Delete(DataPath, true); } catch (IOException) { }
         }
     }
 }
