@@ -87,6 +87,16 @@ namespace Handelabra.AeonsEnd.Tests
 
         protected LocationController Pile(string identifier) { return Game.GetSupplyPiles().First(p => p.Identifier == identifier); }
 
+        /// <summary>Puts the top card of a supply pile into the mage's hand (as a card effect would), then plays a Crystal so the game offers it.</summary>
+        protected CardController GiveToHand(string supplyIdentifier)
+        {
+            var card = Pile(supplyIdentifier).TopCard;
+            View.StartCoroutine(Game.DoAction(new GainCardAction(card, Mage, Mage.Hand)));
+            Settle();
+            Click(Hand("Crystal").First());
+            return card;
+        }
+
         protected void PlayAllGems()
         {
             View.PlayAllGems();
