@@ -161,6 +161,8 @@ namespace Handelabra.AeonsEnd.Host
             return sb.ToString();
         }
 
+        private static string OneLine(string text) { return text.Trim().Replace("\r", "").Replace("\n", " | "); }
+
         private static void Print(StringBuilder sb, Transform t, int depth)
         {
             if (!t.gameObject.activeInHierarchy) return;
@@ -173,8 +175,8 @@ namespace Handelabra.AeonsEnd.Host
                     case Toggle tg: line.Append(tg.isOn ? " [x]" : " [ ]"); break;
                     case Slider sl: line.Append(" = " + sl.value.ToString(CultureInfo.InvariantCulture)); break;
                     case TMP_Dropdown dd: line.Append(" = " + (dd.value >= 0 && dd.value < dd.options.Count ? dd.options[dd.value].text : dd.value.ToString())); break;
-                    case Text tx when !string.IsNullOrEmpty(tx.text): line.Append(" \"" + tx.text + "\""); break;
-                    case TMP_Text tm when !string.IsNullOrEmpty(tm.text): line.Append(" \"" + tm.text + "\""); break;
+                    case Text tx when !string.IsNullOrEmpty(tx.text): line.Append(" \"" + OneLine(tx.text) + "\""); break;
+                    case TMP_Text tm when !string.IsNullOrEmpty(tm.text): line.Append(" \"" + OneLine(tm.text) + "\""); break;
                 }
             }
             sb.AppendLine(line.ToString());

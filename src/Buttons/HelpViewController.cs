@@ -1,13 +1,24 @@
-using System;
-using System.Collections.Generic;
 using Handelabra.AeonsEnd.Engine.Controller;
-using Handelabra.AeonsEnd.Engine.Model;
+using TMPro;
 using UnityEngine;
 
 namespace Handelabra.AeonsEnd.View
 {
-    public class HelpViewController
+    /// <summary>
+    /// The "Help" scene, shown over the game as a modal for the state the game is in.
+    /// </summary>
+    public class HelpViewController : ViewController
     {
-        public static void ShowForGameState(StateController stateController) { throw new NotImplementedException(); }
+        public TextMeshProUGUI TitleLabel;
+
+        public static void ShowForGameState(StateController stateController)
+        {
+            MenuController.PresentModalViewController("Help", null, stateController?.Title ?? "Start of Game");
+        }
+
+        public override void ConfigureWithParameters(params object[] args)
+        {
+            TitleLabel.text = args.Length > 0 ? args[0] as string : null;
+        }
     }
 }

@@ -278,23 +278,33 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public override int Cost { get { return PlayerCard.Cost; } }
         public override int? Durability { get { return PlayerCard.Durability; } }
         public int BaseDurability { get { return PlayerCard.BaseDurability ?? 0; } }
-        public IEnumerable<string> CastEffectBody { get { return Definition.Damage > 0 ? new[] { "Cast: Deal " + Definition.Damage + " damage." } : new string[0]; } }
+        /// <summary>What the spell does when cast.</summary>
+        public IEnumerable<string> CastEffectBody
+        {
+            get
+            {
+                var lines = new List<string>();
+                if (Definition.Damage > 0) lines.Add("Deal " + Definition.Damage + " damage.");
+                if (Definition.Effect == CardEffect.ReturnFromDiscard) lines.Add("Return a card from your discard pile to your hand.");
+                if (Definition.Effect == CardEffect.AllyGainsLife) lines.Add("Any mage gains 2 life.");
+                return lines;
+            }
+        }
+
         public IEnumerable<string> ShortCastEffectBody { get { return CastEffectBody; } }
 
+        /// <summary>What the card does when played, or while it is prepped.</summary>
         public override IEnumerable<string> EffectBody
         {
             get
             {
                 var lines = new List<string>();
                 if (Definition.Aether > 0) lines.Add("Gain " + Definition.Aether + " Aether.");
-                lines.AddRange(CastEffectBody);
                 switch (Definition.Effect)
                 {
                     case CardEffect.ChooseAetherOrCharge: lines.Add("Then gain 1 Aether or gain 1 charge."); break;
                     case CardEffect.DestroyCardInHand: lines.Add("You may destroy a card in your hand."); break;
                     case CardEffect.FocusAnyBreach: lines.Add("Focus one of your closed breaches."); break;
-                    case CardEffect.ReturnFromDiscard: lines.Add("Cast: Return a card from your discard pile to your hand."); break;
-                    case CardEffect.AllyGainsLife: lines.Add("Cast: Any mage gains 2 life."); break;
                     case CardEffect.DealDamageToAny: lines.Add("Deal 1 damage to any enemy."); break;
                     case CardEffect.AetherWhilePrepped: lines.Add("While prepped, once per turn during your main phase: gain 1 Aether."); break;
                 }

@@ -1211,13 +1211,13 @@ namespace Handelabra.AeonsEnd.View
 
             if (filenameToUndo != null)
             {
-                Game game = GameSerializer.LoadGame(filenameToUndo, TutorialManager);
+                Game game = GameSerializer.LoadGame(filenameToUndo, TutorialManager, false);
 
                 if (game != null)
                 {
                     EffectsHelper.PlayEffect("ClickLight");
-                    byte[] undoBytes = GameSerializer.ReadBytes(filenameToUndo);
-                    GameSerializer.DeleteSaveFilename(filenameToUndo);
+                    byte[] undoBytes = GameSerializer.ReadBytes(filenameToUndo, false);
+                    GameSerializer.DeleteSaveFilename(filenameToUndo, false);
 
                     _canRunGame = false;
 
