@@ -22,7 +22,7 @@ namespace Handelabra.AeonsEnd.Host
 
         private static readonly Dictionary<string, Type[]> RootObjects = new Dictionary<string, Type[]>
         {
-            { "MainMenu", new[] { typeof(MenuController), typeof(DLCManager), typeof(NewsPanel) } },
+            { "MainMenu", new[] { typeof(MenuController), typeof(DLCManager), typeof(NewsPanel), typeof(SteamManager) } },
         };
 
         // Objects a scene starts with switched off: popups and panels that its scripts show.
@@ -31,6 +31,7 @@ namespace Handelabra.AeonsEnd.Host
             { "SplashScreen", new[] { "LicenseErrorPanel", "DownloadPanel", "DownloadRetryButton" } },
             { "MainMenu", new[] { "TutorialPopup", "QuitConfirmPopup", "AbandonContinuePanel" } },
             { "NewGame", new[] { "PurchasePanel" } },
+            { "GameView", new[] { "SelectMageButton" } },
         };
 
         private static readonly Dictionary<string, Type> Assets = new Dictionary<string, Type>
@@ -44,6 +45,7 @@ namespace Handelabra.AeonsEnd.Host
         {
             { "Options", (scene, root) => SetUpOptions(scene, root.GetComponent<OptionsViewController>()) },
             { "GameView", (scene, root) => SetUpGameView(root.GetComponent<GameViewController>()) },
+            { "Statistics", (scene, root) => SetUpStatistics(root.GetComponent<StatisticsViewController>()) },
             { "Credits", (scene, root) => root.GetComponent<CreditsViewController>().Contents = new[] { "Credits/Credits", "Credits/Software" }.Select(Resources.Load<TextAsset>).ToArray() },
         };
 
@@ -73,12 +75,23 @@ namespace Handelabra.AeonsEnd.Host
             {
                 WireButtons(script);
                 if (script is LocationView location) ShowCards(location);
+                if (script is BreachView breach && breach.BlockingRotations.Length == 0)
+                {
+                    // A breach's overlays turn at one speed, and its blocking hemisphere turns a quarter for each focus.
+                    breach.Overlay1Speeds = breach.Overlay2Speeds = breach.Overlay3Speeds = new[] { 30f, 30f, 30f, 30f, 30f };
+                    breach.BlockingRotations = new[] { 0f, 0f, 90f, 180f, 270f };
+                }
             };
         }
 
         // The card view prefabs are of the card view class of what they show.
+        // Fields the scenes leave empty: a nemesis view's special area is made at run time, for the nemeses that have one;
+        // a new game's supply slot has no purchase indicator.
+        private static readonly string[] Unset = { "NemesisView.SpecialView", "NewGameSupplyItemView.RequiresPurchaseIndicator" };
+
         private static Type PrefabTypeOf(FieldInfo field)
         {
+            if (Unset.Contains(field.DeclaringType.Name + "." + field.Name)) return typeof(UnityEngine.Object);
             if (field.DeclaringType != typeof(CardViewPrefabs)) return null;
             string name = field.Name;
             if (name.StartsWith("TaintedJade")) return typeof(TaintedJadeCardView);
@@ -131,12 +144,6 @@ namespace Handelabra.AeonsEnd.Host
                 foreach (var type in viewType.Assembly.GetTypes().Where(t => viewType.IsAssignableFrom(t) && !t.IsAbstract && t != viewType))
                     factory.gameObject.AddComponent(type);
             }
-            // A breach's overlays turn at one speed, and its blocking hemisphere turns a quarter for each focus.
-            foreach (var breach in new[] { game.ActiveMageView.BreachViewPrefab, game.InactiveMageViewPrefab.BreachViewPrefab })
-            {
-                breach.Overlay1Speeds = breach.Overlay2Speeds = breach.Overlay3Speeds = new[] { 30f, 30f, 30f, 30f, 30f };
-                breach.BlockingRotations = new[] { 0f, 0f, 90f, 180f, 270f };
-            }
             var nemesisTarget = new GameObject("NemesisTarget");
             nemesisTarget.transform.SetParent(game.NemesisView.transform, false);
             game.NemesisView.DamageTargetViews = new[] { nemesisTarget.AddComponent<DamageTargetView>() };
@@ -147,6 +154,17 @@ namespace Handelabra.AeonsEnd.Host
                 pile.transform.SetParent(game.SupplyView.transform, false);
                 return pile.AddComponent<LocationView>();
             }).ToArray();
+        }
+
+        // The statistics screen: the spans of global history (in days, 0 = all time) its right button steps through, and that button.
+        private static void SetUpStatistics(StatisticsViewController statistics)
+        {
+            statistics.HistoryValues = new[] { 0, 1, 7, 30 };
+            statistics.HistoryLabels = new[] { "All Time", "Today", "Last 7 Days", "Last 30 Days" };
+            var bar = statistics.NavigationBar;
+            if (bar.RightButtonClicked == null) bar.RightButtonClicked = new UnityEngine.Events.UnityEvent();
+            bar.RightButtonClicked.AddListener(statistics.ToggleGlobalHistory);
+            bar.RightButton.onClick.AddListener(bar.RightButtonClicked_Internal);
         }
 
         // The options screen: a checkbox or slider for each bool or float pref the game reads, the quality button, the version.

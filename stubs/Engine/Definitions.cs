@@ -136,7 +136,7 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
         {
             new MarketSetupDefinition
             {
-                Identifier = "AllRandom", Title = "All Random",
+                Identifier = "RandomSetup", Title = "Random",
                 Slots = Slots(PlayerCardType.Gem, null, null, 3).Concat(Slots(PlayerCardType.Relic, null, null, 2)).Concat(Slots(PlayerCardType.Spell, null, null, 4)).ToList(),
             },
             new MarketSetupDefinition

@@ -52,7 +52,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>The host's table: the root controller type of a scene whose class does not follow the naming convention.</summary>
         public static Func<string, Type> rootTypeOf;
 
-        /// <summary>The host's table: the class of the object a field holds where it is a subclass of the field's type (a prefab's script).</summary>
+        /// <summary>The host's table: the class of the object a field holds where it is a subclass of the field's type (a prefab's script); Object leaves the field unset.</summary>
         public static Func<FieldInfo, Type> fieldTypeOf;
 
         public static event Action<Scene> sceneUnloaded;
