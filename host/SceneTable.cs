@@ -23,6 +23,7 @@ namespace Handelabra.AeonsEnd.Host
         private static readonly Dictionary<string, Type[]> RootObjects = new Dictionary<string, Type[]>
         {
             { "MainMenu", new[] { typeof(MenuController), typeof(DLCManager), typeof(NewsPanel), typeof(SteamManager) } },
+            { "DemoMenu", new[] { typeof(MenuController), typeof(DemoPanel) } },
         };
 
         // Objects a scene starts with switched off: popups and panels that its scripts show.
@@ -30,7 +31,7 @@ namespace Handelabra.AeonsEnd.Host
         {
             { "SplashScreen", new[] { "LicenseErrorPanel", "DownloadPanel", "DownloadRetryButton" } },
             { "MainMenu", new[] { "TutorialPopup", "QuitConfirmPopup", "AbandonContinuePanel" } },
-            { "NewGame", new[] { "PurchasePanel" } },
+            { "NewGame", new[] { "PurchasePanel", "SupplySelectionPanel", "FullCardPanel" } },
             { "GameView", new[] { "SelectMageButton" } },
         };
 
@@ -45,8 +46,14 @@ namespace Handelabra.AeonsEnd.Host
         {
             { "Options", (scene, root) => SetUpOptions(scene, root.GetComponent<OptionsViewController>()) },
             { "GameView", (scene, root) => SetUpGameView(root.GetComponent<GameViewController>()) },
+            { "NewGame", (scene, root) => SetUpNewGame(scene, root.GetComponent<NewGameViewController>()) },
             { "Statistics", (scene, root) => SetUpStatistics(root.GetComponent<StatisticsViewController>()) },
             { "Credits", (scene, root) => root.GetComponent<CreditsViewController>().Contents = new[] { "Credits/Credits", "Credits/Software" }.Select(Resources.Load<TextAsset>).ToArray() },
+            { "Customize", (scene, root) => SetUpCustomize(scene, root.GetComponent<CustomizeViewController>()) },
+            { "DemoMenu", (scene, root) => SetUpDemoMenu(scene, root.GetComponent<DemoMenuViewController>()) },
+            { "CardBrowser", (scene, root) => SetUpCardBrowser(root.GetComponent<CardBrowserViewController>()) },
+            { "CardTester", (scene, root) => SetUpCardTester(root.GetComponent<CardTesterViewController>()) },
+            { "CardGridTester", (scene, root) => SetUpCardGridTester(root.GetComponent<CardGridTesterViewController>()) },
         };
 
         public static void Register()
@@ -75,6 +82,9 @@ namespace Handelabra.AeonsEnd.Host
             {
                 WireButtons(script);
                 if (script is LocationView location) ShowCards(location);
+                if (script is CustomizeItemView item) ShowItem(item);
+                // A new game's supply slot (and a choice in the supply panel) is a button that calls Clicked.
+                if (script is NewGameSupplyItemView supply) (supply.GetComponent<UnityEngine.UI.Button>() ?? supply.gameObject.AddComponent<UnityEngine.UI.Button>()).onClick.AddListener(supply.Clicked);
                 if (script is BreachView breach && breach.BlockingRotations.Length == 0)
                 {
                     // A breach's overlays turn at one speed, and its blocking hemisphere turns a quarter for each focus.
@@ -156,6 +166,36 @@ namespace Handelabra.AeonsEnd.Host
             }).ToArray();
         }
 
+        // The new-game screen: each mage and nemesis item is itself its toggle (so named by its identifier), the market setup
+        // dropdown calls MarketSetupChanged, the supply panel's type buttons show their type, and the difficulty button is there.
+        private static void SetUpNewGame(Scene scene, NewGameViewController newGame)
+        {
+            newGame.MageItemPrefab.Toggle = OwnToggle(newGame.MageItemPrefab, newGame.MageItemPrefab.Toggle);
+            newGame.NemesisItemPrefab.Toggle = OwnToggle(newGame.NemesisItemPrefab, newGame.NemesisItemPrefab.Toggle);
+            newGame.MarketSetupDropdown.onValueChanged.AddListener(index => newGame.MarketSetupChanged());
+            // A supply slot's full card view shows the card put in it: no card view of its own until then.
+            var slotView = newGame.SupplyItemPrefab.ShowFullCard;
+            if (slotView.MainView != null) UnityEngine.Object.DestroyImmediate(slotView.MainView.gameObject);
+            slotView.MainView = null;
+            var panel = newGame.SupplySelectionPanel;
+            panel.GemButton.onClick.AddListener(panel.ShowGems);
+            panel.RelicButton.onClick.AddListener(panel.ShowRelics);
+            panel.SpellButton.onClick.AddListener(panel.ShowSpells);
+            panel.TypeButtons = new[] { panel.GemButton, panel.RelicButton, panel.SpellButton };
+            Place(scene, newGame, "ToggleDifficultyButton").AddComponent<ToggleDifficultyButton>();
+            // The chosen nemesis's picture: a blank sprite for each nemesis, and each of its skins, in the atlas.
+            newGame.SelectedNemesisAtlas.packedSprites = GameConstants.AvailableNemesisIdentifiers
+                .SelectMany(n => new[] { n }.Concat(GameConstants.AvailableSkins.TryGetValue(n, out var skins) ? skins.Select(skin => n + "-" + skin) : new string[0]))
+                .Select(name => new Sprite { name = name }).ToList();
+        }
+
+        private static DoubleClickToggle OwnToggle(Component item, DoubleClickToggle toggle)
+        {
+            if (toggle != null && toggle.gameObject == item.gameObject) return toggle;
+            if (toggle != null) UnityEngine.Object.DestroyImmediate(toggle.gameObject);
+            return item.gameObject.AddComponent<DoubleClickToggle>();
+        }
+
         // The statistics screen: the spans of global history (in days, 0 = all time) its right button steps through, and that button.
         private static void SetUpStatistics(StatisticsViewController statistics)
         {
@@ -165,6 +205,86 @@ namespace Handelabra.AeonsEnd.Host
             if (bar.RightButtonClicked == null) bar.RightButtonClicked = new UnityEngine.Events.UnityEvent();
             bar.RightButtonClicked.AddListener(statistics.ToggleGlobalHistory);
             bar.RightButton.onClick.AddListener(bar.RightButtonClicked_Internal);
+        }
+
+        // The customize screen: its panels (the skins' two lists in one) with their titles and a tab button for each;
+        // each panel's pref and sprite names.
+        private static void SetUpCustomize(Scene scene, CustomizeViewController customize)
+        {
+            var skins = Place(scene, customize, "SkinPanel");
+            customize.MageSkinPanelParent.SetParent(skins.transform, false);
+            customize.NemesisSkinPanelParent.SetParent(skins.transform, false);
+            customize.Panels = new[] { customize.PlayerCardSleevePanel.gameObject, customize.NemesisCardSleevePanel.gameObject, customize.BackgroundPanel.gameObject, skins };
+            customize.PanelTitles = new[] { "Player Card Sleeves", "Nemesis Card Sleeves", "Backgrounds", "Skins" };
+            foreach (var (panel, key, sprite) in new[] { (customize.PlayerCardSleevePanel, GameConstants.CustomPlayerCardSleeveKey, "DeckBack-Player"),
+                (customize.NemesisCardSleevePanel, GameConstants.CustomNemesisCardSleeveKey, "DeckBack-Nemesis"), (customize.BackgroundPanel, GameConstants.CustomBackgroundKey, "Background") })
+            {
+                panel.PlayerPrefKey = key;
+                panel.SpritePrefix = sprite + "-";
+                panel.DefaultItemSpriteName = sprite;
+            }
+            foreach (var panel in customize.Panels)
+            {
+                var tab = Place(scene, customize, panel.name.Replace("Panel", "Tab"));
+                tab.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => customize.ShowPanel(panel));
+            }
+        }
+
+        // A customize item's toggle chooses it; a copy in a list is named after its item, and every item view's image is captioned with it.
+        private static void ShowItem(CustomizeItemView item)
+        {
+            item.Toggle.onValueChanged.AddListener(on => item.Toggled());
+            item.gameObject.AddComponent<ItemCaption>();
+        }
+
+        private class ItemCaption : MonoBehaviour
+        {
+            private void LateUpdate()
+            {
+                var item = GetComponent<CustomizeItemView>();
+                string name = item.Item ?? "Standard";
+                if (gameObject.name.EndsWith("(Clone)")) gameObject.name = name;
+                var caption = item.Image.GetComponent<TMPro.TextMeshProUGUI>() ?? item.Image.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+                caption.text = name;
+            }
+        }
+
+        // The demo menu: its play button, and the demo panel's blocking panel (shown when a player has left the demo) with its keep playing button.
+        private static void SetUpDemoMenu(Scene scene, DemoMenuViewController menu)
+        {
+            Place(scene, menu, "PlayDemoButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(menu.PlayDemoClicked);
+            var panel = scene.GetRootGameObjects().Select(g => g.GetComponent<DemoPanel>()).First(p => p != null);
+            panel.TimeoutSeconds = 120;
+            panel.BlockingPanel = Place(scene, panel, "BlockingPanel");
+            Place(scene, panel.BlockingPanel.GetComponent<Transform>(), "KeepPlayingButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(panel.KeepPlayingClicked);
+        }
+
+        // The card browser: the nemesis's cards are shown on its page, inside its panel; the mage's own location is its own.
+        private static void SetUpCardBrowser(CardBrowserViewController browser)
+        {
+            browser.NemesisCardsView.transform.SetParent(browser.NemesisView.transform, false);
+            var mageLocation = new GameObject("MageSpecificLocationView");
+            mageLocation.transform.SetParent(browser.MageView.transform, false);
+            browser.MageView.MageSpecificLocationView = mageLocation.AddComponent<LocationView>();
+        }
+
+        // The card tester: the nemesis its games are made with; it shows card fronts, and its side toggle makes the card again.
+        private static void SetUpCardTester(CardTesterViewController tester)
+        {
+            tester.Nemesis = GameConstants.CoreGameNemesisIdentifiers[0];
+            tester.FrontSideToggle.isOn = true;
+            tester.FrontSideToggle.onValueChanged.AddListener(on => tester.CreateCard());
+        }
+
+        // The card grid tester: its dropdowns' options (card type, player card type, card view type), each refilling the grid.
+        private static void SetUpCardGridTester(CardGridTesterViewController tester)
+        {
+            var dropdowns = new[] { tester.CardTypeDropdown, tester.PlayerCardTypeDropdown, tester.CardViewTypeDropdown };
+            tester.CardTypeDropdown.AddOptions(new List<string> { "All", "Player", "Nemesis", "Turn Order", "Starters" });
+            tester.PlayerCardTypeDropdown.AddOptions(new[] { "All" }.Concat(Enum.GetNames(typeof(Handelabra.AeonsEnd.Engine.PlayerCardType))).ToList());
+            tester.CardViewTypeDropdown.AddOptions(Enum.GetNames(typeof(CardViewFactory.CardViewType)).ToList());
+            foreach (var dropdown in dropdowns) dropdown.onValueChanged.AddListener(value => tester.PopulateCards());
+            tester.LabelCellPrefab.gameObject.SetActive(false);
         }
 
         // The options screen: a checkbox or slider for each bool or float pref the game reads, the quality button, the version.

@@ -78,12 +78,14 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         internal override void Perform()
         {
             var drawn = MageDrawing.Mage.Deck.Cards.Take(NumberOfCards).ToList();
-            foreach (var card in drawn)
-            {
-                MageDrawing.Mage.Hand.InsertCard(card, int.MaxValue);
-                Record(new DrawJournalEntry { Card = card });
-            }
+            foreach (var card in drawn) Record(new DrawJournalEntry { Card = card });
             CardsDrawn = drawn.Select(GameController.ControllerFor).ToList();
+        }
+
+        // Each card moves from the deck to the hand in a move of its own, which the view animates.
+        internal override IEnumerable<GameAction> FollowUps()
+        {
+            return CardsDrawn.Select(c => new MoveCardAction(c, MageDrawing.Hand, true) { SourceController = this }).ToList();
         }
     }
 
@@ -98,7 +100,12 @@ namespace Handelabra.AeonsEnd.Engine.Controller
     {
         public PlayCardAction(CardController card) { CardBeingPlayed = card; }
         public CardController CardBeingPlayed { get; private set; }
-        internal override void Perform() { CardBeingPlayed.OwnerTurnTakerController.PlayArea.Location.AddCard(CardBeingPlayed.CardModel); }
+        // A mage's card moves to the play area in a move of its own, which the view animates from the hand.
+        internal override void Perform() { if (!(CardBeingPlayed is PlayerCardController)) CardBeingPlayed.OwnerTurnTakerController.PlayArea.Location.AddCard(CardBeingPlayed.CardModel); }
+        internal override IEnumerable<GameAction> FollowUps()
+        {
+            if (CardBeingPlayed is PlayerCardController) yield return new MoveCardAction(CardBeingPlayed, CardBeingPlayed.OwnerTurnTakerController.PlayArea) { SourceController = this, SourceCardController = CardBeingPlayed };
+        }
     }
 
     public class PrepSpellAction : GameAction
@@ -106,7 +113,8 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public PrepSpellAction(SpellPlayerCardController spell, BreachController breach) { SpellBeingPrepped = spell; Breach = breach; }
         public SpellPlayerCardController SpellBeingPrepped { get; private set; }
         public BreachController Breach { get; private set; }
-        internal override void Perform() { Breach.Location.AddCard(SpellBeingPrepped.CardModel); }
+        // The spell moves to the breach in a move of its own, which the view animates from the hand.
+        internal override IEnumerable<GameAction> FollowUps() { yield return new MoveCardAction(SpellBeingPrepped, Breach) { SourceController = this, SourceCardController = SpellBeingPrepped }; }
     }
 
     public class CastSpellAction : GameAction

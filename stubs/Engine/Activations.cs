@@ -145,8 +145,8 @@ namespace Handelabra.AeonsEnd.Engine.Controller
             if (to == null) yield break;
             yield return Do(new CastSpellAction(Spell, to) { SourceCardController = Spell });
             yield return Do(new DealDamageAction(Spell, to, Spell.Definition.Damage) { SourceCardController = Spell });
-            yield return Do(new MoveCardAction(Spell, mage.Discard) { SourceCardController = Spell });
             yield return GameController.Run(GameController.ResolveCardEffect(Spell, mage));
+            yield return Do(new MoveCardAction(Spell, mage.Discard) { SourceCardController = Spell });
         }
     }
 

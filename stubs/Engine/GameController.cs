@@ -265,7 +265,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                     var drawn = (TurnOrderCard)Game.TurnOrderDiscard.TopCard;
                     bool nemesisTurn = drawn.TurnOrder.NemesisEffect;
                     next.StateType = nemesisTurn ? StateType.MinionAttack : StateType.CloseCasting;
-                    next.TurnTakerIdentifier = nemesisTurn ? Game.Nemesis.Identifier : drawn.TurnOrder.Identifiers.First();
+                    next.TurnTakerIdentifier = Game.TurnTakersByTurn.Last();
                     break;
                 case StateType.CloseCasting: next.StateType = StateType.LightYourCasters; break;
                 case StateType.LightYourCasters: next.StateType = StateType.Discard; break;
@@ -288,13 +288,24 @@ namespace Handelabra.AeonsEnd.Engine.Controller
             }
             Game.TurnIndex++;
             var card = (TurnOrderCard)Game.TurnOrderDeck.TopCard;
-            Game.TurnTakersByTurn.Add(card.TurnOrder.NemesisEffect ? Game.Nemesis.Identifier : card.TurnOrder.Identifiers.First());
+            Game.TurnTakersByTurn.Add(TurnTakerOf(card));
             foreach (var m in Game.Mages)
             {
                 m.UsedWhilePreppedThisTurn = false;
                 foreach (var b in m.Breaches) b.HasBeenFocusedThisTurn = false;
             }
             yield return Run(DoAction(new MoveCardAction(ControllerFor(card), TurnOrderDiscard)));
+        }
+
+        // Whose turn a turn order card gives: the nemesis's, the mage's it names, or (a tutorial card names its scripted
+        // turn, not a mage) the next mage's in seat order.
+        private string TurnTakerOf(TurnOrderCard card)
+        {
+            if (card.TurnOrder.NemesisEffect) return Game.Nemesis.Identifier;
+            var named = mages.FirstOrDefault(m => card.TurnOrder.Identifiers.Contains(m.Identifier));
+            if (named != null) return named.Identifier;
+            string last = Game.TurnTakersByTurn.LastOrDefault(id => mages.Any(m => m.Identifier == id));
+            return mages[(mages.FindIndex(m => m.Identifier == last) + 1) % mages.Count].Identifier;
         }
 
         // The end of a mage's turn: played cards to the discard pile, aether lost, draw up to five.
@@ -338,7 +349,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
             }
         }
 
-        // The nemesis's turn, second step: it draws a card; a strike resolves, a minion or power stays in play.
+        // The nemesis's turn, second step: it draws and plays a card; a strike resolves and is discarded, a minion or power stays in play.
         private IEnumerator NemesisDraw()
         {
             if (Game.Nemesis.Deck.Count == 0)
@@ -347,7 +358,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                 yield break;
             }
             var card = (NemesisCardController)ControllerFor(Game.Nemesis.Deck.TopCard);
-            yield return Run(DoAction(new RevealCardsAction(new[] { card })));
+            yield return Run(DoAction(new PlayCardAction(card)));
             if (card.NemesisCardType == NemesisCardType.Strike)
             {
                 yield return Run(ResolveEffect(card));
@@ -355,7 +366,6 @@ namespace Handelabra.AeonsEnd.Engine.Controller
             }
             else
             {
-                yield return Run(DoAction(new MoveCardAction(card, NemesisController.PlayArea)));
                 if (card.IsPower) yield return Run(DoAction(new AdjustPowerTokensAction(card, card.Definition.PowerCount)));
                 if (card.IsMinion) card.SetLife(card.Definition.Life);
             }
@@ -402,6 +412,10 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                 a.GameController = this;
                 a.ActivationGroup = group;
             }
+            // the mage's other choices wait until this one is made (the step that opened it offers them again after)
+            var waiting = activations.Where(a => a.IsEnabled).ToList();
+            foreach (var a in waiting) a.IsEnabled = false;
+            if (waiting.Any()) OnActivationsEnabledChangedInvoker?.Invoke(waiting);
             if (OnExclusiveActivationInvoker != null)
             {
                 yield return Run(OnExclusiveActivationInvoker(choices, group));

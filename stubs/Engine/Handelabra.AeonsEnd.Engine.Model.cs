@@ -298,6 +298,7 @@ namespace Handelabra.AeonsEnd.Engine.Model
             IEnumerable<string> nemesisCardsIdentifiers = null, Difficulty? difficulty = null, SeededRandom initialRNG = null,
             IEnumerable<string> basicNemesisCardIdentifiers = null, IEnumerable<string> allPlayableSupplyIdentifiers = null)
         {
+            SavedAchievementSupportVersion = AchievementSupportVersion;
             RandomSeed = randomSeed ?? Environment.TickCount;
             InitialRNG = initialRNG ?? new SeededRandom(RandomSeed.Value);
             Random = new SeededRandom(RandomSeed.Value);
@@ -324,15 +325,38 @@ namespace Handelabra.AeonsEnd.Engine.Model
 
             TurnOrderDeck = new Location("TurnOrderDeck", LocationType.TurnOrderDeck, null);
             TurnOrderDiscard = new Location("TurnOrderDiscard", LocationType.TurnOrderDiscard, null);
-            int perMage = mages.Count == 1 ? 3 : mages.Count == 2 ? 2 : 1;
-            foreach (var mage in mages)
-                for (int i = 0; i < perMage; i++) TurnOrderDeck.AddCard(new TurnOrderCard(new TurnOrder(mage.Identifier)));
-            for (int i = 0; i < 2; i++) TurnOrderDeck.AddCard(new TurnOrderCard(TurnOrder.Villainous));
+            if (mages.Any(m => m.Identifier == MageIdentity.SrilTutorial))
+            {
+                // The tutorial's mages bring its own turn order cards, each naming a scripted turn.
+                foreach (var order in TutorialTurnOrders) TurnOrderDeck.AddCard(new TurnOrderCard(order));
+            }
+            else
+            {
+                int perMage = mages.Count == 1 ? 3 : mages.Count == 2 ? 2 : 1;
+                foreach (var mage in mages)
+                    for (int i = 0; i < perMage; i++) TurnOrderDeck.AddCard(new TurnOrderCard(new TurnOrder(mage.Identifier)));
+                for (int i = 0; i < 2; i++) TurnOrderDeck.AddCard(new TurnOrderCard(TurnOrder.Villainous));
+            }
             TurnOrderDeck.Shuffle(Random);
 
             OutOfGame = new Location("OutOfGame", LocationType.OutOfGame, null);
             RevealArea = new Location("Reveal", LocationType.Reveal, null);
         }
+
+        // The tutorial's turn order deck: round one's cards, then round two's (a nemesis card and a mage card).
+        private static readonly TurnOrder[] TutorialTurnOrders =
+        {
+            new TurnOrder(CardIdentity.TutorialDragonopterContinuous),
+            new TurnOrder(CardIdentity.TutorialCraftedDamageCopy),
+            new TurnOrder(CardIdentity.TutorialExtraSupply),
+            new TurnOrder(CardIdentity.TutorialExtraSupply),
+            new TurnOrder(CardIdentity.TutorialExtraSupply),
+            new TurnOrder(CardIdentity.TutorialInvulnerability),
+            new TurnOrder(CardIdentity.TutorialSpellbookCopy),
+            new TurnOrder(CardIdentity.TutorialCraftedDamage, CardIdentity.TutorialShuffleOneCardDragonling, CardIdentity.TutorialDestroyCardDeck, CardIdentity.TutorialDragonling) { NemesisEffect = true },
+            new TurnOrder(CardIdentity.TutorialDragonopter, CardIdentity.TutorialCraftedDamageCopy, CardIdentity.TutorialNormalSupply, CardIdentity.TutorialNormalSupply,
+                          CardIdentity.TutorialNormalSupply, CardIdentity.TutorialInvulnerability, CardIdentity.TutorialSpellbookCopy),
+        };
 
         public const int SupplyPileSize = 5;
         public const int HandSize = 5;
@@ -355,6 +379,8 @@ namespace Handelabra.AeonsEnd.Engine.Model
             foreach (var d in Nemesis.Definition.NemesisSpecificDeckCardDefinitions) Nemesis.NemesisSpecificDeck.AddCard(new NemesisCard(d, Nemesis, this, null));
         }
 
+        /// <summary>The version of the rules' achievement support a new game is made with (the view counts games from version 3).</summary>
+        public const int AchievementSupportVersion = 3;
         public int SavedAchievementSupportVersion { get; set; }
         public IEnumerable<Mage> Mages { get { return mages; } }
         public Nemesis Nemesis { get; private set; }

@@ -43,7 +43,7 @@ namespace Handelabra.AeonsEnd.Tests
         protected void PressContinue()
         {
             ActivationView<ContinueActivationView>().ContinueButton.Button.onClick.Invoke();
-            Settle();
+            Settle(2);
         }
 
         /// <summary>Plays on through the views until the mage's main phase: casting phases are finished, nemesis turns run.</summary>
