@@ -157,7 +157,8 @@ namespace Handelabra.AeonsEnd.Host
             var nemesisTarget = new GameObject("NemesisTarget");
             nemesisTarget.transform.SetParent(game.NemesisView.transform, false);
             game.NemesisView.DamageTargetViews = new[] { nemesisTarget.AddComponent<DamageTargetView>() };
-            game.BackgroundLibrary.Backgrounds["Default"] = (GameBackground)SceneManager.CreateAsset(typeof(GameBackground), "Default");
+            foreach (var id in GameConstants.AvailableBackgroundIdentifiers)
+                game.BackgroundLibrary.Backgrounds[id] = (GameBackground)SceneManager.CreateAsset(typeof(GameBackground), id);
             game.SupplyView.LocationViews = Enumerable.Range(1, 9).Select(i =>
             {
                 var pile = new GameObject("SupplyPile" + i);

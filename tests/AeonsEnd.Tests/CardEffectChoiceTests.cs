@@ -87,10 +87,15 @@ namespace Handelabra.AeonsEnd.Tests
             var force = GiveToHand(SupplyDeckIdentity.Force);
             Click(force);
             ToCastingPhase();
-            var discard = Mage.Discard.CardControllers.First();
 
             Click(force);
-            Click(discard);
+            // the player opens the discard pile and picks a card in it
+            var discardPile = View.FindLocationView(Mage.Discard);
+            discardPile.ShowInspectorPanel();
+            Settle();
+            var discard = Mage.Discard.CardControllers.First();
+            discardPile.InspectorPanel.FindCardView(discard).Clicked();
+            Settle();
 
             Assert.True(discard.OwnerLocationController == Mage.Hand);
             Assert.True(force.OwnerLocationController == Mage.Discard);

@@ -1,0 +1,141 @@
+using System.Linq;
+using Handelabra.AeonsEnd.View;
+using UnityEngine;
+using Xunit;
+
+namespace Handelabra.AeonsEnd.Tests
+{
+    /// <summary>The menu screens of issue 7 beside options and credits: customize, card browser, demo menu, card tester, card grid tester.</summary>
+    public class ScreenTests : Player
+    {
+        private void Restart(string scene)
+        {
+            PlayerLoop.Reset();
+            Application.persistentDataPath = DataPath; // a restart reads the prefs file again
+            Start(scene);
+        }
+
+        private static string[] Titles(Transform parent)
+        {
+            return parent.GetComponentsInChildren<CardView>().Select(c => c.TitleLabel.text).ToArray();
+        }
+
+        [Fact]
+        public void CustomizeChoosingASleeveWritesItsPrefAndTheDefaultDeletesIt()
+        {
+            Start("Customize");
+            var panel = Find<CustomizeViewController>().PlayerCardSleevePanel;
+            var items = panel.ItemParent.GetComponentsInChildren<CustomizeItemView>();
+            // The standard sleeve, then only the usable ones: the store has nothing paid.
+            Assert.Equal(new string[] { null }.Concat(GameConstants.CoreGamePlayerCardSleeveIdentifiers), items.Select(i => i.Item));
+
+            items.First(i => i.Item == "Ruby").Toggle.isOn = true;
+            Settle();
+
+            Assert.Equal("Ruby", PlayerPrefsX.GetString(GameConstants.CustomPlayerCardSleeveKey));
+            Assert.Equal("Ruby", panel.SelectedItemView.Item);
+            Assert.False(items.First(i => i.Item == null).Toggle.isOn);
+
+            Restart("Customize");
+            panel = Find<CustomizeViewController>().PlayerCardSleevePanel;
+            items = panel.ItemParent.GetComponentsInChildren<CustomizeItemView>();
+            Assert.True(items.First(i => i.Item == "Ruby").Toggle.isOn);
+
+            items.First(i => i.Item == null).Toggle.isOn = true;
+            Assert.False(PlayerPrefsX.HasKey(GameConstants.CustomPlayerCardSleeveKey));
+        }
+
+        [Fact]
+        public void CardBrowserPagesThroughBasicNemesisMageAndPlayerCards()
+        {
+            Start("CardBrowser");
+            var browser = Find<CardBrowserViewController>();
+            Assert.Equal("Basic Nemesis Cards", browser.NavigationBar.TitleLabel.text);
+            Assert.NotEmpty(Titles(browser.BasicNemesisCardsView.transform));
+
+            browser.ChangePage(1);
+            Settle();
+            Assert.Equal("Astral Maw", browser.NavigationBar.TitleLabel.text);
+            Assert.True(browser.NemesisView.gameObject.activeInHierarchy);
+            Assert.False(browser.BasicNemesisCardsView.gameObject.activeInHierarchy);
+            Assert.Equal(new[] { "Astral Maw Strike", "Astral Maw Minion", "Astral Maw Power" }, Titles(browser.NemesisCardsView.transform));
+
+            browser.ChangePage(-2); // back past the first page to the last
+            Settle();
+            Assert.Equal("Player Cards", browser.NavigationBar.TitleLabel.text);
+            Assert.False(browser.NemesisCardsView.gameObject.activeInHierarchy);
+            Assert.Equal(GameConstants.CoreGameSupplyIdentifiers.Length, Titles(browser.PlayerCardsView.transform).Length);
+
+            browser.ShowSection("Mage");
+            Settle();
+            Assert.Equal("Akash", browser.NavigationBar.TitleLabel.text);
+            Assert.True(browser.MageView.gameObject.activeInHierarchy);
+            Assert.False(browser.BasicNemesisCardsView.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void DemoMenuClearsPrefsResetsVolumesAndStartsTheTutorial()
+        {
+            PlayerPrefsX.SetString("CardTesterIdentifier", "Fire");
+            PlayerPrefsX.SetFloat(GameConstants.MusicVolumeKey, 0.2f);
+            Start("DemoMenu");
+
+            Assert.False(PlayerPrefsX.HasKey("CardTesterIdentifier"));
+            Assert.False(PlayerPrefsX.HasKey(GameConstants.MusicVolumeKey));
+            Assert.Equal(GameConstants.MusicVolumeDefaultValue, AudioController.GetCategoryVolume(GameConstants.MusicCategory));
+
+            var demoPanel = Find<DemoPanel>();
+            demoPanel.KeepPlayingClicked();
+            Assert.False(demoPanel.BlockingPanel.activeSelf);
+
+            Find<DemoMenuViewController>().PlayDemoClicked();
+            Assert.Equal("Loading", Handelabra.MenuController.TopViewController);
+            Assert.True(NewGameDataContainer.Instance.IsTutorial);
+        }
+
+        [Fact]
+        public void CardTesterCreatesACardByIdentifierAndKeepsIt()
+        {
+            Start("CardTester");
+            var tester = Find<CardTesterViewController>();
+            tester.IdentifierField.text = "Fire";
+
+            tester.CreateCard();
+            Settle();
+
+            Assert.Equal(new[] { "Fire" }, Titles(tester.FullCardViewParent));
+            Assert.Equal(new[] { "Fire" }, Titles(tester.SmallCardViewParent));
+            Assert.Equal("Fire", PlayerPrefsX.GetString("CardTesterIdentifier"));
+
+            Restart("CardTester");
+            tester = Find<CardTesterViewController>();
+            Assert.Equal("Fire", tester.IdentifierField.text);
+            Assert.Equal(new[] { "Fire" }, Titles(tester.SmallCardViewParent));
+
+            tester.DestroyClicked();
+            Settle(2);
+            Assert.Equal(0f, tester.SmallCardViewParent.GetComponentInChildren<CardView>().TitleLabel.color.a);
+        }
+
+        [Fact]
+        public void CardGridTesterDropdownsFillTheGrid()
+        {
+            Start("CardGridTester");
+            var tester = Find<CardGridTesterViewController>();
+            Assert.Contains("Fire", Titles(tester.Grid.transform));
+            Assert.Contains("Astral Maw Strike", Titles(tester.Grid.transform));
+
+            tester.CardTypeDropdown.value = 1; // player cards
+            tester.PlayerCardTypeDropdown.value = 1 + (int)Handelabra.AeonsEnd.Engine.PlayerCardType.Gem;
+            Settle();
+
+            var gems = new[] { "Crux", "Spirit", "Tools", "Highrisers", "Flint" };
+            Assert.Equal(gems.OrderBy(t => t), Titles(tester.Grid.transform).OrderBy(t => t));
+
+            Restart("CardGridTester");
+            tester = Find<CardGridTesterViewController>();
+            Assert.Equal(1, tester.CardTypeDropdown.value);
+            Assert.Equal(gems.OrderBy(t => t), Titles(tester.Grid.transform).OrderBy(t => t));
+        }
+    }
+}
