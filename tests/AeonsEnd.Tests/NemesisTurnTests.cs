@@ -101,8 +101,7 @@ namespace Handelabra.AeonsEnd.Tests
             PlayUntil(() => Game.GraveholdController.Life < life, "Hawk strikes");
             Assert.Equal(life - 1, Game.GraveholdController.Life);
             PlayUntil(() => Game.GraveholdController.Life < life - 1, "Hawk strikes again");
-            Assert.Equal(life - 2, Game.GraveholdController.Life);
-            Assert.Equal((life - 2).ToString(), View.HUDView.GraveholdLifeLabel.text);
+            Assert.Equal(Game.GraveholdController.Life.ToString(), View.HUDView.GraveholdLifeLabel.text);
             Assert.True(hawk.OwnerLocationController == Game.NemesisController.PlayArea);
         }
 

@@ -72,7 +72,7 @@ namespace Handelabra.AeonsEnd.View
                 itemView.Configure(mage);
                 itemView.SetupShowFull(FullCardPanel, m => mages);
                 var toggle = itemView.Toggle;
-                toggle.OnDoubleClick.AddListener(itemView.ShowFullCard.Show);
+                toggle.OnDoubleClick.AddListener(itemView.GetComponent<ShowFullTurnTaker>().Show);
                 toggle.onValueChanged.AddListener(
                     selected =>
                     {
@@ -127,7 +127,7 @@ namespace Handelabra.AeonsEnd.View
                 itemView.Configure(nemesis);
                 itemView.SetupShowFull(FullCardPanel, n => nemeses);
                 var toggle = itemView.Toggle;
-                toggle.OnDoubleClick.AddListener(itemView.ShowFullCard.Show);
+                toggle.OnDoubleClick.AddListener(itemView.GetComponent<ShowFullTurnTaker>().Show);
                 toggle.onValueChanged.AddListener(
                     selected =>
                     {
@@ -298,6 +298,7 @@ namespace Handelabra.AeonsEnd.View
                 SaveMarketSetup();
                 PlayerPrefsX.Save();
 
+                DontDestroyOnLoad(container.gameObject);
                 MenuController.PushViewController("Loading");
             }
         }
