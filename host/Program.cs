@@ -38,7 +38,9 @@ namespace Handelabra.AeonsEnd.Host
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine("! " + (e is TargetInvocationException t ? t.InnerException : e).Message);
+                    var error = e is TargetInvocationException t ? t.InnerException : e;
+                    Console.WriteLine("! " + error.Message);
+                    if (!(error is ArgumentException)) Console.Error.WriteLine(error);
                 }
             }
             PlayerPrefs.Save();

@@ -32,13 +32,20 @@ namespace Handelabra.AeonsEnd.Host
             { "SplashScreen", new[] { "LicenseErrorPanel", "DownloadPanel", "DownloadRetryButton" } },
             { "MainMenu", new[] { "TutorialPopup", "QuitConfirmPopup", "AbandonContinuePanel" } },
             { "NewGame", new[] { "PurchasePanel", "SupplySelectionPanel", "FullCardPanel" } },
-            { "GameView", new[] { "SelectMageButton" } },
+            { "GameView", new[] { "SelectMageButton", "FullCardPanel", "LocationInspectorView", "RevealAreaView", "MinimizedWindow", "MageZoomDimmingPanel" } },
         };
 
         private static readonly Dictionary<string, Type> Assets = new Dictionary<string, Type>
         {
             { "CardViewPrefabs", typeof(CardViewPrefabs) },
             { "AudioController", typeof(AudioController) },
+            // the special areas of the nemeses that have one (NemesisView loads "SpecialArea-<nemesis>")
+            { "SpecialArea-BlightLord", typeof(BlightLordSpecialView) },
+            { "SpecialArea-CarapaceQueen", typeof(CarapaceQueenSpecialView) },
+            { "SpecialArea-CrookedMask", typeof(CrookedMaskSpecialView) },
+            { "SpecialArea-PrinceOfGluttony", typeof(PrinceOfGluttonsSpecialView) },
+            { "SpecialArea-Rageborne", typeof(RageborneSpecialView) },
+            { "SpecialArea-TheWayward", typeof(WaywardOneSpecialView) },
         };
 
         // Values a scene's file sets on its objects: the options' prefs controls and toggle handlers, the credits' pages.
@@ -48,6 +55,7 @@ namespace Handelabra.AeonsEnd.Host
             { "GameView", (scene, root) => SetUpGameView(root.GetComponent<GameViewController>()) },
             { "NewGame", (scene, root) => SetUpNewGame(scene, root.GetComponent<NewGameViewController>()) },
             { "Statistics", (scene, root) => SetUpStatistics(root.GetComponent<StatisticsViewController>()) },
+            { "MainMenu", (scene, root) => SetUpAbandonContinuePanel(scene, root.GetComponent<MainMenuViewController>()) },
             { "Credits", (scene, root) => root.GetComponent<CreditsViewController>().Contents = new[] { "Credits/Credits", "Credits/Software" }.Select(Resources.Load<TextAsset>).ToArray() },
             { "Customize", (scene, root) => SetUpCustomize(scene, root.GetComponent<CustomizeViewController>()) },
             { "DemoMenu", (scene, root) => SetUpDemoMenu(scene, root.GetComponent<DemoMenuViewController>()) },
@@ -82,6 +90,10 @@ namespace Handelabra.AeonsEnd.Host
             {
                 WireButtons(script);
                 if (script is LocationView location) ShowCards(location);
+                WireInspecting(script);
+                if (script is NemesisSpecialView special) SetUpSpecialArea(special);
+                // A new game's nemesis item shows no special area: it has no place for one.
+                if (script is NewGameNemesisItemView nemesisItem) nemesisItem.SpecialViewParent = null;
                 if (script is CustomizeItemView item) ShowItem(item);
                 // A new game's supply slot (and a choice in the supply panel) is a button that calls Clicked.
                 if (script is NewGameSupplyItemView supply) (supply.GetComponent<UnityEngine.UI.Button>() ?? supply.gameObject.AddComponent<UnityEngine.UI.Button>()).onClick.AddListener(supply.Clicked);
@@ -94,10 +106,31 @@ namespace Handelabra.AeonsEnd.Host
             };
         }
 
+        // A nemesis's special area holds the places its file lays out: the seven cells of Blight Lord's tainted track, Carapace
+        // Queen's thirteen husk places, the Wayward One's four positions.
+        private static void SetUpSpecialArea(NemesisSpecialView special)
+        {
+            if (special is BlightLordSpecialView blight && blight.CellViews.Length == 0) blight.CellViews = Places<TaintedTrackCellView>(special, "Cell", 7);
+            if (special is CarapaceQueenSpecialView queen && queen.HuskViews.Length == 0) queen.HuskViews = Places<HuskView>(special, "HuskPlace", 13);
+            if (special is WaywardOneSpecialView wayward && wayward.PositionViews.Length == 0) wayward.PositionViews = Places<PositionView>(special, "Position", 4, 300);
+        }
+
+        private static T[] Places<T>(Component parent, string name, int count, float spacing = 0) where T : Component
+        {
+            var template = (T)SceneManager.CreateAsset(typeof(T), name);
+            return Enumerable.Range(1, count).Select(i =>
+            {
+                var place = UnityEngine.Object.Instantiate(template, parent.transform);
+                place.name = name + i;
+                place.transform.localPosition = new Vector3(spacing * (i - 1), 0, 0);
+                return place;
+            }).ToArray();
+        }
+
         // The card view prefabs are of the card view class of what they show.
         // Fields the scenes leave empty: a nemesis view's special area is made at run time, for the nemeses that have one;
         // a new game's supply slot has no purchase indicator.
-        private static readonly string[] Unset = { "NemesisView.SpecialView", "NewGameSupplyItemView.RequiresPurchaseIndicator" };
+        private static readonly string[] Unset = { "NemesisView.SpecialView", "NewGameSupplyItemView.RequiresPurchaseIndicator", "ShowFull`2.FullCardPanel" };
 
         private static Type PrefabTypeOf(FieldInfo field)
         {
@@ -114,7 +147,60 @@ namespace Handelabra.AeonsEnd.Host
             return null;
         }
 
-        // Which cards a location view shows, and how: hands, play areas and breaches all their cards; decks their top card's back;
+        // Inspecting: the full card panel's flip, next and previous buttons and its backdrop, which closes it; a deck or discard pile,
+        // which opens its inspector, and the inspector's backdrop, which closes it; the reveal area's minimized window, which restores it; a mage's zoom button. A card view's full-card
+        // handler (its own object, the panel handed to it when shown) answers a left click, and its tooltip shows on hover.
+        private static void WireInspecting(MonoBehaviour script)
+        {
+            switch (script)
+            {
+                case FullCardPanel panel:
+                    panel.FlipButton.onClick.AddListener(panel.FlipCard);
+                    panel.NextButton.onClick.AddListener(panel.NextCard);
+                    panel.PreviousButton.onClick.AddListener(panel.PreviousCard);
+                    Backdrop(panel.gameObject, () => panel.gameObject.SetActive(false));
+                    break;
+                case LocationInspectorView inspector:
+                    Backdrop(inspector.gameObject, inspector.Close);
+                    break;
+                case LocationView pile when pile is DeckView || pile is DiscardView:
+                    Backdrop(pile.gameObject, pile.ShowInspectorPanel);
+                    break;
+                case RevealAreaView reveal:
+                    Backdrop(reveal.MinimizedWindow, reveal.RestoreClicked);
+                    break;
+                case MageView mage:
+                    mage.ZoomButton.onClick.AddListener(mage.ToggleZoom);
+                    mage.ZoomBorderImage.gameObject.SetActive(false); // shown only while zoomed
+                    // A mage view made from a prefab has no full card panel or inspector of its own: the game screen hands it the scene's.
+                    foreach (var location in mage.GetComponentsInChildren<LocationView>(true))
+                    {
+                        if (location.InspectorPanel != null && location.InspectorPanel.transform.IsChildOf(mage.transform)) UnityEngine.Object.DestroyImmediate(location.InspectorPanel.gameObject);
+                        if (location.FullCardPanel != null && location.FullCardPanel.transform.IsChildOf(mage.transform)) location.FullCardPanel = null;
+                    }
+                    if (mage.FullCardPanel != null && mage.FullCardPanel.transform.IsChildOf(mage.transform)) UnityEngine.Object.DestroyImmediate(mage.FullCardPanel.gameObject);
+                    break;
+                case CardView card:
+                    if (card.ShowFullCard != null && card.ShowFullCard.gameObject != card.gameObject) card.ShowFullCard.AllowLeftClick = true;
+                    if (card.Tooltip != null && card.GetComponent<TooltipHelper>() == null) card.gameObject.AddComponent<TooltipHelper>().Tooltip = card.Tooltip.gameObject;
+                    break;
+            }
+        }
+
+        private static void Backdrop(GameObject go, UnityEngine.Events.UnityAction clicked)
+        {
+            (go.GetComponent<UnityEngine.UI.Button>() ?? go.AddComponent<UnityEngine.UI.Button>()).onClick.AddListener(clicked);
+        }
+
+        // The main menu's abandon-continue panel: its abandon button, and its keep button, which closes it.
+        private static void SetUpAbandonContinuePanel(Scene scene, MainMenuViewController menu)
+        {
+            var panel = menu.AbandonContinuePanel.transform;
+            Place(scene, panel, "AbandonButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(menu.AbandonContinuePressed);
+            Place(scene, panel, "KeepButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => menu.AbandonContinuePanel.SetActive(false));
+        }
+
+        // Which cards a location view shows, and how: an inspector all its cards; hands, play areas and breaches all their cards; decks their top card's back;
         // discard piles, supply piles and the rest their top card.
         private static void ShowCards(LocationView view)
         {
@@ -123,10 +209,17 @@ namespace Handelabra.AeonsEnd.Host
                 view.ShowAllCards = true;
                 view.CardViewType = view is BreachView ? CardViewFactory.CardViewType.PreppedSpellCard : CardViewFactory.CardViewType.SmallCardFront;
             }
+            else if (view is LocationInspectorView)
+            {
+                view.ShowAllCards = true;
+                view.CardViewType = CardViewFactory.CardViewType.SmallCardFront;
+            }
             else if (!(view is RevealAreaView) && !view.ShowAllCards)
             {
                 view.ShowTopCard = true;
                 view.CardViewType = view is DeckView ? CardViewFactory.CardViewType.SmallCardBack : CardViewFactory.CardViewType.SmallCardFront;
+                // A deck's or discard pile's top card opens its inspector, as the pile itself does.
+                view.ClickCardsForInspectorPanel = view is DeckView || view is DiscardView;
             }
         }
 
@@ -154,6 +247,8 @@ namespace Handelabra.AeonsEnd.Host
                 foreach (var type in viewType.Assembly.GetTypes().Where(t => viewType.IsAssignableFrom(t) && !t.IsAbstract && t != viewType))
                     factory.gameObject.AddComponent(type);
             }
+            SetUpSpellLibrary(game.GameActionViewFactory);
+            SetUpOwnLocationViews(game);
             var nemesisTarget = new GameObject("NemesisTarget");
             nemesisTarget.transform.SetParent(game.NemesisView.transform, false);
             game.NemesisView.DamageTargetViews = new[] { nemesisTarget.AddComponent<DamageTargetView>() };
@@ -165,6 +260,54 @@ namespace Handelabra.AeonsEnd.Host
                 pile.transform.SetParent(game.SupplyView.transform, false);
                 return pile.AddComponent<LocationView>();
             }).ToArray();
+        }
+
+        // The active mage's own deck, discard pile and play area (not the nemesis's), and the out-of-game location's own view (not the inspector).
+        private static void SetUpOwnLocationViews(GameViewController game)
+        {
+            var mage = game.ActiveMageView;
+            if (!mage.DeckView.transform.IsChildOf(mage.transform)) mage.DeckView = Child<DeckView>(mage, "DeckView");
+            if (!mage.DiscardView.transform.IsChildOf(mage.transform)) mage.DiscardView = Child<DiscardView>(mage, "DiscardView");
+            if (!mage.PlayAreaView.transform.IsChildOf(mage.transform)) mage.PlayAreaView = Child<PlayAreaView>(mage, "PlayAreaView");
+            if (game.OutOfGameLocationView == game.LocationInspectorView) game.OutOfGameLocationView = Child<LocationView>(game, "OutOfGameLocationView");
+        }
+
+        private static T Child<T>(Component parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        // The spell library the cast and damage views share: for each spell a cast effect (from the card to its target) and a
+        // damage effect (on the target), and a damage effect for each kind of nemesis card that deals damage.
+        private static void SetUpSpellLibrary(GameActionViewFactory factory)
+        {
+            var cast = factory.GetComponent<CastSpellActionView>();
+            var library = cast.SpellLibrary = cast.SpellLibrary ?? ScriptableObject.CreateInstance<SpellLibrary>();
+            factory.GetComponent<DealDamageActionView>().SpellLibrary = library;
+            library.CastEffects = library.CastEffects ?? new OrderedDictionary_string_SpellCastView();
+            library.DamageEffects = library.DamageEffects ?? new OrderedDictionary_string_SpellDamageView();
+            library.IntermediateEffects = library.IntermediateEffects ?? new OrderedDictionary_string_SpellIntermediateView();
+            library.NonCastDamageEffects = library.NonCastDamageEffects ?? new OrderedDictionary_string_SpellDamageView();
+            var spells = new[] { "Spark" }.Concat(GameConstants.AvailableSupplyIdentifiers)
+                .Select(Handelabra.AeonsEnd.Engine.Model.Definitions.DefinitionCache.GetPlayerCardDefinition)
+                .Where(d => d != null && d.PlayerCardType == Handelabra.AeonsEnd.Engine.PlayerCardType.Spell).Select(d => d.Identifier).Distinct();
+            foreach (var id in spells)
+            {
+                library.CastEffects[id] = Effect<SpellCastView>("Cast-" + id, 0.1f);
+                library.DamageEffects[id] = Effect<SpellDamageView>("Damage-" + id, 0.1f);
+            }
+            foreach (var kind in new[] { "Strike", "Minion", "Bacstian" }) library.NonCastDamageEffects[kind] = Effect<SpellDamageView>("Damage-" + kind, 0.1f);
+        }
+
+        private static T Effect<T>(string name, float duration) where T : AnimationView
+        {
+            var effect = (T)SceneManager.CreateAsset(typeof(T), name);
+            effect.Duration = duration;
+            effect.DestroyDelay = 0.1f;
+            effect.gameObject.SetActive(false);
+            return effect;
         }
 
         // The new-game screen: each mage and nemesis item is itself its toggle (so named by its identifier), the market setup

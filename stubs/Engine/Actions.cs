@@ -12,6 +12,8 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public GameController GameController { get; set; }
         public CardController SourceCardController { get; set; }
         public object SourceController { get; set; }
+        /// <summary>A CancelAction stopped it before it happened.</summary>
+        public bool IsCancelled { get; internal set; }
 
         /// <summary>Changes the model.</summary>
         internal virtual void Perform() { }
@@ -137,7 +139,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
 
         public DamageTargetController DamageSource { get; private set; }
         public DamageTargetController DamageTarget { get; private set; }
-        public int Amount { get; private set; }
+        public int Amount { get; internal set; }
         public DealDamageAction OriginalDamageAction { get; set; }
         public bool IsSuccessful { get; private set; }
 
@@ -157,6 +159,8 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         {
             if (DamageTarget is NemesisCardController minion && minion.IsMinion && minion.Life <= 0 && minion.IsInPlay)
                 yield return new MoveCardAction(minion, GameController.NemesisController.Discard) { SourceController = this };
+            if (DamageTarget.IsNemesisSpecificTarget && DamageTarget.Life <= 0)
+                yield return new RemoveNemesisSpecificTargetAction(DamageTarget) { SourceController = this };
             if (DamageTarget is MageController mage)
             {
                 if (mage.IsExhausted) yield return new DealDamageAction(SourceController, GameController.GraveholdController, Amount * 2) { OriginalDamageAction = this };
@@ -183,8 +187,17 @@ namespace Handelabra.AeonsEnd.Engine.Controller
     public class SetMaxLifeAction : GameAction
     {
         public DamageTargetController Target { get; set; }
+        /// <summary>The current life moves by as much as the max life does.</summary>
         public bool AdjustCurrentLife { get; set; }
         public int LifeValue { get; set; }
+
+        internal override void Perform()
+        {
+            if (!(Target is TurnTakerController turnTaker)) return;
+            int change = LifeValue - turnTaker.TurnTaker.MaxLife;
+            turnTaker.TurnTaker.SetMaxLife(LifeValue);
+            if (AdjustCurrentLife) turnTaker.TurnTaker.SetLife(turnTaker.TurnTaker.Life + change);
+        }
     }
 
     public class AdjustAetherAmountAction : GameAction
@@ -302,6 +315,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
     {
         public CardController CardToReduce { get; set; }
         public int NewDurabilityValue { get; set; }
+        internal override void Perform() { CardToReduce.ToPlayerCard()?.SetDurability(Math.Max(0, NewDurabilityValue)); }
     }
 
     public class ChangeStateAction : GameAction
@@ -358,39 +372,68 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         internal override void Perform() { foreach (var c in CardsBeingRevealed) c.SetKnownExistence(true); }
     }
 
+    /// <summary>Stops another action before it happens (GameController.DoAction skips a cancelled action).</summary>
     public class CancelAction : GameAction
     {
         public GameAction ActionToCancel { get; set; }
+        internal override void Perform() { ActionToCancel.IsCancelled = true; }
     }
 
+    /// <summary>Changes the amount of damage about to be dealt.</summary>
     public class AdjustDamageAction : GameAction
     {
+        public AdjustDamageAction(DealDamageAction damage, int amount) { DamageToAdjust = damage; AdjustmentValue = amount; }
+        public DealDamageAction DamageToAdjust { get; private set; }
+        public int AdjustmentValue { get; private set; }
+        internal override void Perform() { DamageToAdjust.Amount = Math.Max(0, DamageToAdjust.Amount + AdjustmentValue); }
     }
 
+    /// <summary>Changes what focusing and opening every breach costs.</summary>
     public class AdjustBreachFocusOpenCostAction : GameAction
     {
+        public AdjustBreachFocusOpenCostAction(int amount) { AdjustmentValue = amount; }
+        public int AdjustmentValue { get; private set; }
+        internal override void Perform() { foreach (var mage in GameController.Game.Mages) foreach (var breach in mage.Breaches) breach.CostAdjustment += AdjustmentValue; }
     }
 
+    /// <summary>The spell being cast deals one more damage.</summary>
     public class IncreaseSpellDamageAction : GameAction
     {
+        public IncreaseSpellDamageAction(CardController spell, DealDamageAction damage) { SpellToIncrease = spell; Damage = damage; }
         public CardController SpellToIncrease { get; set; }
+        public DealDamageAction Damage { get; private set; }
+
+        internal override void Perform()
+        {
+            SpellToIncrease.ToPlayerCard().DamageBonus++;
+            if (Damage != null) Damage.Amount++;
+        }
     }
 
+    /// <summary>The nemesis unleashes: what follows is its own rule (NemesisController.Unleash).</summary>
     public class UnleashAction : GameAction
     {
+        internal override IEnumerable<GameAction> FollowUps() { return GameController.NemesisController.Unleash(); }
     }
 
+    /// <summary>A nemesis's own rule resolves (Blight Lord advances its track, Carapace Queen swarms, the Wayward One shifts).</summary>
     public class NemesisUniqueAction : GameAction
     {
     }
 
+    /// <summary>Puts one of the nemesis's own targets (a husk) into play.</summary>
     public class AddNemesisSpecificTargetAction : GameAction
     {
+        public AddNemesisSpecificTargetAction(string identifier) { TargetIdentifier = identifier; }
         public string TargetIdentifier { get; set; }
+        internal override void Perform() { GameController.Game.Nemesis.Targets.AddCardToBottom(new NemesisSpecificTarget(TargetIdentifier, GameController.Game.Nemesis, 1)); }
     }
 
+    /// <summary>Takes one of the nemesis's own targets out of play.</summary>
     public class RemoveNemesisSpecificTargetAction : GameAction
     {
+        public RemoveNemesisSpecificTargetAction(DamageTargetController target) { NemesisSpecificTarget = ((CardController)target).Card; }
         public Card NemesisSpecificTarget { get; set; }
+        internal override void Perform() { GameController.Game.OutOfGame.AddCard(NemesisSpecificTarget); }
     }
 }

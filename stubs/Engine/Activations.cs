@@ -143,8 +143,11 @@ namespace Handelabra.AeonsEnd.Engine.Controller
             else if (to == null && enemies.Count > 1)
                 yield return GameController.Run(GameController.Choose(new Activation[] { new SelectTargetActivation(enemies, Spell.Definition.Damage, chosen => to = chosen) { SourceCardController = Spell } }));
             if (to == null) yield break;
-            yield return Do(new CastSpellAction(Spell, to) { SourceCardController = Spell });
-            yield return Do(new DealDamageAction(Spell, to, Spell.Definition.Damage) { SourceCardController = Spell });
+            var cast = new CastSpellAction(Spell, to) { SourceCardController = Spell };
+            yield return Do(cast);
+            // the damage is the cast's: the view plays the spell's damage effect for it
+            yield return Do(new DealDamageAction(Spell, to, Spell.Definition.Damage) { SourceCardController = Spell, SourceController = cast });
+            Spell.PlayerCard.DamageBonus = 0;
             yield return GameController.Run(GameController.ResolveCardEffect(Spell, mage));
             yield return Do(new MoveCardAction(Spell, mage.Discard) { SourceCardController = Spell });
         }
@@ -181,8 +184,8 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public LocationController BreachToActivate { get; private set; }
         private BreachController Breach { get { return (BreachController)BreachToActivate; } }
         private MageController Owner { get { return Breach.OwnerMageController; } }
-        public bool IsValidOpen() { return !Breach.IsOpen && Owner.AetherTotal >= Breach.OpenCost; }
-        public bool IsValidFocus() { return !Breach.IsOpen && !Breach.HasBeenFocusedThisTurn && Owner.AetherTotal >= Breach.FocusCost; }
+        public bool IsValidOpen() { return !Breach.IsOpen && !Breach.IsDestroyed && Owner.AetherTotal >= Breach.OpenCost; }
+        public bool IsValidFocus() { return !Breach.IsOpen && !Breach.IsDestroyed && !Breach.HasBeenFocusedThisTurn && Owner.AetherTotal >= Breach.FocusCost; }
         /// <summary>True opens the breach at once; false focuses it.</summary>
         public void GiveInfo(bool open) { this.open = open; }
         internal override bool ComputeEnabled() { return IsValidOpen() || IsValidFocus(); }

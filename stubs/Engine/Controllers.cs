@@ -33,7 +33,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public bool IsNemesisCard { get { return this is NemesisCardController; } }
         public bool IsNemesisSpecificTarget { get { return GameController?.NemesisController?.NemesisSpecificTargets.Contains(this) == true; } }
         /// <summary>Spells can target the nemesis and its minions while they live.</summary>
-        public bool IsTargettable { get { return (IsNemesis || (this as NemesisCardController)?.IsMinion == true && ((CardController)this).IsInPlay) && Life > 0; } }
+        public bool IsTargettable { get { return (IsNemesis || (this as NemesisCardController)?.IsMinion == true && ((CardController)this).IsInPlay || IsNemesisSpecificTarget) && Life > 0; } }
         internal virtual void SetLife(int life) { }
     }
 
@@ -121,37 +121,201 @@ namespace Handelabra.AeonsEnd.Engine.Controller
             Discard = GameController.ControllerFor(Nemesis.Discard);
             PlayArea = GameController.ControllerFor(Nemesis.PlayArea);
             NemesisSpecificDeck = GameController.ControllerFor(Nemesis.NemesisSpecificDeck);
+            Targets = GameController.ControllerFor(Nemesis.Targets);
         }
 
         public Nemesis Nemesis { get { return (Nemesis)TurnTaker; } }
         public int Tokens { get { return Nemesis.Tokens; } }
         public LocationController NemesisSpecificDeck { get; private set; }
         public LocationController NemesisSpecificDiscard { get { return Discard; } }
-        public List<DamageTargetController> NemesisSpecificTargets { get; } = new List<DamageTargetController>();
+        public LocationController Targets { get; private set; }
+        public List<DamageTargetController> NemesisSpecificTargets { get { return Targets == null ? new List<DamageTargetController>() : Targets.CardControllers.Cast<DamageTargetController>().ToList(); } }
         public int DifficultyLevel { get { return (int)GameController.Game.GameDifficulty; } }
-        public IEnumerable<string> UnleashBody { get { return new[] { "Gravehold suffers 2 damage." }; } }
+        public virtual IEnumerable<string> UnleashBody { get { return new[] { "Gravehold suffers 2 damage." }; } }
         public IEnumerable<string> IncreasedDifficultyBody { get { return new string[0]; } }
         public string IncreasedDifficultyContext { get { return null; } }
         public IEnumerable<string> AdditionalRulesBody { get { return new string[0]; } }
         public IEnumerable<string> SetupBody { get { return new[] { "Shuffle the nemesis deck by tier." }; } }
         public string NemesisTokenTitle { get { return "Nemesis Tokens"; } }
         public string NemesisSpecificBoardTitle { get { return Nemesis.Definition.NemesisSpecificDeckTitle; } }
-        public IEnumerable<string> NemesisSpecificBoardBody { get { return new string[0]; } }
+        public IEnumerable<string> NemesisSpecificBoardBody { get { return Nemesis.Definition.NemesisSpecificBoardBody; } }
+
+        /// <summary>What the nemesis does when it unleashes (its own strike says "Unleash").</summary>
+        internal virtual IEnumerable<GameAction> Unleash()
+        {
+            yield return new DealDamageAction(this, GameController.GraveholdController, 2);
+        }
+
+        /// <summary>What its own rules do to an action about to happen (cancel it, change its damage).</summary>
+        internal virtual IEnumerable<GameAction> Respond(GameAction action) { yield break; }
+
+        /// <summary>The living mage who played last, as the one in front of the players.</summary>
+        internal MageController MageWhoPlayedLast
+        {
+            get { return GameController.MageControllers.Where(m => !m.IsExhausted).OrderByDescending(m => GameController.GetLastTurnForTurnTaker(m) ?? -1).FirstOrDefault(); }
+        }
     }
 
-    public class BlightLordNemesisController : NemesisController { }
+    /// <summary>Rageborne: each unleash it gains a fury token, then Gravehold suffers damage equal to its fury.</summary>
+    public class RageborneNemesisController : NemesisController
+    {
+        public override IEnumerable<string> UnleashBody { get { return new[] { "Rageborne gains 1 fury. Gravehold suffers damage equal to its fury." }; } }
 
+        internal override IEnumerable<GameAction> Unleash()
+        {
+            yield return new AdjustNemesisTokensAction(1);
+            yield return new DealDamageAction(this, GameController.GraveholdController, Tokens);
+        }
+    }
+
+    /// <summary>Blight Lord: each unleash moves its token one place on along the tainted track; the place reached has its effect.</summary>
+    public class BlightLordNemesisController : NemesisController
+    {
+        public override IEnumerable<string> UnleashBody { get { return new[] { "Advance the tainted track." }; } }
+
+        internal override IEnumerable<GameAction> Unleash()
+        {
+            yield return new NemesisUniqueAction();
+            yield return new AdjustNemesisTokensAction(1);
+            switch (Tokens)
+            {
+                case 2:
+                    yield return new AdjustBreachFocusOpenCostAction(1);
+                    break;
+                case 3:
+                    var breach = MageWhoPlayedLast?.BreachControllers.Where(b => !b.IsOpen && !b.IsDestroyed && b.NumberOfCards == 0).OrderByDescending(b => b.Number).FirstOrDefault();
+                    if (breach != null) yield return new DestroyBreachAction(breach);
+                    break;
+                case 4:
+                    yield return new SetMaxLifeAction { Target = this, LifeValue = 40, AdjustCurrentLife = true };
+                    break;
+                case 5:
+                    yield return new DealDamageAction(this, GameController.GraveholdController, 5);
+                    break;
+                case 6:
+                    yield return GameController.GameOver(this, EndingResult.DefeatDoomGravehold);
+                    break;
+            }
+        }
+    }
+
+    /// <summary>Carapace Queen: each unleash she swarms by the number of husks in play; while husks live, damage to her is cancelled.</summary>
     public class CarapaceQueenNemesisController : NemesisController
     {
-        public int SwarmLevel { get { return Tokens; } }
+        public const string Husk = "Husk";
+
+        /// <summary>The band of the swarm the husks in play make: 1 (0-3 husks) to 5 (13 or more).</summary>
+        public int SwarmLevel
+        {
+            get { int n = NemesisSpecificTargets.Count; return n <= 3 ? 1 : n <= 6 ? 2 : n <= 10 ? 3 : n <= 12 ? 4 : 5; }
+        }
+
+        public override IEnumerable<string> UnleashBody { get { return new[] { "Swarm." }; } }
+
+        internal override IEnumerable<GameAction> Unleash()
+        {
+            yield return new NemesisUniqueAction();
+            switch (SwarmLevel)
+            {
+                case 1:
+                case 2:
+                    for (int i = 0; i < (SwarmLevel == 1 ? 4 : 2); i++) yield return new AddNemesisSpecificTargetAction(Husk);
+                    break;
+                case 3:
+                    yield return new DealDamageAction(this, GameController.GraveholdController, 5);
+                    break;
+                case 4:
+                    var weakest = GameController.MageControllers.Where(m => !m.IsExhausted).OrderBy(m => m.Life).FirstOrDefault();
+                    if (weakest != null) yield return new DealDamageAction(this, weakest, 3);
+                    yield return new RemoveNemesisSpecificTargetAction(NemesisSpecificTargets.First());
+                    break;
+                default:
+                    yield return GameController.GameOver(this, EndingResult.DefeatDoomGravehold);
+                    break;
+            }
+        }
+
+        internal override IEnumerable<GameAction> Respond(GameAction action)
+        {
+            if (action is DealDamageAction damage && damage.DamageTarget == this && NemesisSpecificTargets.Any(t => t.Life > 0))
+                yield return new CancelAction { ActionToCancel = damage };
+        }
     }
 
-    public class CrookedMaskNemesisController : NemesisController { }
+    /// <summary>Crooked Mask: each unleash the mage who played last reveals and discards the top card of their deck, then gains a corruption.</summary>
+    public class CrookedMaskNemesisController : NemesisController
+    {
+        public override IEnumerable<string> UnleashBody { get { return new[] { "The mage who played last reveals and discards the top card of their deck, then gains a corruption." }; } }
 
+        internal override IEnumerable<GameAction> Unleash()
+        {
+            var mage = MageWhoPlayedLast;
+            if (mage == null) yield break;
+            var top = mage.Deck.TopCard;
+            if (top != null)
+            {
+                yield return new BulkMoveCardsAction(new[] { top }, mage.Deck, GameController.RevealArea);
+                yield return new RevealCardsAction(new[] { top });
+                yield return new BulkMoveCardsAction(new[] { top }, GameController.RevealArea, mage.Discard);
+            }
+            var corruption = NemesisSpecificDeck.TopCard;
+            if (corruption != null) yield return new MoveCardAction(corruption, mage.Discard);
+            else yield return new DealDamageAction(this, GameController.GraveholdController, 2);
+        }
+    }
+
+    /// <summary>Prince of Gluttons: each unleash it gnaws the top card of the cheapest supply pile (2 durability); at none left, it devours it.</summary>
+    public class PrinceOfGluttonsNemesisController : NemesisController
+    {
+        public const int SupplyDurability = 2;
+
+        public override IEnumerable<string> UnleashBody { get { return new[] { "Gnaw the top card of the cheapest supply pile; devour it when its durability is gone." }; } }
+
+        internal override IEnumerable<GameAction> Unleash()
+        {
+            var card = GameController.GetSupplyPiles().Where(p => p.NumberOfCards > 0).Select(p => p.TopCard).OrderBy(c => c.Cost).FirstOrDefault() as PlayerCardController;
+            if (card == null) yield break;
+            int durability = (card.Durability ?? SupplyDurability) - 1;
+            yield return new ReduceDurabilityAction { CardToReduce = card, NewDurabilityValue = durability };
+            if (durability <= 0) yield return new MoveCardAction(card, NemesisSpecificDeck);
+        }
+    }
+
+    /// <summary>The Wayward One: its tokens are its position (1-4); each unleash it shifts one place on. A spell cast at it gains
+    /// a damage when its cost is aligned with the position (cost mod 4), and loses one when it is not.</summary>
     public class WaywardOneNemesisController : NemesisController
     {
-        public int Alignment { get { return Tokens % 4; } }
+        public int Position { get { return Tokens == 0 ? 1 : Tokens; } }
+        public int Alignment { get { return Position % 4; } }
         public bool IsSpellAligned(CardController spellBeingCast, DamageTargetController damageTarget) { return spellBeingCast?.Cost % 4 == Alignment; }
+
+        public override IEnumerable<string> UnleashBody { get { return new[] { "The Wayward One shifts to its next position." }; } }
+
+        internal override IEnumerable<GameAction> Unleash()
+        {
+            yield return new NemesisUniqueAction();
+            yield return new AdjustNemesisTokensAction(Position % 4 + 1 - Tokens);
+        }
+
+        internal override IEnumerable<GameAction> Respond(GameAction action)
+        {
+            if (action is DealDamageAction damage && damage.DamageTarget == this && damage.SourceCardController is SpellPlayerCardController spell && damage.SourceController is CastSpellAction)
+            {
+                if (IsSpellAligned(spell, this)) yield return new IncreaseSpellDamageAction(spell, damage);
+                else if (damage.Amount > 0) yield return new AdjustDamageAction(damage, -1);
+            }
+        }
+    }
+
+    /// <summary>A nemesis's own target (a husk).</summary>
+    public class NemesisSpecificTargetController : CardController
+    {
+        internal NemesisSpecificTargetController(GameController gc, NemesisSpecificTarget target) : base(gc, target) { }
+        private NemesisSpecificTarget Target { get { return (NemesisSpecificTarget)CardModel; } }
+        public override CardType CardType { get { return CardType.NemesisTarget; } }
+        public override int? MaxLife { get { return Target.MaxLife; } }
+        public override int? Life { get { return Target.Life; } }
+        internal override void SetLife(int life) { Target.SetLife(life); }
     }
 
     public class LocationController : BaseController
@@ -284,7 +448,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
             get
             {
                 var lines = new List<string>();
-                if (Definition.Damage > 0) lines.Add("Deal " + Definition.Damage + " damage.");
+                if (Definition.Damage > 0) lines.Add("Deal " + (Definition.Damage + PlayerCard.DamageBonus) + " damage.");
                 if (Definition.Effect == CardEffect.ReturnFromDiscard) lines.Add("Return a card from your discard pile to your hand.");
                 if (Definition.Effect == CardEffect.AllyGainsLife) lines.Add("Any mage gains 2 life.");
                 return lines;

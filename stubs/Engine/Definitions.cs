@@ -42,6 +42,7 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
         DiscardCard,            // nemesis: the active mage discards a card
         LoseCharges,            // nemesis: the mage with the most charges loses charges
         DestroyCard,            // nemesis: the active mage destroys a card in hand
+        Unleash,                // nemesis: the nemesis unleashes (its own rule: NemesisController.Unleash)
     }
 
     [Serializable]
@@ -55,6 +56,8 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
         public int PowerCount { get; set; }
         public int DiscardCost { get; set; }
         public CardEffect Effect { get; set; }
+        /// <summary>A Crooked Mask corruption: dealt to the mages, it clogs their hands.</summary>
+        public bool IsCorruption { get; set; }
     }
 
     [Serializable]
@@ -72,6 +75,8 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
         public IEnumerable<NemesisCardDefinition> NemesisDeckDefinitions { get; set; }
         public IEnumerable<NemesisCardDefinition> NemesisSpecificDeckCardDefinitions { get; set; } = new NemesisCardDefinition[0];
         public string NemesisSpecificDeckTitle { get; set; }
+        /// <summary>What each place of its own board does (Blight Lord's tainted track).</summary>
+        public IEnumerable<string> NemesisSpecificBoardBody { get; set; } = new string[0];
         public IEnumerable<NemesisCardDefinition> NemesisCardDefinitions { get { return NemesisDeckDefinitions.Concat(NemesisSpecificDeckCardDefinitions); } }
         public int MaxLife { get; set; } = 30;
     }
@@ -177,11 +182,37 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
                 Title = TitleOf(identifier),
                 NemesisDeckDefinitions = new[]
                 {
-                    Nemesis(identifier + "Strike", 1, NemesisCardType.Strike, CardEffect.GraveholdDamage, 2, nemesis: identifier),
+                    Nemesis(identifier + "Strike", 1, NemesisCardType.Strike, CardEffect.Unleash, 2, nemesis: identifier),
                     Nemesis(identifier + "Minion", 2, NemesisCardType.Minion, CardEffect.AnyMageDamage, 1, life: 6, nemesis: identifier),
                     Nemesis(identifier + "Power", 3, NemesisCardType.Bacstian, CardEffect.GraveholdDamage, 6, powerCount: 2, discardCost: 5, nemesis: identifier),
                 },
+                NemesisSpecificDeckCardDefinitions = identifier == "CrookedMask"
+                    ? Enumerable.Range(0, 4).Select(_ => Corruption(identifier)).ToList() : new List<NemesisCardDefinition>(),
+                NemesisSpecificDeckTitle = SpecificTitles.TryGetValue(identifier, out var title) ? title : null,
+                NemesisSpecificBoardBody = identifier == "BlightLord" ? TaintedTrack : new string[0],
             };
+        }
+
+        // The nemeses with a board or deck of their own: what it is called.
+        private static readonly Dictionary<string, string> SpecificTitles = new Dictionary<string, string>
+        {
+            { "BlightLord", "Tainted Track" }, { "CarapaceQueen", "Husks" }, { "CrookedMask", "Corruptions" },
+            { "PrinceOfGluttony", "Devoured" }, { "Rageborne", "Fury" }, { "TheWayward", "Positions" },
+        };
+
+        // Blight Lord's tainted track: its token starts on the first place and each unleash moves it one on; a place's effect
+        // happens when the token reaches it.
+        public static readonly string[] TaintedTrack =
+        {
+            "", "", "Focusing or opening a breach costs 1 more Aether.", "The mage who played last loses their highest closed breach.",
+            "The Blight Lord's max life becomes 40.", "Gravehold suffers 5 damage.", "The players lose.",
+        };
+
+        private static NemesisCardDefinition Corruption(string nemesis)
+        {
+            var definition = Nemesis(nemesis + "Corruption", 1, NemesisCardType.Special, CardEffect.None, 0, nemesis: nemesis);
+            definition.IsCorruption = true;
+            return definition;
         }
 
         public static BaseDefinition GetNemesisCardDefinition(string identifier)

@@ -48,6 +48,8 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                 case "CarapaceQueen": return new CarapaceQueenNemesisController();
                 case "CrookedMask": return new CrookedMaskNemesisController();
                 case "TheWayward": return new WaywardOneNemesisController();
+                case "Rageborne": return new RageborneNemesisController();
+                case "PrinceOfGluttony": return new PrinceOfGluttonsNemesisController();
                 default: return new NemesisController();
             }
         }
@@ -111,6 +113,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                     case PlayerCard p: controller = new PlayerCardController(this, p); break;
                     case NemesisCard n: controller = new NemesisCardController(this, n); break;
                     case TurnOrderCard t: controller = new TurnOrderCardController(this, t); break;
+                    case NemesisSpecificTarget t: controller = new NemesisSpecificTargetController(this, t); break;
                     default: controller = new CardController(this, card); break;
                 }
                 cards[card] = controller;
@@ -176,17 +179,20 @@ namespace Handelabra.AeonsEnd.Engine.Controller
             }
         }
 
-        /// <summary>Tells the view an action will happen, performs it on the model, tells the view it did, then its consequences.</summary>
+        /// <summary>Tells the view an action will happen, lets the nemesis's own rules respond (cancel it, change it), performs it
+        /// on the model, tells the view it did, then its consequences, each worked out after the one before has happened.</summary>
         public IEnumerator DoAction(GameAction action, bool notify = true)
         {
             if (IsGameOver && !(action is GameOverAction)) yield break;
             action.GameController = this;
             if (notify && OnWillPerformActionInvoker != null && OnShouldNotifyWillPerformActionInvoker?.Invoke(action) == true)
                 yield return Run(OnWillPerformActionInvoker(action));
+            foreach (var response in NemesisController.Respond(action).ToList()) yield return Run(DoAction(response, notify));
+            if (action.IsCancelled) yield break;
             action.Perform();
             if (notify && OnDidPerformActionInvoker != null && OnShouldNotifyDidPerformActionInvoker?.Invoke(action) == true)
                 yield return Run(OnDidPerformActionInvoker(action));
-            foreach (var followUp in action.FollowUps().ToList()) yield return Run(DoAction(followUp, notify));
+            foreach (var followUp in action.FollowUps()) yield return Run(DoAction(followUp, notify));
             if (!IsGameOver)
             {
                 var ending = CheckGameOver();
@@ -381,6 +387,9 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                 case Model.Definitions.CardEffect.GraveholdDamage:
                     yield return Run(DoAction(new DealDamageAction(card, GraveholdController, def.Amount)));
                     break;
+                case Model.Definitions.CardEffect.Unleash:
+                    yield return Run(DoAction(new UnleashAction { SourceCardController = card }));
+                    break;
                 case Model.Definitions.CardEffect.AnyMageDamage:
                     if (living.Any())
                         yield return Run(Choose(new Activation[] { new SelectTurnTakerActivation(living, SelectTurnTakerReason.DealDamage, def.Amount) { SourceCardController = card } }));
@@ -495,13 +504,14 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         private List<Activation> MainPhaseChoices(MageController mage)
         {
             var result = new List<Activation>();
-            foreach (PlayerCardController card in mage.Hand.CardControllers)
+            // a corruption in hand is no card to play: it only takes a place there
+            foreach (PlayerCardController card in mage.Hand.CardControllers.OfType<PlayerCardController>())
             {
                 if (card.IsSpell) result.Add(new PrepSpellActivation((SpellPlayerCardController)card));
                 else result.Add(new PlayCardActivation(card));
             }
             foreach (var pile in GetSupplyPiles().Where(p => p.NumberOfCards > 0)) result.Add(new SupplyPileActivation(pile, mage));
-            foreach (var breach in mage.BreachControllers.Where(b => !b.IsOpen)) result.Add(new BreachActivation(breach));
+            foreach (var breach in mage.BreachControllers.Where(b => !b.IsOpen && !b.IsDestroyed)) result.Add(new BreachActivation(breach));
             result.Add(new GainChargeActivation(mage));
             if (mage.Charges >= mage.AbilityRequiredCharges) result.Add(new AbilityActivation(mage));
             foreach (NemesisCardController power in NemesisController.PlayArea.CardControllers.Cast<NemesisCardController>().Where(c => c.IsPower))
@@ -547,7 +557,8 @@ namespace Handelabra.AeonsEnd.Engine.Controller
 
         internal IEnumerable<DamageTargetController> Enemies()
         {
-            return new DamageTargetController[] { NemesisController }.Concat(NemesisController.PlayArea.CardControllers.Cast<NemesisCardController>().Where(c => c.IsMinion)).Where(t => t.IsTargettable).ToList();
+            return new DamageTargetController[] { NemesisController }.Concat(NemesisController.PlayArea.CardControllers.Cast<NemesisCardController>().Where(c => c.IsMinion))
+                .Concat(NemesisController.NemesisSpecificTargets).Where(t => t.IsTargettable).ToList();
         }
 
         #endregion

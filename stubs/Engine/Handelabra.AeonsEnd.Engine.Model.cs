@@ -70,6 +70,8 @@ namespace Handelabra.AeonsEnd.Engine.Model
         public int? BaseDurability { get { return null; } }
         public int? Durability { get; private set; }
         public void SetDurability(int durability) { Durability = durability; }
+        /// <summary>Damage added to the spell for the cast under way (the Wayward One's alignment).</summary>
+        public int DamageBonus { get; internal set; }
 
         public override string GetPropertyString(string property)
         {
@@ -100,7 +102,7 @@ namespace Handelabra.AeonsEnd.Engine.Model
         public bool IsPower { get { return Definition.Type == NemesisCardType.Bacstian; } }
         public bool IsMinion { get { return Definition.Type == NemesisCardType.Minion; } }
         public bool IsStrike { get { return Definition.Type == NemesisCardType.Strike; } }
-        public bool IsCorruption { get { return false; } }
+        public bool IsCorruption { get { return Definition.IsCorruption; } }
         public int MaxLife { get { return Definition.Life; } }
         public int Life { get; private set; }
         public int PowerCount { get; private set; }
@@ -187,10 +189,12 @@ namespace Handelabra.AeonsEnd.Engine.Model
         public int Rotation { get; internal set; }
         public bool HasBeenFocusedThisTurn { get; internal set; }
         public bool IsDestroyed { get; internal set; }
+        /// <summary>Aether added to its costs (Blight Lord's tainted track).</summary>
+        public int CostAdjustment { get; internal set; }
         /// <summary>The aether to open it at once: its number plus two.</summary>
-        public int OpenCost { get { return Number + 2; } }
+        public int OpenCost { get { return Number + 2 + CostAdjustment; } }
         /// <summary>The aether to turn it once: one less than its number. Three turns open it.</summary>
-        public int FocusCost { get { return Number - 1; } }
+        public int FocusCost { get { return Number - 1 + CostAdjustment; } }
     }
 
     [Serializable]
@@ -201,6 +205,7 @@ namespace Handelabra.AeonsEnd.Engine.Model
         public int MaxLife { get; protected set; }
         public int Life { get; private set; }
         public virtual void SetLife(int life) { Life = Math.Max(0, Math.Min(life, MaxLife)); }
+        internal void SetMaxLife(int maxLife) { MaxLife = Math.Max(1, maxLife); SetLife(Life); }
     }
 
     [Serializable]
@@ -256,7 +261,9 @@ namespace Handelabra.AeonsEnd.Engine.Model
             Deck = new Location(Identifier + "-Deck", LocationType.Deck, this);
             Discard = new Location(Identifier + "-Discard", LocationType.Discard, this);
             PlayArea = new Location(Identifier + "-PlayArea", LocationType.Villain, this);
-            NemesisSpecificDeck = new Location(Identifier + "-Specific", LocationType.TemptationDeck, this);
+            // Prince of Gluttons's own deck is the pile of supply cards it devours.
+            NemesisSpecificDeck = Identifier == "PrinceOfGluttony" ? new Location("DevouredPile", LocationType.Deck, this) : new Location(Identifier + "-Specific", LocationType.TemptationDeck, this);
+            Targets = new Location(Identifier + "-Targets", LocationType.Creature, this);
         }
 
         public NemesisDefinition Definition { get; private set; }
@@ -264,8 +271,26 @@ namespace Handelabra.AeonsEnd.Engine.Model
         public Location Discard { get; private set; }
         public Location PlayArea { get; private set; }
         public Location NemesisSpecificDeck { get; private set; }
+        /// <summary>Its own targets in play beside it (Carapace Queen's husks), oldest first.</summary>
+        public Location Targets { get; private set; }
         public int Tokens { get; private set; }
         public void AdjustTokens(int amount) { Tokens = Math.Max(0, Tokens + amount); }
+    }
+
+    /// <summary>A target of the nemesis's own (a Carapace Queen husk): it has life and leaves play when it has none.</summary>
+    [Serializable]
+    public class NemesisSpecificTarget : Card
+    {
+        public NemesisSpecificTarget(string identifier, Nemesis nemesis, int life) : base(identifier, identifier)
+        {
+            Owner = nemesis;
+            MaxLife = life;
+            Life = life;
+        }
+
+        public int MaxLife { get; private set; }
+        public int Life { get; private set; }
+        public void SetLife(int life) { Life = Math.Max(0, Math.Min(life, MaxLife)); }
     }
 
     [Serializable]
@@ -414,7 +439,7 @@ namespace Handelabra.AeonsEnd.Engine.Model
             get
             {
                 return mages.SelectMany(m => m.Locations).Concat(supply)
-                    .Concat(new[] { Nemesis.Deck, Nemesis.Discard, Nemesis.PlayArea, Nemesis.NemesisSpecificDeck, TurnOrderDeck, TurnOrderDiscard, OutOfGame, RevealArea });
+                    .Concat(new[] { Nemesis.Deck, Nemesis.Discard, Nemesis.PlayArea, Nemesis.NemesisSpecificDeck, Nemesis.Targets, TurnOrderDeck, TurnOrderDiscard, OutOfGame, RevealArea });
             }
         }
     }

@@ -203,7 +203,7 @@ namespace Handelabra.AeonsEnd.Engine
         public static string TheHungry { get; } = "TheHungry";
         public static string TideOfIron { get; } = "TideOfIron";
         public static string PrinceOfGluttony { get; } = "PrinceOfGluttony";
-        public static string RageborneHorde { get; } = "RageborneHorde";
+        public static string RageborneHorde { get; } = "Rageborne";
         public static string SkyTyrantAlabath { get; } = "SkyTyrantAlabath";
         public static string TheWayward { get; } = "TheWayward";
     }

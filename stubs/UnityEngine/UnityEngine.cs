@@ -298,7 +298,21 @@ namespace UnityEngine
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 offsetMin { get; set; }
         public Vector2 offsetMax { get; set; }
-        public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+        // A stretched rect (anchors apart) takes its share of its parent's size, a canvas's parent being the screen.
+        public Rect rect
+        {
+            get
+            {
+                var size = sizeDelta;
+                if (anchorMax != anchorMin)
+                {
+                    var p = parent as RectTransform;
+                    var parentSize = p != null && p.GetComponent<Canvas>() == null ? p.rect.size : new Vector2(Screen.width, Screen.height);
+                    size = new Vector2(size.x + (anchorMax.x - anchorMin.x) * parentSize.x, size.y + (anchorMax.y - anchorMin.y) * parentSize.y);
+                }
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+            }
+        }
 
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
