@@ -1,10 +1,14 @@
-// Stand-in for UnityEngine (UnityEngine.CrashReportHandler): a plain replacement written from its callers in src/.
-using System;
+// Stand-in for Unity's crash reporting (UnityEngine.CrashReportHandler): no report is sent; the user metadata a crash
+// report would carry is kept.
+using System.Collections.Generic;
 
 namespace UnityEngine.CrashReportHandler
 {
-    public static class CrashReportHandler
+    public class CrashReportHandler
     {
-        public static void SetUserMetadata(string key, string value) { throw new NotImplementedException(); }
+        private static readonly Dictionary<string, string> metadata = new Dictionary<string, string>();
+
+        public static void SetUserMetadata(string key, string value) { metadata[key] = value; }
+        public static string GetUserMetadata(string key) { return metadata.TryGetValue(key, out var value) ? value : null; }
     }
 }
