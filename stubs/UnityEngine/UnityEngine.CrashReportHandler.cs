@@ -4,11 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.CrashReportHandler
 {
-    public class CrashReportHandler
+    public static class CrashReportHandler
     {
         private static readonly Dictionary<string, string> metadata = new Dictionary<string, string>();
 
         public static void SetUserMetadata(string key, string value) { metadata[key] = value; }
-        public static string GetUserMetadata(string key) { return metadata.TryGetValue(key, out var value) ? value : null; }
     }
 }
