@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening.Core): a plain replacement written from its callers in src/.
+// Stand-in for DOTween (DG.Tweening.Core): the getter and setter delegates a tween drives.
 namespace DG.Tweening.Core
 {
     /// <summary>Reads the value a DOTween.To tween moves.</summary>

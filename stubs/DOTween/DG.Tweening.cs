@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): a plain replacement written from its callers in src/.
+// Stand-in for DOTween (DG.Tweening): tweens move their value over the Unity stand-in's frame clock and call their callbacks.
 // Tweens run on the frame clock of the Unity stand-in (PlayerLoop.Updated, Time.deltaTime).
 using System;
 using System.Collections.Generic;

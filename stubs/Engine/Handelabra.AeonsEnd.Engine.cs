@@ -1,4 +1,4 @@
-// Stand-in for Engine (Handelabra.AeonsEnd.Engine): a plain replacement written from its callers in src/.
+// Stand-in for the rules engine's shared values (Handelabra.AeonsEnd.Engine): the enums (one value under every name the scripts use for it), identities, constants, log and turn orders.
 using System;
 using System.Collections;
 using System.Collections.Generic;

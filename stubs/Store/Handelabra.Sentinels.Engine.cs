@@ -1,4 +1,4 @@
-// Stand-in for Store (Handelabra.Sentinels.Engine): a plain replacement written from its callers in src/.
+// Stand-in for the maker's Steam store module (Handelabra.Sentinels.Engine): Steam owns no products here, so the store module offers the packs unpaid.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Global): a plain replacement written from its callers in src/.
+// Stand-in for the build number Unity's build step writes (CurrentBundleVersion).
 
 public static class CurrentBundleVersion
 {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (UnityEngine.SocialPlatforms): a plain replacement written from its callers in src/.
+// Stand-in for Unity's social platform interfaces (UnityEngine.SocialPlatforms), which the project's SteamSocial implements.
 using System;
 
 namespace UnityEngine.SocialPlatforms

@@ -1,4 +1,4 @@
-// Stand-in for UnityPurchasing (UnityEngine.Purchasing.Extension): a plain replacement written from its callers in src/.
+// Stand-in for Unity IAP's store module interface (UnityEngine.Purchasing.Extension).
 using System.Collections.Generic;
 using UnityEngine.Purchasing;
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityPurchasing (UnityEngine.Purchasing): a plain replacement written from its callers in src/.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the store initialises with every product unpaid and declines every purchase; only a test marks one bought.
 using System;
 using System.Collections;
 using System.Collections.Generic;
