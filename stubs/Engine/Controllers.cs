@@ -57,17 +57,19 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public override int? MaxLife { get { return TurnTaker.MaxLife; } }
         public override int? Life { get { return TurnTaker.Life; } }
         public Mage ToMage() { return TurnTaker as Mage; }
+
+        internal void Init(GameController gc, TurnTaker turnTaker)
+        {
+            GameController = gc;
+            TurnTaker = turnTaker;
+            Identifier = turnTaker.Identifier;
+        }
         internal override void SetLife(int life) { TurnTaker.SetLife(life); }
     }
 
     public class MageController : TurnTakerController
     {
-        internal MageController(GameController gc, Mage mage)
-        {
-            GameController = gc;
-            TurnTaker = mage;
-            Identifier = mage.Identifier;
-        }
+        internal MageController(GameController gc, Mage mage) { Init(gc, mage); }
 
         internal void Link()
         {
@@ -108,12 +110,6 @@ namespace Handelabra.AeonsEnd.Engine.Controller
     {
         internal NemesisController() { }
 
-        internal void Init(GameController gc, Nemesis nemesis)
-        {
-            GameController = gc;
-            TurnTaker = nemesis;
-            Identifier = nemesis.Identifier;
-        }
 
         internal void Link()
         {

@@ -428,12 +428,21 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
+        private static readonly Dictionary<Type, List<FieldInfo>> serializedFields = new Dictionary<Type, List<FieldInfo>>();
+
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
-            var result = new List<FieldInfo>();
-            for (var t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
-                result.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(IsSerialized));
-            return result;
+            lock (serializedFields)
+            {
+                if (!serializedFields.TryGetValue(type, out var result))
+                {
+                    result = new List<FieldInfo>();
+                    for (var t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                        result.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(IsSerialized));
+                    serializedFields[type] = result;
+                }
+                return result;
+            }
         }
     }
 
