@@ -122,11 +122,33 @@ namespace UnityEngine.Purchasing
         public bool hasReceipt { get; set; }
     }
 
-    /// <summary>The product catalog. This build ships no catalog file, so the default catalog has no items.</summary>
+    /// <summary>
+    /// The product catalog: the project's Resources/IAPProductCatalog.json, {"products": [{"id", "title", "description",
+    /// "payouts": [{"subtype", "data"}]}]}. Without that file the catalog has no items.
+    /// </summary>
     public class ProductCatalog
     {
         public IEnumerable<ProductCatalogItem> allProducts { get; set; } = new List<ProductCatalogItem>();
-        public static ProductCatalog LoadDefaultCatalog() => new ProductCatalog();
+
+        public static ProductCatalog LoadDefaultCatalog()
+        {
+            var catalog = new ProductCatalog();
+            var asset = Resources.Load<TextAsset>("IAPProductCatalog");
+            if (asset == null) return catalog;
+            using var json = System.Text.Json.JsonDocument.Parse(asset.text);
+            catalog.allProducts = json.RootElement.GetProperty("products").EnumerateArray().Select(p => new ProductCatalogItem
+            {
+                id = Text(p, "id"),
+                defaultDescription = new LocalizedProductDescription { Title = Text(p, "title"), Description = Text(p, "description") },
+                Payouts = p.TryGetProperty("payouts", out var payouts)
+                    ? payouts.EnumerateArray().Select(x => new PayoutDefinition { type = PayoutType.Item, subtype = Text(x, "subtype"), data = Text(x, "data") }).ToList()
+                    : new List<PayoutDefinition>(),
+            }).ToList();
+            return catalog;
+        }
+
+        private static string Text(System.Text.Json.JsonElement element, string name) =>
+            element.TryGetProperty(name, out var value) ? value.GetString() : null;
     }
 
     public class ProductCatalogItem

@@ -126,16 +126,31 @@ namespace Handelabra.AeonsEnd.Tests
         }
 
         [Fact]
-        public void ALockedItemOpensThePurchasePanelAndStaysLocked()
+        public void ALockedItemOpensThePurchasePanelWhoseDeclinedPurchaseLeavesItLocked()
         {
             OpenNewGame();
             var locked = GameConstants.AvailableMageIdentifiers.First(m => !DLCHelper.IsMagePlayable(m));
 
             Click(Mage(locked));
 
-            Assert.True(Screen.PurchasePanel.gameObject.activeSelf);
+            var panel = Screen.PurchasePanel;
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Equal(DLCManager.FindProductToPurchase(DLCHelper.MageSubtype, locked).definition.id, panel.TitleLabel.text);
+            Assert.True(panel.BuyButton.gameObject.activeSelf);
             Assert.False(Mage(locked).isOn);
             Assert.Empty(Chosen(Screen.MageGrid));
+
+            panel.LearnMoreClicked();
+
+            Assert.True(panel.LearnMorePanel.activeSelf);
+            Assert.Contains(locked, panel.LearnMoreTurnTakerGrid.GetComponentsInChildren<NewGameMageItemView>().Select(v => v.MageController.Identifier));
+
+            panel.BuyClicked();
+
+            Assert.Equal("Purchase failed: Payment was declined. Please try again.", panel.StatusLabel.text);
+            Assert.True(panel.BuyButton.interactable);
+            Assert.False(DLCHelper.IsMagePlayable(locked));
+            Assert.True(Mage(locked).GetComponent<NewGameMageItemView>().RequiresPurchaseIndicator.activeSelf);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using Handelabra.AeonsEnd.Engine;
 using Handelabra.AeonsEnd.View;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -41,30 +42,14 @@ namespace Handelabra.AeonsEnd.Tests
 
                 Assert.True(DLCHelper.IsProductPurchased(Purchaser.ArtworkPack01Identifier));
                 Assert.False(DLCHelper.IsProductPurchased(Purchaser.SouvenirPack01Identifier));
+                Assert.True(DLCHelper.IsMagePlayable(MageIdentity.Fume));
+                Assert.False(DLCHelper.IsMagePlayable(MageIdentity.Seril));
                 Assert.True(ObjectOnlyForProduct(Purchaser.ArtworkPack01Identifier).activeSelf);
             }
             finally
             {
                 UnityPurchasing.MarkBoughtForTest(Purchaser.ArtworkPack01Identifier, false);
             }
-        }
-
-        [Fact]
-        public void APurchaseIsDeclinedAndSaysWhy()
-        {
-            Start("MainMenu");
-            MenuController.PushViewController("NewGame");
-            Settle();
-            var panel = Find<NewGameViewController>().PurchasePanel;
-            Assert.False(panel.gameObject.activeSelf);
-            panel.gameObject.SetActive(true);
-
-            panel.BuyClicked();
-
-            Assert.True(panel.StatusBox.activeSelf);
-            Assert.Equal("Purchase failed: Payment was declined. Please try again.", panel.StatusLabel.text);
-            Assert.True(panel.BuyButton.interactable);
-            Assert.Empty(DLCManager.PurchasedProducts);
         }
     }
 }
