@@ -111,11 +111,12 @@ namespace Handelabra.AeonsEnd.Engine
         HeroHand = Hand,
         Discard,
         PlayArea,
-        Play = PlayArea,
         Breach,
         PrepArea = Breach,
         OutOfGame,
         Destroyed = OutOfGame,
+        // Where a destroyed card has gone (DestroyCardActionView animates its view away from there).
+        Play = OutOfGame,
         Villain,
         Creature,
         PlayerUses,

@@ -115,6 +115,7 @@ namespace Handelabra.AeonsEnd.Tests
             var crystal = Hand("Crystal").First();
             Do(new DestroyCardAction(crystal));
             Assert.True(crystal.OwnerLocationController == Game.OutOfGame);
+            Assert.Null(View.FindCardView(crystal));
 
             var cheapest = Pile(SupplyDeckIdentity.Crux);
             var card = cheapest.TopCard;

@@ -50,6 +50,7 @@ namespace Handelabra.AeonsEnd.Tests
             var card = Mage.Hand.CardControllers.First();
 
             Click(card);
+            Settle(1); // the destroyed card's view is animated away
 
             Assert.True(card.OwnerLocationController == Game.OutOfGame);
             Assert.Equal(4, Mage.Hand.NumberOfCards);
