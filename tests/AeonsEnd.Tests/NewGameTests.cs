@@ -147,8 +147,10 @@ namespace Handelabra.AeonsEnd.Tests
 
             panel.BuyClicked();
 
+            Assert.True(panel.StatusBox.activeSelf);
             Assert.Equal("Purchase failed: Payment was declined. Please try again.", panel.StatusLabel.text);
             Assert.True(panel.BuyButton.interactable);
+            Assert.Empty(DLCManager.PurchasedProducts);
             Assert.False(DLCHelper.IsMagePlayable(locked));
             Assert.True(Mage(locked).GetComponent<NewGameMageItemView>().RequiresPurchaseIndicator.activeSelf);
         }
