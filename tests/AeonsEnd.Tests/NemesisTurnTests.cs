@@ -80,6 +80,8 @@ namespace Handelabra.AeonsEnd.Tests
         public void APowerInPlayIsDiscardedBySpendingItsCost()
         {
             StartGame(CardIdentity.BasicPoisonCopy);
+            // The nemesis's turns come first this round, so a mage's turn follows Poison before it can resolve.
+            View.StackTurnOrder(Game.Game, Game.Game.TurnOrderDeck.FindTurnOrderCards(c => c.TurnOrder.NemesisEffect).Select(c => c.TurnOrder).ToList());
             var poison = Game.NemesisController.Deck.TopCard;
             PlayUntil(() => InMainPhase() && poison.OwnerLocationController == Game.NemesisController.PlayArea, "Poison in play in the main phase");
             PlayAllGems();
