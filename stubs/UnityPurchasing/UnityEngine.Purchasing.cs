@@ -135,20 +135,14 @@ namespace UnityEngine.Purchasing
             var catalog = new ProductCatalog();
             var asset = Resources.Load<TextAsset>("IAPProductCatalog");
             if (asset == null) return catalog;
-            using var json = System.Text.Json.JsonDocument.Parse(asset.text);
-            catalog.allProducts = json.RootElement.GetProperty("products").EnumerateArray().Select(p => new ProductCatalogItem
+            catalog.allProducts = Boomlagoon.JSON.JSONObject.Parse(asset.text).GetArray("products").Select(v => v.Obj).Select(p => new ProductCatalogItem
             {
-                id = Text(p, "id"),
-                defaultDescription = new LocalizedProductDescription { Title = Text(p, "title"), Description = Text(p, "description") },
-                Payouts = p.TryGetProperty("payouts", out var payouts)
-                    ? payouts.EnumerateArray().Select(x => new PayoutDefinition { type = PayoutType.Item, subtype = Text(x, "subtype"), data = Text(x, "data") }).ToList()
-                    : new List<PayoutDefinition>(),
+                id = p.GetString("id"),
+                defaultDescription = new LocalizedProductDescription { Title = p.GetString("title"), Description = p.GetString("description") },
+                Payouts = (p.GetArray("payouts") ?? new Boomlagoon.JSON.JSONArray()).Select(x => new PayoutDefinition { type = PayoutType.Item, subtype = x.Obj.GetString("subtype"), data = x.Obj.GetString("data") }).ToList(),
             }).ToList();
             return catalog;
         }
-
-        private static string Text(System.Text.Json.JsonElement element, string name) =>
-            element.TryGetProperty(name, out var value) ? value.GetString() : null;
     }
 
     public class ProductCatalogItem
