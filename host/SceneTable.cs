@@ -298,7 +298,7 @@ namespace Handelabra.AeonsEnd.Host
                 library.CastEffects[id] = Effect<SpellCastView>("Cast-" + id, 0.1f);
                 library.DamageEffects[id] = Effect<SpellDamageView>("Damage-" + id, 0.1f);
             }
-            foreach (var kind in new[] { "Strike", "Minion", "Bacstian" }) library.NonCastDamageEffects[kind] = Effect<SpellDamageView>("Damage-" + kind, 0.1f);
+            foreach (var kind in new[] { "Strike", "Minion", "Power" }) library.NonCastDamageEffects[kind] = Effect<SpellDamageView>("Damage-" + kind, 0.1f);
         }
 
         private static T Effect<T>(string name, float duration) where T : AnimationView

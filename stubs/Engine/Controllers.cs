@@ -126,7 +126,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public LocationController NemesisSpecificDiscard { get { return Discard; } }
         public LocationController Targets { get; private set; }
         public List<DamageTargetController> NemesisSpecificTargets { get { return Targets == null ? new List<DamageTargetController>() : Targets.CardControllers.Cast<DamageTargetController>().ToList(); } }
-        public int DifficultyLevel { get { return (int)GameController.Game.GameDifficulty; } }
+        public int DifficultyLevel { get { return Nemesis.Definition.DifficultyLevel; } }
         public virtual IEnumerable<string> UnleashBody { get { return new[] { "Gravehold suffers 2 damage." }; } }
         public IEnumerable<string> IncreasedDifficultyBody { get { return new string[0]; } }
         public string IncreasedDifficultyContext { get { return null; } }
@@ -438,7 +438,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         public override int Cost { get { return PlayerCard.Cost; } }
         public override int? Durability { get { return PlayerCard.Durability; } }
         public int BaseDurability { get { return PlayerCard.BaseDurability ?? 0; } }
-        /// <summary>What the spell does when cast.</summary>
+        /// <summary>What the spell does when cast; null for a card that is not cast.</summary>
         public IEnumerable<string> CastEffectBody
         {
             get
@@ -447,7 +447,7 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                 if (Definition.Damage > 0) lines.Add("Deal " + (Definition.Damage + PlayerCard.DamageBonus) + " damage.");
                 if (Definition.Effect == CardEffect.ReturnFromDiscard) lines.Add("Return a card from your discard pile to your hand.");
                 if (Definition.Effect == CardEffect.AllyGainsLife) lines.Add("Any mage gains 2 life.");
-                return lines;
+                return lines.Any() ? lines : null;
             }
         }
 
@@ -512,20 +512,21 @@ namespace Handelabra.AeonsEnd.Engine.Controller
                     case CardEffect.DiscardCard: return "The mage who played last discards a card in hand.";
                     case CardEffect.LoseCharges: return "The mage with the most charges loses " + Definition.Amount + " charges.";
                     case CardEffect.DestroyCard: return "The mage who played last destroys a card in hand.";
+                    case CardEffect.Unleash: return "Unleash.";
                     default: return "";
                 }
             }
         }
 
-        public IEnumerable<string> ImmediatelyEffectBody { get { return NemesisCardType == NemesisCardType.Strike ? new[] { EffectText } : new string[0]; } }
+        // Each section's text, or null where the card has no such section (the card views give each its heading).
+        public IEnumerable<string> ImmediatelyEffectBody { get { return NemesisCardType == NemesisCardType.Strike ? new[] { EffectText } : null; } }
         public IEnumerable<string> ShortImmediatelyEffectBody { get { return ImmediatelyEffectBody; } }
-        public IEnumerable<string> PowerEffectBody { get { return IsPower ? new[] { "Power " + Definition.PowerCount + ": " + EffectText } : new string[0]; } }
+        public IEnumerable<string> PowerEffectBody { get { return IsPower ? new[] { EffectText } : null; } }
         public IEnumerable<string> ShortPowerEffectBody { get { return PowerEffectBody; } }
-        public IEnumerable<string> PersistentEffectBody { get { return IsMinion ? new[] { "Persistent: " + EffectText } : new string[0]; } }
+        public IEnumerable<string> PersistentEffectBody { get { return IsMinion ? new[] { EffectText } : null; } }
         public IEnumerable<string> ShortPersistentEffectBody { get { return PersistentEffectBody; } }
-        public IEnumerable<string> ToDiscardEffectBody { get { return IsPower ? new[] { "To discard: spend " + Definition.DiscardCost + " Aether." } : new string[0]; } }
+        public IEnumerable<string> ToDiscardEffectBody { get { return IsPower ? new[] { "Spend " + Definition.DiscardCost + " Aether." } : null; } }
         public IEnumerable<string> ShortToDiscardEffectBody { get { return ToDiscardEffectBody; } }
-        public override IEnumerable<string> EffectBody { get { return ImmediatelyEffectBody.Concat(PowerEffectBody).Concat(PersistentEffectBody).Concat(ToDiscardEffectBody); } }
     }
 
     public class TurnOrderCardController : CardController

@@ -72,6 +72,7 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
     [Serializable]
     public class NemesisDefinition : BaseDefinition
     {
+        /// <summary>Its own cards, then the basic cards (which have no NemesisIdentifier).</summary>
         public IEnumerable<NemesisCardDefinition> NemesisDeckDefinitions { get; set; }
         public IEnumerable<NemesisCardDefinition> NemesisSpecificDeckCardDefinitions { get; set; } = new NemesisCardDefinition[0];
         public string NemesisSpecificDeckTitle { get; set; }
@@ -79,6 +80,7 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
         public IEnumerable<string> NemesisSpecificBoardBody { get; set; } = new string[0];
         public IEnumerable<NemesisCardDefinition> NemesisCardDefinitions { get { return NemesisDeckDefinitions.Concat(NemesisSpecificDeckCardDefinitions); } }
         public int MaxLife { get; set; } = 30;
+        public int DifficultyLevel { get; set; }
     }
 
     public class MarketSetupDefinition
@@ -128,11 +130,11 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
             Nemesis(CardIdentity.BasicBeatCopy, 1, NemesisCardType.Strike, CardEffect.AnyMageDamage, 2),
             Nemesis(CardIdentity.BasicHowlCopy, 1, NemesisCardType.Strike, CardEffect.DiscardCard, 1),
             Nemesis(CardIdentity.BasicHawkCopy, 1, NemesisCardType.Minion, CardEffect.GraveholdDamage, 1, life: 5),
-            Nemesis(CardIdentity.BasicPoisonCopy, 1, NemesisCardType.Bacstian, CardEffect.GraveholdDamage, 4, powerCount: 2, discardCost: 3),
+            Nemesis(CardIdentity.BasicPoisonCopy, 1, NemesisCardType.Power, CardEffect.GraveholdDamage, 4, powerCount: 2, discardCost: 3),
             Nemesis(CardIdentity.BasicPoundCopy, 2, NemesisCardType.Strike, CardEffect.GraveholdDamage, 4),
             Nemesis(CardIdentity.BasicRendCopy, 2, NemesisCardType.Strike, CardEffect.LoseCharges, 2),
             Nemesis(CardIdentity.BasicSlamCopy, 2, NemesisCardType.Minion, CardEffect.GraveholdDamage, 2, life: 7),
-            Nemesis(CardIdentity.BasicThrashCopy, 2, NemesisCardType.Bacstian, CardEffect.GraveholdDamage, 5, powerCount: 2, discardCost: 4),
+            Nemesis(CardIdentity.BasicThrashCopy, 2, NemesisCardType.Power, CardEffect.GraveholdDamage, 5, powerCount: 2, discardCost: 4),
             Nemesis(CardIdentity.BasicTrashCopy, 3, NemesisCardType.Strike, CardEffect.DestroyCard, 1),
             Nemesis(CardIdentity.BasicWeaveCopy, 3, NemesisCardType.Minion, CardEffect.GraveholdDamage, 3, life: 9),
         }.ToDictionary(d => d.Identifier);
@@ -162,7 +164,7 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
 
         public static MageDefinition GetMageDefinition(string id)
         {
-            if (id == null) return null;
+            if (!typeof(MageIdentity).GetProperties().Any(p => (string)p.GetValue(null) == id)) return null;
             return new MageDefinition
             {
                 Identifier = id,
@@ -172,10 +174,11 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
             };
         }
 
-        /// <summary>A nemesis: its own three cards (one of each kind, one per tier) beside the basic cards it is dealt.</summary>
+        /// <summary>A nemesis (an available one, or one with rules of its own): its own three cards (one of each kind, one per
+        /// tier) beside the basic cards.</summary>
         public static NemesisDefinition GetNemesisDefinition(string identifier)
         {
-            if (identifier == null) return null;
+            if (!Constants.AvailableNemesisIdentifiers.Concat(SpecificTitles.Keys).Contains(identifier)) return null;
             return new NemesisDefinition
             {
                 Identifier = identifier,
@@ -184,12 +187,13 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
                 {
                     Nemesis(identifier + "Strike", 1, NemesisCardType.Strike, CardEffect.Unleash, 2, nemesis: identifier),
                     Nemesis(identifier + "Minion", 2, NemesisCardType.Minion, CardEffect.AnyMageDamage, 1, life: 6, nemesis: identifier),
-                    Nemesis(identifier + "Power", 3, NemesisCardType.Bacstian, CardEffect.GraveholdDamage, 6, powerCount: 2, discardCost: 5, nemesis: identifier),
-                },
+                    Nemesis(identifier + "Power", 3, NemesisCardType.Power, CardEffect.GraveholdDamage, 6, powerCount: 2, discardCost: 5, nemesis: identifier),
+                }.Concat(BasicNemesisCards.Values).ToList(),
                 NemesisSpecificDeckCardDefinitions = identifier == "CrookedMask"
                     ? Enumerable.Range(0, 4).Select(_ => Corruption(identifier)).ToList() : new List<NemesisCardDefinition>(),
                 NemesisSpecificDeckTitle = SpecificTitles.TryGetValue(identifier, out var title) ? title : null,
                 NemesisSpecificBoardBody = identifier == "BlightLord" ? TaintedTrack : new string[0],
+                DifficultyLevel = Difficulties[identifier],
             };
         }
 
@@ -198,6 +202,15 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
         {
             { "BlightLord", "Tainted Track" }, { "CarapaceQueen", "Husks" }, { "CrookedMask", "Corruptions" },
             { "PrinceOfGluttony", "Devoured" }, { "Rageborne", "Fury" }, { "TheWayward", "Positions" },
+        };
+
+        // How hard each nemesis is, from 1 (easiest).
+        private static readonly Dictionary<string, int> Difficulties = new Dictionary<string, int>
+        {
+            { "AstralMaw", 3 }, { "CitadelOfBlood", 4 }, { "CovetousDeep", 3 }, { "DoomOfEphemera", 5 }, { "ManaFamine", 4 },
+            { "PartingOfTheDeep", 6 }, { "PoisonsWeb", 2 }, { "RainOfMadness", 5 }, { "TheHungry", 2 }, { "TideOfIron", 4 },
+            { "PrinceOfGluttony", 7 }, { "Rageborne", 3 }, { "SkyTyrantAlabath", 8 }, { "TheWayward", 6 },
+            { "BlightLord", 6 }, { "CarapaceQueen", 4 }, { "CrookedMask", 5 },
         };
 
         // Blight Lord's tainted track: its token starts on the first place and each unleash moves it one on; a place's effect

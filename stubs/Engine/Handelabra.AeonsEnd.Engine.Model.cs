@@ -99,7 +99,7 @@ namespace Handelabra.AeonsEnd.Engine.Model
 
         public NemesisCardDefinition Definition { get; private set; }
         public NemesisCardType NemesisCardType { get { return Definition.Type; } }
-        public bool IsPower { get { return Definition.Type == NemesisCardType.Bacstian; } }
+        public bool IsPower { get { return Definition.Type == NemesisCardType.Power; } }
         public bool IsMinion { get { return Definition.Type == NemesisCardType.Minion; } }
         public bool IsStrike { get { return Definition.Type == NemesisCardType.Strike; } }
         public bool IsCorruption { get { return Definition.IsCorruption; } }
@@ -158,7 +158,8 @@ namespace Handelabra.AeonsEnd.Engine.Model
         }
 
         public IEnumerable<Card> FindCards(Func<Card, bool> match) { return cards.Where(match).ToList(); }
-        public IEnumerable<TurnOrderCard> FindTurnOrderCards(Func<TurnOrderCard, bool> match) { return cards.OfType<TurnOrderCard>().Where(match).ToList(); }
+        /// <summary>The turn order cards that match, bottom first.</summary>
+        public IEnumerable<TurnOrderCard> FindTurnOrderCards(Func<TurnOrderCard, bool> match) { return cards.OfType<TurnOrderCard>().Reverse().Where(match).ToList(); }
 
         public void Shuffle(SeededRandom rng)
         {
@@ -342,9 +343,9 @@ namespace Handelabra.AeonsEnd.Engine.Model
                 for (int i = 0; i < SupplyPileSize; i++) pile.AddCard(new PlayerCard(definition, null));
                 supply.Add(pile);
             }
-            InitialSupplyGemCount = SupplyCards.Count(c => c.PlayerCardType == PlayerCardType.Gem);
-            InitialSupplySpellCount = SupplyCards.Count(c => c.PlayerCardType == PlayerCardType.Spell);
-            InitialSupplyRelicCount = SupplyCards.Count(c => c.PlayerCardType == PlayerCardType.Relic);
+            InitialSupplyGemCount = supply.Count(p => ((PlayerCard)p.TopCard).PlayerCardType == PlayerCardType.Gem);
+            InitialSupplySpellCount = supply.Count(p => ((PlayerCard)p.TopCard).PlayerCardType == PlayerCardType.Spell);
+            InitialSupplyRelicCount = supply.Count(p => ((PlayerCard)p.TopCard).PlayerCardType == PlayerCardType.Relic);
 
             BuildNemesisDeck(nemesisCardsIdentifiers, basicNemesisCardIdentifiers ?? Constants.AvailableBasicNemesisCardIdentifiers);
 
@@ -386,14 +387,13 @@ namespace Handelabra.AeonsEnd.Engine.Model
         public const int SupplyPileSize = 5;
         public const int HandSize = 5;
 
-        // The nemesis's deck: three tiers, the first on top, each shuffled; its own cards beside basic ones.
+        // The nemesis's deck: three tiers, the first on top, each shuffled; its own cards beside every basic card of the pool.
         private void BuildNemesisDeck(IEnumerable<string> chosen, IEnumerable<string> basicPool)
         {
             var definitions = chosen != null
                 ? chosen.Select(DefinitionCache.GetNemesisCardDefinition).OfType<NemesisCardDefinition>().ToList()
-                : Nemesis.Definition.NemesisDeckDefinitions.Concat(
-                    basicPool.Select(DefinitionCache.GetNemesisCardDefinition).OfType<NemesisCardDefinition>()
-                        .GroupBy(d => d.Tier).SelectMany(g => g.OrderBy(_ => Random.Next(1000)).Take(2))).ToList();
+                : Nemesis.Definition.NemesisDeckDefinitions.Where(d => d.NemesisIdentifier != null).Concat(
+                    basicPool.Select(DefinitionCache.GetNemesisCardDefinition).OfType<NemesisCardDefinition>()).ToList();
             foreach (var tier in definitions.GroupBy(d => d.Tier).OrderByDescending(g => g.Key))
             {
                 var cards = new Location("tier", LocationType.Deck, null);
@@ -421,6 +421,7 @@ namespace Handelabra.AeonsEnd.Engine.Model
         public Location RevealArea { get; private set; }
         public IEnumerable<Location> GetSupplyPileLocations() { return supply; }
         public IEnumerable<PlayerCard> SupplyCards { get { return supply.SelectMany(p => p.Cards).Cast<PlayerCard>(); } }
+        /// <summary>How many of the supply's piles are gems, spells, relics.</summary>
         public int InitialSupplyGemCount { get; private set; }
         public int InitialSupplySpellCount { get; private set; }
         public int InitialSupplyRelicCount { get; private set; }

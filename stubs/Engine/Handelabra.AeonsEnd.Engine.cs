@@ -59,7 +59,9 @@ namespace Handelabra.AeonsEnd.Engine
     /// <summary>What the engine knows how to build: every identifier DefinitionCache reads.</summary>
     public static class Constants
     {
-        public static string[] AvailableMageIdentifiers { get { return typeof(MageIdentity).GetProperties().Select(p => (string)p.GetValue(null)).ToArray(); } }
+        public static string[] AvailableMageIdentifiers { get { return typeof(MageIdentity).GetProperties().Select(p => (string)p.GetValue(null)).Except(TutorialMageIdentifiers).ToArray(); } }
+        // The tutorial's own mages, not among the available ones.
+        private static readonly string[] TutorialMageIdentifiers = { MageIdentity.CoreTwo, MageIdentity.DovetailTwo, MageIdentity.LashTwo, MageIdentity.SrilTutorial, MageIdentity.Cat };
         public static string[] AvailableSupplyIdentifiers { get { return typeof(SupplyDeckIdentity).GetProperties().Select(p => (string)p.GetValue(null)).ToArray(); } }
         public static IEnumerable<string> AvailableNemesisIdentifiers { get { return typeof(NemesisIdentity).GetProperties().Select(p => (string)p.GetValue(null)); } }
         public static string[] AvailableBasicNemesisCardIdentifiers { get { return typeof(CardIdentity).GetProperties().Select(p => (string)p.GetValue(null)).Where(i => i.StartsWith("Basic")).ToArray(); } }
@@ -186,9 +188,10 @@ namespace Handelabra.AeonsEnd.Engine
     public enum NemesisCardType
     {
         Special,
-        Bacstian,
+        Bacstian,   // a card that takes the players' sleeve and a nemesis target's back (CardBackView)
         Minion,
         Strike,
+        Power,
     }
 
     public static class NemesisIdentity

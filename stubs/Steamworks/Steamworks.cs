@@ -14,7 +14,7 @@ namespace Steamworks
 
         internal static bool IsRunning { get; private set; }
 
-        /// <summary>The client is always up here: this signs the local user in, with the stats and achievements last stored (what was set and not stored is gone, as after a restart).</summary>
+        /// <summary>The client is always up here: this signs the local user in, with the stats and achievements last stored.</summary>
         public static bool Init()
         {
             SteamLocalClient.Reload();
@@ -23,8 +23,13 @@ namespace Steamworks
             return true;
         }
 
+        // The program's end shuts Steam down, as SteamManager's OnDestroy does.
+        static SteamAPI() { AppDomain.CurrentDomain.ProcessExit += (sender, e) => Shutdown(); }
+
+        /// <summary>Stores what was set and not yet stored, as Steam does when the program ends.</summary>
         public static void Shutdown()
         {
+            if (IsRunning && SteamLocalClient.CanUseStats) SteamLocalClient.StoreStats();
             IsRunning = false;
         }
 
@@ -356,7 +361,7 @@ namespace Steamworks
     /// Stats, achievements and leaderboards of the local user. Every stat name is a whole-number stat starting at 0, and every
     /// achievement name an achievement; the achievements Steam lists are those this machine has recorded. Stats and achievements
     /// can be read and set once RequestCurrentStats has been answered; SetStat and SetAchievement change the local copy, which
-    /// StoreStats writes. Global stats are the sum of the increases this machine has stored, by day; they can be read once
+    /// StoreStats writes (and SteamAPI.Shutdown, when the program ends). Global stats are the sum of the increases this machine has stored, by day; they can be read once
     /// RequestGlobalStats has been answered, as they stood then.
     /// </summary>
     public static class SteamUserStats

@@ -28,8 +28,8 @@ namespace Handelabra.Sentinels.Engine
     }
 
     /// <summary>
-    /// The Steam store. Steam is not running here, so there is no store: Instance stays null (its callers
-    /// check for that) and a check for purchases finds nothing owned.
+    /// The Steam store. Nothing here opens it (purchases go through the store module above, which finds nothing paid):
+    /// Instance stays null (its callers check for that) and a check for purchases finds nothing owned.
     /// </summary>
     public class SteamStore
     {

@@ -1,6 +1,6 @@
 // Stand-in for Unity's SceneManagement. There are no scene files: a scene is built from its root
 // controller (the class "<Scene>ViewController", else "<Scene>Controller"), whose unset serialized
-// fields of Unity object types are filled as PLAN.md's "Scenes" describes. What a scene holds beyond
+// fields of Unity object types are filled as the README's "Scenes" describes. What a scene holds beyond
 // its fields is added by the host through SceneManager.onBuildScene.
 using System;
 using System.Collections;

@@ -588,14 +588,12 @@ namespace Handelabra.AeonsEnd.View
 
         public void StackTurnOrder(Game game, IEnumerable<TurnOrder> turnOrders)
         {
-            var stacked = new List<TurnOrderCard>();
             foreach (TurnOrder order in turnOrders.Reverse())
             {
-                var card = game.TurnOrderDeck.FindTurnOrderCards(c => c.TurnOrder == order && !stacked.Contains(c)).FirstOrDefault();
+                var card = game.TurnOrderDeck.FindTurnOrderCards(c => c.TurnOrder == order).FirstOrDefault();
 
                 if (card != null)
                 {
-                    stacked.Add(card);
                     game.TurnOrderDeck.SetTopCard(card);
                 }
                 else
