@@ -162,9 +162,12 @@ namespace Handelabra.AeonsEnd.Engine.Model.Definitions
             return identifier != null && PlayerCards.TryGetValue(identifier, out var definition) ? definition : null;
         }
 
+        // Mages the engine knows beside the MageIdentity ones: Mist, whom the new-game screen seats against each nemesis.
+        private static readonly string[] OtherMages = { "Mist" };
+
         public static MageDefinition GetMageDefinition(string id)
         {
-            if (!typeof(MageIdentity).GetProperties().Any(p => (string)p.GetValue(null) == id)) return null;
+            if (!typeof(MageIdentity).GetProperties().Select(p => (string)p.GetValue(null)).Concat(OtherMages).Contains(id)) return null;
             return new MageDefinition
             {
                 Identifier = id,

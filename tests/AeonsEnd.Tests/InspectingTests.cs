@@ -177,6 +177,11 @@ namespace Handelabra.AeonsEnd.Tests
             Assert.Equal(losses + 1, SocialHelper.GetStat(AESocialHelper.Stat_Losses_Prefix + MageIdentity.Akash));
             Assert.Equal(losses + 1, SocialHelper.GetStat(AESocialHelper.Stat_Losses_Prefix + NemesisIdentity.AstralMaw));
             Assert.Contains("NewGame", LoadedScenes());
+
+            // The loss was not stored; Steam stores it when the program ends, so it is there after a restart.
+            PlayerLoop.Reset();
+            Start("MainMenu");
+            Assert.Equal(losses + 1, SocialHelper.GetStat(AESocialHelper.Stat_Losses_Prefix + MageIdentity.Akash));
         }
     }
 }

@@ -183,6 +183,13 @@ namespace Handelabra.AeonsEnd.Tests
             Assert.Equal((int)GameConstants.CardSorting.Alphabetical, PlayerPrefsX.GetInt("NemesisSorting"));
             var playable = Screen.MageGrid.GetComponentsInChildren<NewGameMageItemView>().Select(v => v.name).Where(DLCHelper.IsMagePlayable).ToList();
             Assert.Equal(playable.OrderBy(m => m), playable);
+
+            // Each nemesis shows its own difficulty, and sorting by difficulty orders the playable ones by it.
+            Screen.ToggleNemesisSorting();
+            Assert.Equal("Difficulty", Screen.NemesisSortingLabel.text);
+            var levels = Screen.NemesisGrid.GetComponentsInChildren<NewGameNemesisItemView>().Where(v => DLCHelper.IsNemesisPlayable(v.name)).Select(v => int.Parse(v.DifficultyLabel.text)).ToList();
+            Assert.Equal(levels.OrderBy(l => l), levels);
+            Assert.True(levels.Distinct().Count() > 1);
         }
     }
 }

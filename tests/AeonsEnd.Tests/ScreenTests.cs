@@ -51,7 +51,8 @@ namespace Handelabra.AeonsEnd.Tests
             Start("CardBrowser");
             var browser = Find<CardBrowserViewController>();
             Assert.Equal("Basic Nemesis Cards", browser.NavigationBar.TitleLabel.text);
-            Assert.NotEmpty(Titles(browser.BasicNemesisCardsView.transform));
+            // Every playable basic card, by tier.
+            Assert.Equal(new[] { "Basic Bash", "Basic Beat", "Basic Hawk", "Basic Howl", "Basic Poison", "Basic Pound", "Basic Rend" }, Titles(browser.BasicNemesisCardsView.transform));
 
             browser.ChangePage(1);
             Settle();
@@ -118,12 +119,41 @@ namespace Handelabra.AeonsEnd.Tests
         }
 
         [Fact]
+        public void CardTesterFindsANemesisCardAndANemesisByIdentifier()
+        {
+            PlayerPrefsX.SetString(GameConstants.CustomNemesisCardSleeveKey, "Gold");
+            Start("CardTester");
+            var tester = Find<CardTesterViewController>();
+            tester.IdentifierField.text = "BasicPoisonCopy";
+            tester.CreateCard();
+            Settle();
+
+            var power = tester.FullCardViewParent.GetComponentInChildren<CardView>();
+            Assert.Equal("Basic Poison", power.TitleLabel.text);
+            Assert.Equal("Power", power.CardTypeLabel.text);
+            Assert.Equal("<b>TO DISCARD:</b> Spend 3 Aether." + System.Environment.NewLine + "<b>POWER 2:</b> Gravehold suffers 4 damage.", power.BodyLabel.text);
+            // A power's back is the chosen nemesis sleeve.
+            tester.FrontSideToggle.isOn = false;
+            Settle();
+            Assert.Contains("Unable to find deck back sprite: DeckBack-Nemesis-Gold", Debug.History.Last(l => l.Contains("deck back sprite")));
+
+            tester.IdentifierField.text = "TheHungry";
+            tester.CreateCard();
+            Settle();
+            Assert.Equal("The Hungry", tester.FullCardViewParent.GetComponentInChildren<TurnTakerView>().NameLabel.text);
+            Assert.Equal("TheHungry", PlayerPrefsX.GetString("CardTesterIdentifier"));
+        }
+
+        [Fact]
         public void CardGridTesterDropdownsFillTheGrid()
         {
             Start("CardGridTester");
             var tester = Find<CardGridTesterViewController>();
             Assert.Contains("Fire", Titles(tester.Grid.transform));
             Assert.Contains("Astral Maw Strike", Titles(tester.Grid.transform));
+            // The Basic section lists every basic card; no card text is empty or has an empty section.
+            Assert.Equal(Handelabra.AeonsEnd.Engine.Constants.AvailableBasicNemesisCardIdentifiers.Length, Titles(tester.Grid.transform).Count(t => t.StartsWith("Basic ")));
+            Assert.DoesNotContain(tester.Grid.GetComponentsInChildren<CardView>(), c => string.IsNullOrEmpty(c.BodyLabel.text) || System.Text.RegularExpressions.Regex.IsMatch(c.BodyLabel.text, ":</b> ?(\r?\n|$)"));
 
             tester.CardTypeDropdown.value = 1; // player cards
             tester.PlayerCardTypeDropdown.value = 1 + (int)Handelabra.AeonsEnd.Engine.PlayerCardType.Gem;

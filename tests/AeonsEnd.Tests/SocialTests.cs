@@ -48,10 +48,14 @@ namespace Handelabra.AeonsEnd.Tests
             SteamSocial.Instance.LoadAchievements(a => achievements = a);
             Settle();
             Assert.Contains(achievements.Cast<SteamSocialAchievement>(), a => a.id == AESocialHelper.Achievement_WinSolo && a.completed);
+            // Three relic piles are not many relics.
+            Assert.DoesNotContain(achievements.Cast<SteamSocialAchievement>(), a => a.id == AESocialHelper.Achievement_WinManyRelics && a.completed);
 
             MenuController.PushViewController("Statistics");
             Settle();
             var cells = Find<StatisticsPanel>().Grid.GetComponentsInChildren<StatisticsCell>().Select(c => c.Label.text).ToList();
+            // A record for each available mage and nemesis, none for the tutorial's mages.
+            Assert.Equal(GameConstants.AvailableMageIdentifiers.Length + GameConstants.AvailableNemesisIdentifiers.Length, cells.Count(c => c.EndsWith(" Record")));
             int akash = cells.IndexOf("Akash Record");
             Assert.Equal(new[] { "1-0", "1-0" }, cells.Skip(akash + 1).Take(2));
             int maw = cells.IndexOf("Astral Maw Record");
