@@ -361,8 +361,8 @@ namespace Steamworks
     /// Stats, achievements and leaderboards of the local user. Every stat name is a whole-number stat starting at 0, and every
     /// achievement name an achievement; the achievements Steam lists are those this machine has recorded. Stats and achievements
     /// can be read and set once RequestCurrentStats has been answered; SetStat and SetAchievement change the local copy, which
-    /// StoreStats writes (and SteamAPI.Shutdown, when the program ends). Global stats are the sum of the increases this machine has stored, by day; they can be read once
-    /// RequestGlobalStats has been answered, as they stood then.
+    /// StoreStats writes (as does SteamAPI.Shutdown when the program ends). Global stats are the sum of the increases this
+    /// machine has stored, by day; they can be read once RequestGlobalStats has been answered, as they stood then.
     /// </summary>
     public static class SteamUserStats
     {
