@@ -322,6 +322,15 @@ namespace Handelabra.AeonsEnd.Engine
         public IEnumerable<string> Identifiers { get { return identifiers ?? new string[0]; } }
         public bool NemesisEffect { get; set; }
         public static TurnOrder Villainous { get { return new TurnOrder("Nemesis") { NemesisEffect = true }; } }
+
+        /// <summary>The turn order a turn order card's identifier ("TurnOrder-" and the names it shows) stands for.</summary>
+        public static bool TryParse(string identifier, out TurnOrder turnOrder)
+        {
+            const string prefix = "TurnOrder-";
+            bool found = identifier != null && identifier.StartsWith(prefix) && identifier.Length > prefix.Length;
+            turnOrder = found ? identifier == prefix + "Nemesis" ? Villainous : new TurnOrder(identifier.Substring(prefix.Length).Split(new[] { ", " }, StringSplitOptions.None)) : default(TurnOrder);
+            return found;
+        }
         public static bool operator ==(TurnOrder a, TurnOrder b) { return a.NemesisEffect == b.NemesisEffect && a.Identifiers.SequenceEqual(b.Identifiers); }
         public static bool operator !=(TurnOrder a, TurnOrder b) { return !(a == b); }
         public override bool Equals(object obj) { return obj is TurnOrder t && t == this; }

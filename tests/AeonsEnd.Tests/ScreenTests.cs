@@ -119,7 +119,7 @@ namespace Handelabra.AeonsEnd.Tests
         }
 
         [Fact]
-        public void CardTesterFindsANemesisCardAndANemesisByIdentifier()
+        public void CardTesterFindsCardsAndNemesesByIdentifier()
         {
             PlayerPrefsX.SetString(GameConstants.CustomNemesisCardSleeveKey, "Gold");
             Start("CardTester");
@@ -142,6 +142,16 @@ namespace Handelabra.AeonsEnd.Tests
             Settle();
             Assert.Equal("The Hungry", tester.FullCardViewParent.GetComponentInChildren<TurnTakerView>().NameLabel.text);
             Assert.Equal("TheHungry", PlayerPrefsX.GetString("CardTesterIdentifier"));
+
+            // A turn order card is found by its identifier; an unknown identifier is refused and nothing is kept.
+            tester.IdentifierField.text = "TurnOrder-Nemesis";
+            tester.CreateCard();
+            Settle();
+            Assert.Equal("TurnOrder-Nemesis", PlayerPrefsX.GetString("CardTesterIdentifier"));
+            tester.IdentifierField.text = "NoSuchCard";
+            tester.CreateCard();
+            Assert.Equal("Could not find any definition for NoSuchCard", Debug.History.Last().Replace("Error: ", ""));
+            Assert.Equal("TurnOrder-Nemesis", PlayerPrefsX.GetString("CardTesterIdentifier"));
         }
 
         [Fact]

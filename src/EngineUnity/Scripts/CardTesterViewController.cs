@@ -129,7 +129,7 @@ namespace Handelabra.AeonsEnd.View
             {
                 Debug.Log("Found definition for " + identifier + ": " + foundDefinition.GetType().Name);
             }
-            else if (Enum.TryParse(identifier, out TurnOrder to))
+            else if (TurnOrder.TryParse(identifier, out TurnOrder to))
             {
                 Debug.Log(identifier + " is a turn order card");
             }
