@@ -14,7 +14,7 @@ namespace Handelabra.AeonsEnd.Host
 {
     /// <summary>
     /// The start: does Unity's part and no more. Loads the scene named on the command line, runs frames,
-    /// and reads commands: screen, call Type.Method [args], click Name, back, wait Seconds, quit.
+    /// and reads commands: screen, call Type.Method [args], click Name, type Name Text, back, wait Seconds, quit.
     /// </summary>
     public static class Program
     {
@@ -63,6 +63,9 @@ namespace Handelabra.AeonsEnd.Host
                 case "click":
                     Click(rest);
                     break;
+                case "type":
+                    TypeText(parts[1], rest.Substring(parts[1].Length).Trim());
+                    break;
                 case "back":
                     Input.PressKey(KeyCode.Escape);
                     break;
@@ -72,7 +75,7 @@ namespace Handelabra.AeonsEnd.Host
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("! commands: screen | call Type.Method [args] | click Name | back | wait Seconds | quit");
+                    Console.WriteLine("! commands: screen | call Type.Method [args] | click Name | type Name Text | back | wait Seconds | quit");
                     return true;
             }
             PlayerLoop.RunSeconds(SettleSeconds);
@@ -128,6 +131,14 @@ namespace Handelabra.AeonsEnd.Host
             }
         }
 
+        /// <summary>Types the text into the active input field of that name (or "Parent/Name"), in place of what it held.</summary>
+        public static void TypeText(string name, string text)
+        {
+            var field = AllObjects().Where(g => PathOf(g).EndsWith("/" + name)).Select(g => g.GetComponent<InputField>()).FirstOrDefault(f => f != null);
+            if (field == null) throw new ArgumentException("no active input field named " + name);
+            field.text = text;
+        }
+
         // "Parent/Child" names an object by its last names, for objects that share a name.
         private static string PathOf(GameObject go)
         {
@@ -151,7 +162,7 @@ namespace Handelabra.AeonsEnd.Host
             return menu != null ? menu.gameObject.scene.GetRootGameObjects() : new GameObject[0];
         }
 
-        /// <summary>The active objects with their labels, toggles and values, indented by depth.</summary>
+        /// <summary>The active objects with their labels, toggles, values and input fields' text, indented by depth.</summary>
         public static string Screen()
         {
             var sb = new StringBuilder();
@@ -176,6 +187,7 @@ namespace Handelabra.AeonsEnd.Host
                     case Button b: line.Append(b.interactable ? " (button)" : " (button, disabled)"); break;
                     case Toggle tg: line.Append(tg.isOn ? " [x]" : " [ ]"); break;
                     case Slider sl: line.Append(" = " + sl.value.ToString(CultureInfo.InvariantCulture)); break;
+                    case InputField f: line.Append(" = \"" + OneLine(f.text) + "\""); break;
                     case TMP_Dropdown dd: line.Append(" = " + (dd.value >= 0 && dd.value < dd.options.Count ? dd.options[dd.value].text : dd.value.ToString())); break;
                     case Text tx when !string.IsNullOrEmpty(tx.text): line.Append(" \"" + OneLine(tx.text) + "\""); break;
                     case TMP_Text tm when !string.IsNullOrEmpty(tm.text): line.Append(" \"" + OneLine(tm.text) + "\""); break;

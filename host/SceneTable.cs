@@ -32,7 +32,7 @@ namespace Handelabra.AeonsEnd.Host
             { "SplashScreen", new[] { "LicenseErrorPanel", "DownloadPanel", "DownloadRetryButton" } },
             { "MainMenu", new[] { "TutorialPopup", "QuitConfirmPopup", "AbandonContinuePanel" } },
             { "NewGame", new[] { "PurchasePanel", "SupplySelectionPanel", "FullCardPanel" } },
-            { "GameView", new[] { "SelectMageButton", "FullCardPanel", "LocationInspectorView", "RevealAreaView", "MinimizedWindow", "MageZoomDimmingPanel" } },
+            { "GameView", new[] { "SelectMageButton", "FullCardPanel", "LocationInspectorView", "RevealAreaView", "MinimizedWindow", "MageZoomDimmingPanel", "ReportingPanel" } },
         };
 
         private static readonly Dictionary<string, Type> Assets = new Dictionary<string, Type>
