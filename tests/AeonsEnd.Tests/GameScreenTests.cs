@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Handelabra.AeonsEnd.Engine.Controller;
+using Handelabra.AeonsEnd.Host;
 using Handelabra.AeonsEnd.View;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -60,6 +61,7 @@ namespace Handelabra.AeonsEnd.Tests
             Settle();
             Assert.Equal(new[] { "GameView", "Help" }, LoadedScenes());
             Assert.Equal(Game.StateController.Title, Find<HelpViewController>().TitleLabel.text);
+            Assert.False(string.IsNullOrEmpty(Find<HelpViewController>().BodyLabel.text));
 
             MenuController.GoBack();
             Settle();
@@ -67,7 +69,7 @@ namespace Handelabra.AeonsEnd.Tests
         }
 
         [Fact]
-        public void FeedbackWritesAReportWithTheLogAndTheSave()
+        public void FeedbackSendsTheTypedReportWithTheLogAndTheSaveOrNothingWhenCancelled()
         {
             StartGame();
             ToMainPhase();
@@ -75,9 +77,23 @@ namespace Handelabra.AeonsEnd.Tests
 
             View.MenuPanel.FeedbackClicked();
             Settle();
+            Program.TypeText("SummaryInput", "Cards overlap");
+            Program.TypeText("DescriptionInput", "The hand covers the breach.");
+            Program.Click("SendButton");
 
             string report = View.MenuPanel.ReportingPanel.LastReportFile;
-            Assert.Contains("GameViewController Start", File.ReadAllText(report));
+            string text = File.ReadAllText(report);
+            Assert.StartsWith("Cards overlap", text);
+            Assert.Contains("The hand covers the breach.", text);
+            Assert.Contains("GameViewController Start", text);
+            string save = Path.ChangeExtension(report, null) + "-" + GameSerializer.GetContinueGameFileName();
+            Assert.Equal(new[] { report, save }.OrderBy(f => f), Directory.GetFiles(Path.GetDirectoryName(report)).OrderBy(f => f));
+            Assert.False(View.MenuPanel.ReportingPanel.gameObject.activeSelf);
+
+            View.MenuPanel.FeedbackClicked();
+            Settle();
+            Program.TypeText("SummaryInput", "Never mind");
+            Program.Click("CancelButton");
             Assert.Equal(2, Directory.GetFiles(Path.GetDirectoryName(report)).Length);
         }
 
