@@ -33,6 +33,7 @@ namespace Handelabra.AeonsEnd.Host
             { "MainMenu", new[] { "TutorialPopup", "QuitConfirmPopup", "AbandonContinuePanel" } },
             { "NewGame", new[] { "PurchasePanel", "SupplySelectionPanel", "FullCardPanel" } },
             { "GameView", new[] { "SelectMageButton", "FullCardPanel", "LocationInspectorView", "RevealAreaView", "MinimizedWindow", "MageZoomDimmingPanel", "ReportingPanel" } },
+            { "EndGame", new[] { "BackButton" } }, // the end of a game leads on by its Continue: no way back into the finished game
         };
 
         private static readonly Dictionary<string, Type> Assets = new Dictionary<string, Type>
