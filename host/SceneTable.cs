@@ -30,9 +30,16 @@ namespace Handelabra.AeonsEnd.Host
         private static readonly Dictionary<string, string[]> Inactive = new Dictionary<string, string[]>
         {
             { "SplashScreen", new[] { "LicenseErrorPanel", "DownloadPanel", "DownloadRetryButton" } },
-            { "MainMenu", new[] { "TutorialPopup", "QuitConfirmPopup", "AbandonContinuePanel" } },
+            { "MainMenu", new[] { "TutorialPopup", "QuitConfirmPopup", "AbandonContinuePanel", "NavigationBar" } }, // the root screen has no way back
+            { "CardBrowser", new[] { "FullCardPanel" } },
             { "NewGame", new[] { "PurchasePanel", "SupplySelectionPanel", "FullCardPanel" } },
             { "GameView", new[] { "SelectMageButton", "FullCardPanel", "LocationInspectorView", "RevealAreaView", "MinimizedWindow", "MageZoomDimmingPanel" } },
+        };
+
+        // The title a screen's navigation bar shows, where its code sets none.
+        private static readonly Dictionary<string, string> Titles = new Dictionary<string, string>
+        {
+            { "Options", "Options" }, { "Credits", "Credits" }, { "NewGame", "New Game" }, { "Statistics", "Statistics" },
         };
 
         private static readonly Dictionary<string, Type> Assets = new Dictionary<string, Type>
@@ -55,7 +62,7 @@ namespace Handelabra.AeonsEnd.Host
             { "GameView", (scene, root) => SetUpGameView(root.GetComponent<GameViewController>()) },
             { "NewGame", (scene, root) => SetUpNewGame(scene, root.GetComponent<NewGameViewController>()) },
             { "Statistics", (scene, root) => SetUpStatistics(root.GetComponent<StatisticsViewController>()) },
-            { "MainMenu", (scene, root) => SetUpAbandonContinuePanel(scene, root.GetComponent<MainMenuViewController>()) },
+            { "MainMenu", (scene, root) => SetUpMainMenu(scene, root.GetComponent<MainMenuViewController>()) },
             { "Credits", (scene, root) => root.GetComponent<CreditsViewController>().Contents = new[] { "Credits/Credits", "Credits/Software" }.Select(Resources.Load<TextAsset>).ToArray() },
             { "Customize", (scene, root) => SetUpCustomize(scene, root.GetComponent<CustomizeViewController>()) },
             { "DemoMenu", (scene, root) => SetUpDemoMenu(scene, root.GetComponent<DemoMenuViewController>()) },
@@ -78,6 +85,7 @@ namespace Handelabra.AeonsEnd.Host
                 {
                     bar.BackButton.gameObject.AddComponent<BackButton>();
                 }
+                if (Titles.TryGetValue(scene.name, out var title)) root.GetComponent<ViewController>().NavigationBar.Title = title;
                 if (Setups.TryGetValue(scene.name, out var setup)) setup(scene, root);
                 if (Inactive.TryGetValue(scene.name, out var names))
                 {
@@ -138,7 +146,7 @@ namespace Handelabra.AeonsEnd.Host
             if (field.DeclaringType != typeof(CardViewPrefabs)) return null;
             string name = field.Name;
             if (name.StartsWith("TaintedJade")) return typeof(TaintedJadeCardView);
-            if (name.Contains("Back")) return name.StartsWith("TurnOrder") || field.FieldType == typeof(CardView) ? typeof(CardBackView) : null;
+            if (name.Contains("Back") && field.FieldType == typeof(CardView)) return typeof(CardBackView);
             if (name.StartsWith("Player") || name.Contains("Spell")) return typeof(PlayerCardView);
             if (name.StartsWith("Minion")) return typeof(MinionCardView);
             if (name.StartsWith("Nemesis") || name.StartsWith("Strike")) return field.FieldType == typeof(CardView) ? typeof(NemesisCardView) : typeof(NemesisView);
@@ -192,6 +200,30 @@ namespace Handelabra.AeonsEnd.Host
             (go.GetComponent<UnityEngine.UI.Button>() ?? go.AddComponent<UnityEngine.UI.Button>()).onClick.AddListener(clicked);
         }
 
+        // The main menu: a button for each of its handlers and a push button for each menu screen it leads to; the quit confirm
+        // popup's quit and cancel buttons; the tutorial popup's play, skip and never-show-again buttons.
+        private static void SetUpMainMenu(Scene scene, MainMenuViewController menu)
+        {
+            Button(scene, menu, "NewGameButton", menu.NewGame);
+            Button(scene, menu, "QuickPlayButton", menu.QuickPlay);
+            Button(scene, menu, "AchievementsButton", menu.ShowAchievementsClicked);
+            Button(scene, menu, "QuitButton", menu.QuitClicked);
+            Button(scene, menu, "DebugClearPlayerPrefsButton", menu.DebugClearPlayerPrefs);
+            foreach (var level in new[] { "Options", "Statistics", "Credits", "Customize", "CardBrowser", "DemoMenu" })
+                Place(scene, menu, level + "Button").AddComponent<PushViewControllerOnClick>().LevelName = level;
+            Button(scene, menu.QuitConfirmPopup.transform, "ConfirmQuitButton", menu.QuitClicked);
+            Button(scene, menu.QuitConfirmPopup.transform, "CancelQuitButton", () => menu.QuitConfirmPopup.SetActive(false));
+            Button(scene, menu.TutorialPopup.transform, "PlayTutorialButton", menu.PlayTutorialClicked);
+            Button(scene, menu.TutorialPopup.transform, "SkipTutorialButton", menu.SkipTutorialClicked);
+            Button(scene, menu.TutorialPopup.transform, "PreventTutorialPopupButton", menu.PreventTutorialPopupClicked);
+            SetUpAbandonContinuePanel(scene, menu);
+        }
+
+        private static void Button(Scene scene, Component parent, string name, UnityEngine.Events.UnityAction clicked)
+        {
+            Place(scene, parent, name).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(clicked);
+        }
+
         // The main menu's abandon-continue panel: its abandon button, and its keep button, which closes it.
         private static void SetUpAbandonContinuePanel(Scene scene, MainMenuViewController menu)
         {
@@ -223,6 +255,13 @@ namespace Handelabra.AeonsEnd.Host
             }
         }
 
+        // Buttons whose saved click listener calls a handler not named after them.
+        private static readonly Dictionary<string, string> Handlers = new Dictionary<string, string>
+        {
+            { "ToggleQualityButton.IncreaseButton", "IncreaseQuality" }, { "ToggleQualityButton.ReduceButton", "ReduceQuality" },
+            { "PurchasePanel.MoreButton", "LearnMoreClicked" }, { "PurchasePanel.LearnMoreBuyButton", "BuyClicked" }, { "NewsPanel.Button", "NewsActionPressed" },
+        };
+
         // A scene's button calls the handler named after it, as its saved click listener does: FocusButton calls FocusClicked,
         // SelectButton calls SelectButtonClicked, a card view's Button calls Clicked.
         private static void WireButtons(MonoBehaviour script)
@@ -233,7 +272,7 @@ namespace Handelabra.AeonsEnd.Host
             {
                 var button = field.GetValue(script) as UnityEngine.UI.Button;
                 string name = field.Name.EndsWith("Button") ? field.Name.Substring(0, field.Name.Length - "Button".Length) : field.Name;
-                var handler = new[] { name + "Clicked", field.Name + "Clicked" }
+                var handler = (Handlers.TryGetValue(type.Name + "." + field.Name, out var named) ? new[] { named } : new[] { name + "Clicked", field.Name + "Clicked" })
                     .Select(n => type.GetMethod(n, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null)).FirstOrDefault(m => m != null);
                 if (button != null && handler != null) button.onClick.AddListener(() => handler.Invoke(script, null));
             }
@@ -393,7 +432,8 @@ namespace Handelabra.AeonsEnd.Host
             }
         }
 
-        // The demo menu: its play button, and the demo panel's blocking panel (shown when a player has left the demo) with its keep playing button.
+        // The demo menu: its play button, and the demo panel's blocking panel (shown when a player has left the demo, so switched off at
+        // start) with its keep playing button.
         private static void SetUpDemoMenu(Scene scene, DemoMenuViewController menu)
         {
             Place(scene, menu, "PlayDemoButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(menu.PlayDemoClicked);
@@ -401,12 +441,15 @@ namespace Handelabra.AeonsEnd.Host
             panel.TimeoutSeconds = 120;
             panel.BlockingPanel = Place(scene, panel, "BlockingPanel");
             Place(scene, panel.BlockingPanel.GetComponent<Transform>(), "KeepPlayingButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(panel.KeepPlayingClicked);
+            panel.BlockingPanel.SetActive(false);
         }
 
-        // The card browser: the nemesis's cards are shown on its page, inside its panel; the mage's own location is its own.
+        // The card browser: the nemesis's cards are shown on its page, inside its panel; the mage's own location is its own; the full
+        // card panel, which every page's cards share, is outside the pages.
         private static void SetUpCardBrowser(CardBrowserViewController browser)
         {
             browser.NemesisCardsView.transform.SetParent(browser.NemesisView.transform, false);
+            browser.BasicNemesisCardsView.FullCardPanel.transform.SetParent(browser.transform, false);
             var mageLocation = new GameObject("MageSpecificLocationView");
             mageLocation.transform.SetParent(browser.MageView.transform, false);
             browser.MageView.MageSpecificLocationView = mageLocation.AddComponent<LocationView>();

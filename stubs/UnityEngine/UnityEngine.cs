@@ -177,12 +177,12 @@ namespace UnityEngine
         public override string ToString() { return width + " x " + height; }
     }
 
-    /// <summary>A window of the host: its size and full screen flag are kept; the offered resolutions are the usual desktop ones.</summary>
+    /// <summary>A window of the host: its size is kept, and its full screen flag across runs, as a player keeps it in its prefs; the offered resolutions are the usual desktop ones.</summary>
     public class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
+        public static bool fullScreen { get { return PlayerPrefs.GetInt("Screen.fullScreen", 1) != 0; } set { PlayerPrefs.SetInt("Screen.fullScreen", value ? 1 : 0); } }
 
         public static Resolution[] resolutions
         {
@@ -203,14 +203,12 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The quality levels of a Unity project's default settings.</summary>
+    /// <summary>The quality levels of a Unity project's default settings; the chosen level is kept across runs, as a player keeps it in its prefs.</summary>
     public class QualitySettings : Object
     {
-        private static int level = 0;
-
         public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+        public static int GetQualityLevel() { return PlayerPrefs.GetInt("QualitySettings.level"); }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { PlayerPrefs.SetInt("QualitySettings.level", Mathf.Clamp(index, 0, names.Length - 1)); }
     }
 
     public class Cursor
