@@ -32,6 +32,18 @@ namespace Handelabra.AeonsEnd.Tests
         }
 
         [Fact]
+        public void AMainMenuButtonPushesItsScreen()
+        {
+            Start("MainMenu");
+
+            Handelabra.AeonsEnd.Host.Program.Click("OptionsButton");
+            Settle();
+
+            Assert.Equal(new[] { "Options" }, LoadedScenes());
+            Assert.Equal("Options", MenuController.TopViewController);
+        }
+
+        [Fact]
         public void QuitEndsTheProgram()
         {
             Start("MainMenu");

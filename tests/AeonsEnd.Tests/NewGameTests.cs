@@ -135,7 +135,8 @@ namespace Handelabra.AeonsEnd.Tests
 
             var panel = Screen.PurchasePanel;
             Assert.True(panel.gameObject.activeSelf);
-            Assert.Equal(DLCManager.FindProductToPurchase(DLCHelper.MageSubtype, locked).definition.id, panel.TitleLabel.text);
+            Assert.Equal("Artwork Pack 01", panel.TitleLabel.text);
+            Assert.Equal("Adds the mage " + locked + ".", panel.BodyLabel.text);
             Assert.True(panel.BuyButton.gameObject.activeSelf);
             Assert.False(Mage(locked).isOn);
             Assert.Empty(Chosen(Screen.MageGrid));

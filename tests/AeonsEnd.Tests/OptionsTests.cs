@@ -84,5 +84,20 @@ namespace Handelabra.AeonsEnd.Tests
             Assert.Equal(next, QualitySettings.GetQualityLevel());
             Assert.Equal(QualitySettings.names[next], quality.ToggleQualityButtonLabel.text);
         }
+
+        [Fact]
+        public void IncreaseAndReduceButtonsStepTheQualityLevel()
+        {
+            Start("Options");
+            var quality = Find<Handelabra.ToggleQualityButton>();
+
+            Program.Click("IncreaseButton");
+            Program.Click("IncreaseButton");
+            Program.Click("ReduceButton");
+
+            Assert.Equal(1, QualitySettings.GetQualityLevel());
+            Assert.Equal(QualitySettings.names[1], quality.ToggleQualityButtonLabel.text);
+            Assert.True(quality.ReduceButton.interactable);
+        }
     }
 }

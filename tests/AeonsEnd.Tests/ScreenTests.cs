@@ -118,6 +118,19 @@ namespace Handelabra.AeonsEnd.Tests
         }
 
         [Fact]
+        public void CardTesterShowsAMagesBack()
+        {
+            Start("CardTester");
+            var tester = Find<CardTesterViewController>();
+            tester.IdentifierField.text = "Akash";
+
+            Handelabra.AeonsEnd.Host.Program.Click("FrontSideToggle");
+            Settle();
+
+            Assert.Equal("Akash", tester.FullCardViewParent.GetComponentInChildren<MageView>().NameLabel.text);
+        }
+
+        [Fact]
         public void CardGridTesterDropdownsFillTheGrid()
         {
             Start("CardGridTester");
