@@ -152,6 +152,13 @@ namespace Handelabra.AeonsEnd.Tests
             tester.CreateCard();
             Assert.Equal("Could not find any definition for NoSuchCard", Debug.History.Last().Replace("Error: ", ""));
             Assert.Equal("TurnOrder-Nemesis", PlayerPrefsX.GetString("CardTesterIdentifier"));
+
+            // A mage's back is shown by its own view.
+            tester.IdentifierField.text = "Akash";
+            tester.FrontSideToggle.isOn = true;
+            Handelabra.AeonsEnd.Host.Program.Click("FrontSideToggle");
+            Settle();
+            Assert.Equal("Akash", tester.FullCardViewParent.GetComponentInChildren<MageView>().NameLabel.text);
         }
 
         [Fact]
