@@ -14,7 +14,7 @@ namespace Handelabra.AeonsEnd.Host
 {
     /// <summary>
     /// The start: does Unity's part and no more. Loads the scene named on the command line, runs frames,
-    /// and reads commands: screen, call Type.Method [args], click Name, back, wait Seconds, quit.
+    /// and reads commands: screen, call Type.Method [args], click Name ["Label"], back, wait Seconds, quit.
     /// </summary>
     public static class Program
     {
@@ -72,7 +72,7 @@ namespace Handelabra.AeonsEnd.Host
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("! commands: screen | call Type.Method [args] | click Name | back | wait Seconds | quit");
+                    Console.WriteLine("! commands: screen | call Type.Method [args] | click Name [\"Label\"] | back | wait Seconds | quit");
                     return true;
             }
             PlayerLoop.RunSeconds(SettleSeconds);
@@ -110,11 +110,15 @@ namespace Handelabra.AeonsEnd.Host
             return System.Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Clicks the active object of that name (or "Parent/Name"): its button (or its first button, as a card's), its toggle, or its pointer-click handlers.</summary>
+        /// <summary>Clicks the active object of that name (or "Parent/Name", or Name "Label" for the one of that name showing that label
+        /// on it or its children): its button (or its first button, as a card's), its toggle, or its pointer-click handlers.</summary>
         public static void Click(string name)
         {
-            var go = AllObjects().FirstOrDefault(g => PathOf(g).EndsWith("/" + name));
-            if (go == null) throw new ArgumentException("nothing active named " + name);
+            int quote = name.IndexOf('"');
+            string label = quote < 0 ? null : name.Substring(quote).Trim('"');
+            if (quote >= 0) name = name.Substring(0, quote).Trim();
+            var go = AllObjects().FirstOrDefault(g => PathOf(g).EndsWith("/" + name) && (label == null || g.GetComponentsInChildren<TMP_Text>().Any(t => OneLine(t.text) == label)));
+            if (go == null) throw new ArgumentException("nothing active named " + name + (label == null ? "" : " showing \"" + label + "\""));
             var toggle = go.GetComponent<Toggle>();
             var button = go.GetComponent<Button>() ?? (toggle == null ? go.GetComponentsInChildren<Button>().FirstOrDefault() : null);
             if (button != null && !button.interactable) throw new ArgumentException(name + " is not enabled now");

@@ -24,6 +24,7 @@ namespace Handelabra.AeonsEnd.Host
         {
             { "MainMenu", new[] { typeof(MenuController), typeof(DLCManager), typeof(NewsPanel), typeof(SteamManager) } },
             { "DemoMenu", new[] { typeof(MenuController), typeof(DemoPanel) } },
+            { "GameView", new[] { typeof(DebugHelper) } },
         };
 
         // Objects a scene starts with switched off: popups and panels that its scripts show.
@@ -32,7 +33,7 @@ namespace Handelabra.AeonsEnd.Host
             { "SplashScreen", new[] { "LicenseErrorPanel", "DownloadPanel", "DownloadRetryButton" } },
             { "MainMenu", new[] { "TutorialPopup", "QuitConfirmPopup", "AbandonContinuePanel" } },
             { "NewGame", new[] { "PurchasePanel", "SupplySelectionPanel", "FullCardPanel" } },
-            { "GameView", new[] { "SelectMageButton", "FullCardPanel", "LocationInspectorView", "RevealAreaView", "MinimizedWindow", "MageZoomDimmingPanel" } },
+            { "GameView", new[] { "SelectMageButton", "FullCardPanel", "LocationInspectorView", "RevealAreaView", "MinimizedWindow", "MageZoomDimmingPanel", "EndPhaseWarning", "MenuPanel" } },
         };
 
         private static readonly Dictionary<string, Type> Assets = new Dictionary<string, Type>
@@ -92,6 +93,14 @@ namespace Handelabra.AeonsEnd.Host
                 if (script is LocationView location) ShowCards(location);
                 WireInspecting(script);
                 if (script is NemesisSpecialView special) SetUpSpecialArea(special);
+                // A mage's charge panel shows a slice for each charge, up to the most an ability needs.
+                if (script is ChargePanel charges && charges.ChargeImages.Length == 0) charges.ChargeImages = Places<UnityEngine.UI.Image>(charges, "ChargeImage", 6);
+                // A card back shows no face: no title, body or flavour text.
+                if (script is CardBackView back)
+                {
+                    foreach (var label in new[] { back.TitleLabel, back.BodyLabel, back.FlavorTextLabel }.Where(l => l != null)) UnityEngine.Object.Destroy(label.gameObject);
+                    back.TitleLabel = back.BodyLabel = back.FlavorTextLabel = null;
+                }
                 // A new game's nemesis item shows no special area: it has no place for one.
                 if (script is NewGameNemesisItemView nemesisItem) nemesisItem.SpecialViewParent = null;
                 if (script is CustomizeItemView item) ShowItem(item);
@@ -200,12 +209,14 @@ namespace Handelabra.AeonsEnd.Host
             Place(scene, panel, "KeepButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => menu.AbandonContinuePanel.SetActive(false));
         }
 
-        // Which cards a location view shows, and how: an inspector all its cards; hands, play areas and breaches all their cards; decks their top card's back;
-        // discard piles, supply piles and the rest their top card.
+        // Which cards a location view shows, and how: an inspector all its cards; hands, play areas and breaches all their cards (and no count);
+        // decks their top card's back; discard piles, supply piles and the rest their top card.
         private static void ShowCards(LocationView view)
         {
             if (view is HandView || view is PlayAreaView || view is BreachView)
             {
+                if (view.CardCountLabel != null) UnityEngine.Object.Destroy(view.CardCountLabel.gameObject);
+                view.CardCountLabel = null;
                 view.ShowAllCards = true;
                 view.CardViewType = view is BreachView ? CardViewFactory.CardViewType.PreppedSpellCard : CardViewFactory.CardViewType.SmallCardFront;
             }
@@ -249,6 +260,15 @@ namespace Handelabra.AeonsEnd.Host
             }
             SetUpSpellLibrary(game.GameActionViewFactory);
             SetUpOwnLocationViews(game);
+            // The continue view's own button (the reveal area has its own), and its end-of-phase warning with the confirm button;
+            // the undo and play-all-gems buttons call their handlers.
+            var continueView = game.ActivationViewFactory.GetComponent<ContinueActivationView>();
+            continueView.ContinueButton = Child<ActivationButton>(game, "ContinueButton");
+            continueView.EndPhaseWarning = new GameObject("EndPhaseWarning");
+            continueView.EndPhaseWarning.transform.SetParent(game.transform, false);
+            continueView.ConfirmEndButton = Child<UnityEngine.UI.Button>(continueView.EndPhaseWarning.transform, "ConfirmEndButton");
+            game.UndoButton.onClick.AddListener(game.Undo);
+            game.PlayAllGemsButton.onClick.AddListener(game.PlayAllGems);
             var nemesisTarget = new GameObject("NemesisTarget");
             nemesisTarget.transform.SetParent(game.NemesisView.transform, false);
             game.NemesisView.DamageTargetViews = new[] { nemesisTarget.AddComponent<DamageTargetView>() };
@@ -262,14 +282,15 @@ namespace Handelabra.AeonsEnd.Host
             }).ToArray();
         }
 
-        // The active mage's own deck, discard pile and play area (not the nemesis's), and the out-of-game location's own view (not the inspector).
+        // The active mage's own deck, discard pile, play area, mage-specific location and life indicator (not the nemesis's).
         private static void SetUpOwnLocationViews(GameViewController game)
         {
             var mage = game.ActiveMageView;
             if (!mage.DeckView.transform.IsChildOf(mage.transform)) mage.DeckView = Child<DeckView>(mage, "DeckView");
             if (!mage.DiscardView.transform.IsChildOf(mage.transform)) mage.DiscardView = Child<DiscardView>(mage, "DiscardView");
             if (!mage.PlayAreaView.transform.IsChildOf(mage.transform)) mage.PlayAreaView = Child<PlayAreaView>(mage, "PlayAreaView");
-            if (game.OutOfGameLocationView == game.LocationInspectorView) game.OutOfGameLocationView = Child<LocationView>(game, "OutOfGameLocationView");
+            if (!mage.MageSpecificLocationView.transform.IsChildOf(mage.transform)) mage.MageSpecificLocationView = Child<LocationView>(mage, "MageSpecificLocationView");
+            if (!mage.LifeIndicator.transform.IsChildOf(mage.transform)) mage.LifeIndicator = Child<BaseView>(mage, "LifeIndicator");
         }
 
         private static T Child<T>(Component parent, string name) where T : Component

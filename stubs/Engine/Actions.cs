@@ -95,7 +95,8 @@ namespace Handelabra.AeonsEnd.Engine.Controller
     {
         public DiscardCardAction(CardController card) { CardToDiscard = card; }
         public CardController CardToDiscard { get; private set; }
-        internal override void Perform() { CardToDiscard.OwnerTurnTakerController.Discard.Location.AddCard(CardToDiscard.CardModel); }
+        // The card moves to the discard pile in a move of its own, which the view animates.
+        internal override IEnumerable<GameAction> FollowUps() { yield return new MoveCardAction(CardToDiscard, CardToDiscard.OwnerTurnTakerController.Discard) { SourceController = this }; }
     }
 
     public class PlayCardAction : GameAction
@@ -262,9 +263,11 @@ namespace Handelabra.AeonsEnd.Engine.Controller
         internal override void Perform()
         {
             CardToGain.Owner = MageGainingCard.Mage;
-            Destination.Location.AddCard(CardToGain);
             Record(new GainCardJournalEntry { CardGained = CardController.ToPlayerCard() });
         }
+
+        // The card moves from the supply to its destination in a move of its own, which the view animates.
+        internal override IEnumerable<GameAction> FollowUps() { yield return new MoveCardAction(CardController, Destination) { SourceController = this }; }
     }
 
     public class FocusBreachAction : GameAction

@@ -44,7 +44,7 @@ namespace Handelabra.AeonsEnd.Engine.Model
         public bool KnownExistence { get; private set; } = true;
         public bool KnownOrdering { get; private set; }
         public bool IsInHand { get { return OwnerLocation?.LocationType == LocationType.Hand; } }
-        public bool IsInPlay { get { return OwnerLocation?.LocationType == LocationType.PlayArea || OwnerLocation?.LocationType == LocationType.Breach; } }
+        public bool IsInPlay { get { return OwnerLocation?.LocationType == LocationType.PlayArea || OwnerLocation?.LocationType == LocationType.Breach || OwnerLocation?.LocationType == LocationType.Villain; } }
         public void SetKnownExistence(bool known) { KnownExistence = known; }
         public void SetKnownOrdering(bool known) { KnownOrdering = known; }
         /// <summary>A printed property of the card by name, or null where it has none.</summary>

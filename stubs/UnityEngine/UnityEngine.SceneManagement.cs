@@ -253,9 +253,10 @@ namespace UnityEngine.SceneManagement
                     if (prefabField) where = SceneManager.AssetScene.roots; // one prefab of a kind, shared as assets are
                     else if (!template) where = scene.roots;
                     else where = new[] { under.root.gameObject }; // within the prefab itself
+                    // not one from the owner's own object tree: a field there holds a part of the owner's own, made for it
                     if (prefabField || Cloner.SerializedFields(owner.GetType()).Count(f => f.FieldType == type) == 1)
                     {
-                        var existing = where.ToList().SelectMany(r => r.GetComponentsInChildren<Component>(true)).FirstOrDefault(type.IsInstanceOfType);
+                        var existing = where.ToList().SelectMany(r => r.GetComponentsInChildren<Component>(true)).FirstOrDefault(c => type.IsInstanceOfType(c) && (prefabField || under == null || !c.transform.IsChildOf(under)));
                         if (existing != null) return existing;
                     }
                 }
