@@ -119,6 +119,14 @@ namespace Handelabra.AeonsEnd.Host
             if (quote >= 0) name = name.Substring(0, quote).Trim();
             var go = AllObjects().FirstOrDefault(g => PathOf(g).EndsWith("/" + name) && (label == null || g.GetComponentsInChildren<TMP_Text>().Any(t => OneLine(t.text) == label)));
             if (go == null) throw new ArgumentException("nothing active named " + name + (label == null ? "" : " showing \"" + label + "\""));
+            Click(go);
+        }
+
+        /// <summary>Clicks an active object as a user does: its button only while it is interactable.</summary>
+        public static void Click(GameObject go)
+        {
+            string name = go.name;
+            if (!go.activeInHierarchy) throw new ArgumentException(name + " is not shown now");
             var toggle = go.GetComponent<Toggle>();
             var button = go.GetComponent<Button>() ?? (toggle == null ? go.GetComponentsInChildren<Button>().FirstOrDefault() : null);
             if (button != null && !button.interactable) throw new ArgumentException(name + " is not enabled now");

@@ -46,7 +46,7 @@ namespace Handelabra.AeonsEnd.Tests
             {
                 if (InMainPhase()) PressContinue();
                 var cast = Game.Activations.OfType<CastSpellActivation>().FirstOrDefault(a => a.CanBeUsedByView);
-                if (cast != null) View.FindCardView(cast.SpellToCast).Clicked();
+                if (cast != null) Program.Click(View.FindCardView(cast.SpellToCast).gameObject);
                 PlayerLoop.RunSeconds(0.05f);
                 castShown |= UnityEngine.Object.FindObjectOfType<SpellCastView>()?.name.StartsWith("Cast-Spark") == true;
                 damageShown |= UnityEngine.Object.FindObjectOfType<SpellDamageView>()?.name.StartsWith("Damage-Spark") == true;
@@ -82,8 +82,7 @@ namespace Handelabra.AeonsEnd.Tests
 
             PlayAllGems();
             Assert.StartsWith("4", mageView.AetherLabel.text);
-            mageView.ChargePanel.Clicked();
-            Settle();
+            Press(mageView.ChargePanel);
 
             Assert.StartsWith("2", mageView.AetherLabel.text);
             Assert.Equal(1, Mage.Charges);
@@ -98,8 +97,7 @@ namespace Handelabra.AeonsEnd.Tests
             var breaches = Mage.BreachControllers.OrderBy(b => b.Number).ToList();
             BreachView ViewOf(BreachController b) { return (BreachView)View.FindLocationView(b); }
 
-            ViewOf(breaches[1]).FocusClicked();
-            Settle();
+            Press(ViewOf(breaches[1]).FocusButton);
             Assert.Equal(1, breaches[1].Rotation);
             Do(new OpenBreachAction(breaches[2]));
             Assert.Equal("Opened Breach", ViewOf(breaches[2]).OpenClosedLabel.text);
@@ -131,7 +129,7 @@ namespace Handelabra.AeonsEnd.Tests
         {
             StartGame();
             ToMainPhase();
-            ActivationView<ContinueActivationView>().ContinueButton.Button.onClick.Invoke();
+            Program.Click("ContinueButton/Button");
             bool drawPhaseShown = false;
             for (int i = 0; i < 60; i++)
             {

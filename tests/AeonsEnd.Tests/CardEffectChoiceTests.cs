@@ -72,8 +72,7 @@ namespace Handelabra.AeonsEnd.Tests
             Click(time);
             var breachView = BreachViewOf(breach);
             Assert.True(breachView.FocusButton.interactable);
-            breachView.FocusClicked();
-            Settle();
+            Press(breachView.FocusButton);
 
             Assert.Equal(1, breach.Rotation);
             Assert.Equal(aether, Mage.AetherTotal);
@@ -91,11 +90,9 @@ namespace Handelabra.AeonsEnd.Tests
             Click(force);
             // the player opens the discard pile and picks a card in it
             var discardPile = View.FindLocationView(Mage.Discard);
-            discardPile.ShowInspectorPanel();
-            Settle();
+            Press(discardPile);
             var discard = Mage.Discard.CardControllers.First();
-            discardPile.InspectorPanel.FindCardView(discard).Clicked();
-            Settle();
+            Press(discardPile.InspectorPanel.FindCardView(discard));
 
             Assert.True(discard.OwnerLocationController == Mage.Hand);
             Assert.True(force.OwnerLocationController == Mage.Discard);
@@ -116,8 +113,7 @@ namespace Handelabra.AeonsEnd.Tests
             Click(vitality);
             var mageView = View.FindMageView(Mage);
             Assert.Equal("Akash gains life", mageView.SelectMageButtonLabel.text);
-            mageView.LifeClicked();
-            Settle();
+            Press(mageView.LifeButton);
 
             Assert.Equal(life + 2, Mage.Life);
             Assert.False(mageView.SelectMageButton.gameObject.activeSelf);
@@ -162,8 +158,7 @@ namespace Handelabra.AeonsEnd.Tests
             ToMainPhase();
             int life = Game.NemesisController.Life.Value;
 
-            View.FindMageView(Mage).ChargePanel.Clicked();
-            Settle();
+            Press(View.FindMageView(Mage).ChargePanel);
             SelectTarget(Game.NemesisController);
 
             Assert.Equal(life - 4, Game.NemesisController.Life);
@@ -175,12 +170,6 @@ namespace Handelabra.AeonsEnd.Tests
             return View.FindCardView(card).SelectEffectButtonParent.GetComponentsInChildren<SelectEffectButton>(true);
         }
 
-        private static void Press(SelectEffectButton button)
-        {
-            button.Clicked();
-            Settle();
-        }
-
         private BreachView BreachViewOf(BreachController breach)
         {
             return View.ActiveMageView.BreachViewParent.GetComponentsInChildren<BreachView>().First(v => v.Location == breach);
@@ -190,8 +179,7 @@ namespace Handelabra.AeonsEnd.Tests
         {
             var view = View.FindDamageTargetViews(target).First();
             Assert.True(view.SelectButton.interactable);
-            view.SelectButtonClicked();
-            Settle();
+            Press(view.SelectButton);
             Assert.False(view.SelectButton.interactable);
         }
 

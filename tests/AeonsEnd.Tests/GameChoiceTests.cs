@@ -89,10 +89,8 @@ namespace Handelabra.AeonsEnd.Tests
             var breach = Mage.BreachControllers.First(b => b.Number == 2);
             var breachView = View.ActiveMageView.BreachViewParent.GetComponentsInChildren<BreachView>().First(v => v.Location == breach);
 
-            breachView.FocusClicked();
-            Settle();
-            View.ActiveMageView.ChargePanel.Clicked();
-            Settle();
+            Press(breachView.FocusButton);
+            Press(View.ActiveMageView.ChargePanel);
 
             Assert.Equal(1, breach.Rotation);
             Assert.False(breachView.BreachActivation.IsValidFocus());

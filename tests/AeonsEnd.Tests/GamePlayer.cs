@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Handelabra.AeonsEnd.Engine;
 using Handelabra.AeonsEnd.Engine.Controller;
+using Handelabra.AeonsEnd.Host;
 using Handelabra.AeonsEnd.View;
 using UnityEngine;
 
@@ -39,11 +40,18 @@ namespace Handelabra.AeonsEnd.Tests
 
         protected T ActivationView<T>() where T : ActivationView { return View.ActivationViewFactory.GetComponent<T>(); }
 
-        /// <summary>Presses the continue button the game shows (finish casting, end the turn).</summary>
+        /// <summary>Presses the continue button the game shows (finish casting, end the turn), as the host's click does.</summary>
         protected void PressContinue()
         {
-            ActivationView<ContinueActivationView>().ContinueButton.Button.onClick.Invoke();
+            Program.Click("ContinueButton/Button");
             Settle(2);
+        }
+
+        /// <summary>Clicks an object as the host's click does: only a shown, interactable button can be pressed.</summary>
+        protected static void Press(Component target)
+        {
+            Program.Click(target.gameObject);
+            Settle();
         }
 
         /// <summary>Plays on through the views until the mage's main phase: casting phases are finished, nemesis turns run.</summary>
@@ -79,8 +87,7 @@ namespace Handelabra.AeonsEnd.Tests
         {
             var view = View.FindCardView(card);
             Assert.True(view != null, "no view shows " + card);
-            view.Clicked();
-            Settle();
+            Press(view);
         }
 
         protected IEnumerable<CardController> Hand(string identifier) { return Mage.Hand.CardControllers.Where(c => c.Identifier == identifier).ToList(); }
@@ -99,7 +106,7 @@ namespace Handelabra.AeonsEnd.Tests
 
         protected void PlayAllGems()
         {
-            View.PlayAllGems();
+            Program.Click(View.PlayAllGemsButton.gameObject);
             Settle(2);
         }
 

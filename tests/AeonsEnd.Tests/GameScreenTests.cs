@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Handelabra.AeonsEnd.Engine.Controller;
+using Handelabra.AeonsEnd.Host;
 using Handelabra.AeonsEnd.View;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,7 +21,7 @@ namespace Handelabra.AeonsEnd.Tests
             Click(crystal);
             Assert.Equal(1, Mage.AetherTotal);
 
-            View.Undo();
+            Program.Click(View.UndoButton.gameObject);
             Settle(2);
 
             Assert.Equal(0, Mage.AetherTotal);

@@ -1,6 +1,7 @@
 using System.Linq;
 using Handelabra.AeonsEnd.Engine;
 using Handelabra.AeonsEnd.Engine.Controller;
+using Handelabra.AeonsEnd.Host;
 using Handelabra.AeonsEnd.View;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -20,7 +21,7 @@ namespace Handelabra.AeonsEnd.Tests
 
         private static void Press(UnityEngine.UI.Button button)
         {
-            button.onClick.Invoke();
+            Program.Click(button.gameObject);
             Settle(1);
         }
 
@@ -69,8 +70,7 @@ namespace Handelabra.AeonsEnd.Tests
             Assert.False(inspector.gameObject.activeSelf);
 
             // The deck's top card opens it, as the deck itself does.
-            View.ActiveMageView.DeckView.CardParent.GetComponentInChildren<CardView>().Clicked();
-            Settle();
+            Press(View.ActiveMageView.DeckView.CardParent.GetComponentInChildren<CardView>());
             ShowsAllItsCards(inspector, Mage.Deck);
             Press(inspector.GetComponent<UnityEngine.UI.Button>());
             Assert.False(inspector.gameObject.activeSelf);

@@ -19,8 +19,7 @@ namespace Handelabra.AeonsEnd.Tests
             Assert.Equal("Akash suffers 2 damage", mageView.SelectMageButtonLabel.text);
             int life = Mage.Life.Value;
 
-            mageView.SelectMageClicked();
-            Settle();
+            Press(mageView.SelectMageButton);
 
             Assert.Equal(life - 2, Mage.Life);
             Assert.Equal((life - 2).ToString(), mageView.LifeLabel.text);
@@ -64,13 +63,11 @@ namespace Handelabra.AeonsEnd.Tests
             ToMainPhase();
             PlayAllGems();
             var chargePanel = View.FindMageView(Mage).ChargePanel;
-            chargePanel.Clicked();
-            Settle();
+            Press(chargePanel);
             Assert.Equal(1, Mage.Charges);
 
             PlayUntil(() => NemesisDrawing() && chargePanel.Button.interactable, "the nemesis asks for charges");
-            chargePanel.Clicked();
-            Settle();
+            Press(chargePanel);
 
             Assert.Equal(0, Mage.Charges);
             Assert.False(chargePanel.Button.interactable);
