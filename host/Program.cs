@@ -111,16 +111,28 @@ namespace Handelabra.AeonsEnd.Host
         }
 
         /// <summary>Clicks the active object of that name (or "Parent/Name", or Name "Label" for the one of that name showing that label
-        /// on it or its children): its button (or its first button, as a card's), its toggle, or its pointer-click handlers.</summary>
+        /// on it or its children, else beside it; of several, the first whose button is enabled): its button (or its first button, as a
+        /// card's), its toggle, or its pointer-click handlers.</summary>
         public static void Click(string name)
         {
             int quote = name.IndexOf('"');
             string label = quote < 0 ? null : name.Substring(quote).Trim('"');
             if (quote >= 0) name = name.Substring(0, quote).Trim();
-            var go = AllObjects().FirstOrDefault(g => PathOf(g).EndsWith("/" + name) && (label == null || g.GetComponentsInChildren<TMP_Text>().Any(t => OneLine(t.text) == label)));
+            var named = AllObjects().Where(g => PathOf(g).EndsWith("/" + name)).ToList();
+            if (label != null)
+            {
+                var showing = named.Where(g => Shows(g, label)).ToList();
+                named = showing.Any() ? showing : named.Where(g => g.transform.parent != null && Shows(g.transform.parent.gameObject, label)).ToList();
+            }
+            // of several, the first whose button can be pressed now
+            var go = named.FirstOrDefault(g => ButtonOf(g)?.interactable == true) ?? named.FirstOrDefault();
             if (go == null) throw new ArgumentException("nothing active named " + name + (label == null ? "" : " showing \"" + label + "\""));
             Click(go);
         }
+
+        private static Button ButtonOf(GameObject go) { return go.GetComponent<Button>() ?? (go.GetComponent<Toggle>() == null ? go.GetComponentsInChildren<Button>().FirstOrDefault() : null); }
+
+        private static bool Shows(GameObject go, string label) { return go.GetComponentsInChildren<TMP_Text>().Any(t => OneLine(t.text) == label); }
 
         /// <summary>Clicks an active object as a user does: its button only while it is interactable.</summary>
         public static void Click(GameObject go)
@@ -128,7 +140,7 @@ namespace Handelabra.AeonsEnd.Host
             string name = go.name;
             if (!go.activeInHierarchy) throw new ArgumentException(name + " is not shown now");
             var toggle = go.GetComponent<Toggle>();
-            var button = go.GetComponent<Button>() ?? (toggle == null ? go.GetComponentsInChildren<Button>().FirstOrDefault() : null);
+            var button = ButtonOf(go);
             if (button != null && !button.interactable) throw new ArgumentException(name + " is not enabled now");
             if (button != null) button.onClick.Invoke();
             else if (toggle != null) toggle.isOn = !toggle.isOn;

@@ -267,6 +267,7 @@ namespace Handelabra.AeonsEnd.Host
             continueView.EndPhaseWarning = new GameObject("EndPhaseWarning");
             continueView.EndPhaseWarning.transform.SetParent(game.transform, false);
             continueView.ConfirmEndButton = Child<UnityEngine.UI.Button>(continueView.EndPhaseWarning.transform, "ConfirmEndButton");
+            game.InactiveMageViewPrefab.SelectMageButton.gameObject.SetActive(false); // as the active mage's, shown when a mage is to be chosen
             game.UndoButton.onClick.AddListener(game.Undo);
             game.PlayAllGemsButton.onClick.AddListener(game.PlayAllGems);
             var nemesisTarget = new GameObject("NemesisTarget");

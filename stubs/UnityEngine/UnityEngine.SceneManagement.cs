@@ -253,10 +253,10 @@ namespace UnityEngine.SceneManagement
                     if (prefabField) where = SceneManager.AssetScene.roots; // one prefab of a kind, shared as assets are
                     else if (!template) where = scene.roots;
                     else where = new[] { under.root.gameObject }; // within the prefab itself
-                    // not one from the owner's own object tree: a field there holds a part of the owner's own, made for it
+                    // not one from the owner's own object tree (but the owner itself, in a field of its own class): such a field holds a part of its own
                     if (prefabField || Cloner.SerializedFields(owner.GetType()).Count(f => f.FieldType == type) == 1)
                     {
-                        var existing = where.ToList().SelectMany(r => r.GetComponentsInChildren<Component>(true)).FirstOrDefault(c => type.IsInstanceOfType(c) && (prefabField || under == null || !c.transform.IsChildOf(under)));
+                        var existing = where.ToList().SelectMany(r => r.GetComponentsInChildren<Component>(true)).FirstOrDefault(c => type.IsInstanceOfType(c) && (prefabField || under == null || !c.transform.IsChildOf(under) || c == owner && type == owner.GetType()));
                         if (existing != null) return existing;
                     }
                 }

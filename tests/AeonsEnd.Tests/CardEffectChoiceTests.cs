@@ -1,6 +1,7 @@
 using System.Linq;
 using Handelabra.AeonsEnd.Engine;
 using Handelabra.AeonsEnd.Engine.Controller;
+using Handelabra.AeonsEnd.Host;
 using Handelabra.AeonsEnd.View;
 using Xunit;
 
@@ -19,7 +20,9 @@ namespace Handelabra.AeonsEnd.Tests
             Click(crux);
             var buttons = EffectButtons(crux);
             Assert.Equal(new[] { "Gain 1 Aether.", "Gain 1 charge." }, buttons.Select(b => b.Label.text));
-            Press(buttons.Single(b => b.Label.text == "Gain 1 charge."));
+            // the second of the effect buttons, which share a name, by the label it shows
+            Program.Click("SelectEffectButtonPrefab(Clone) \"Gain 1 charge.\"");
+            Settle();
 
             Assert.Equal(1, Mage.Charges);
             Assert.Equal(2, Mage.AetherTotal);

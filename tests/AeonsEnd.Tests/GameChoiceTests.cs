@@ -78,6 +78,8 @@ namespace Handelabra.AeonsEnd.Tests
             Assert.True(card.OwnerLocationController == Mage.Discard);
             Assert.Equal(2, Mage.AetherTotal);
             Assert.Equal(4, crux.NumberOfCards);
+            Assert.Equal("4", View.FindLocationView(crux).CardCountLabel.text);
+            Assert.Equal("1", View.FindLocationView(Mage.Discard).CardCountLabel.text);
         }
 
         [Fact]

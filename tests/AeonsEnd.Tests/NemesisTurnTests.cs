@@ -38,6 +38,7 @@ namespace Handelabra.AeonsEnd.Tests
 
             Assert.True(card.OwnerLocationController == Mage.Discard);
             Assert.Equal(4, Mage.Hand.NumberOfCards);
+            Assert.Null(View.FindLocationView(Mage.Hand).FindCardView(card));
             Assert.DoesNotContain(Mage.Hand.CardControllers, Clickable);
         }
 
