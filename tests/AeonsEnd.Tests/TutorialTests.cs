@@ -54,7 +54,7 @@ namespace Handelabra.AeonsEnd.Tests
             var prep = Game.Activations.OfType<PrepSpellActivation>().First();
 
             Assert.True(View.IsActivationPrevented(prep));
-            Click(spark);
+            Assert.Throws<System.ArgumentException>(() => Click(spark)); // its button is not enabled
             Assert.True(spark.OwnerLocationController == Active.Hand);
 
             PlayCrystals();
