@@ -1,6 +1,7 @@
 using System.Linq;
 using Handelabra.AeonsEnd.Engine;
 using Handelabra.AeonsEnd.Engine.Controller;
+using Handelabra.AeonsEnd.Host;
 using Handelabra.AeonsEnd.View;
 using Xunit;
 
@@ -19,7 +20,9 @@ namespace Handelabra.AeonsEnd.Tests
             Click(crux);
             var buttons = EffectButtons(crux);
             Assert.Equal(new[] { "Gain 1 Aether.", "Gain 1 charge." }, buttons.Select(b => b.Label.text));
-            Press(buttons.Single(b => b.Label.text == "Gain 1 charge."));
+            // the second of the effect buttons, which share a name, by the label it shows
+            Program.Click("SelectEffectButtonPrefab(Clone) \"Gain 1 charge.\"");
+            Settle();
 
             Assert.Equal(1, Mage.Charges);
             Assert.Equal(2, Mage.AetherTotal);
@@ -72,8 +75,7 @@ namespace Handelabra.AeonsEnd.Tests
             Click(time);
             var breachView = BreachViewOf(breach);
             Assert.True(breachView.FocusButton.interactable);
-            breachView.FocusClicked();
-            Settle();
+            Press(breachView.FocusButton);
 
             Assert.Equal(1, breach.Rotation);
             Assert.Equal(aether, Mage.AetherTotal);
@@ -91,11 +93,9 @@ namespace Handelabra.AeonsEnd.Tests
             Click(force);
             // the player opens the discard pile and picks a card in it
             var discardPile = View.FindLocationView(Mage.Discard);
-            discardPile.ShowInspectorPanel();
-            Settle();
+            Press(discardPile);
             var discard = Mage.Discard.CardControllers.First();
-            discardPile.InspectorPanel.FindCardView(discard).Clicked();
-            Settle();
+            Press(discardPile.InspectorPanel.FindCardView(discard));
 
             Assert.True(discard.OwnerLocationController == Mage.Hand);
             Assert.True(force.OwnerLocationController == Mage.Discard);
@@ -116,8 +116,7 @@ namespace Handelabra.AeonsEnd.Tests
             Click(vitality);
             var mageView = View.FindMageView(Mage);
             Assert.Equal("Akash gains life", mageView.SelectMageButtonLabel.text);
-            mageView.LifeClicked();
-            Settle();
+            Press(mageView.LifeButton);
 
             Assert.Equal(life + 2, Mage.Life);
             Assert.False(mageView.SelectMageButton.gameObject.activeSelf);
@@ -162,8 +161,7 @@ namespace Handelabra.AeonsEnd.Tests
             ToMainPhase();
             int life = Game.NemesisController.Life.Value;
 
-            View.FindMageView(Mage).ChargePanel.Clicked();
-            Settle();
+            Press(View.FindMageView(Mage).ChargePanel);
             SelectTarget(Game.NemesisController);
 
             Assert.Equal(life - 4, Game.NemesisController.Life);
@@ -175,12 +173,6 @@ namespace Handelabra.AeonsEnd.Tests
             return View.FindCardView(card).SelectEffectButtonParent.GetComponentsInChildren<SelectEffectButton>(true);
         }
 
-        private static void Press(SelectEffectButton button)
-        {
-            button.Clicked();
-            Settle();
-        }
-
         private BreachView BreachViewOf(BreachController breach)
         {
             return View.ActiveMageView.BreachViewParent.GetComponentsInChildren<BreachView>().First(v => v.Location == breach);
@@ -190,8 +182,7 @@ namespace Handelabra.AeonsEnd.Tests
         {
             var view = View.FindDamageTargetViews(target).First();
             Assert.True(view.SelectButton.interactable);
-            view.SelectButtonClicked();
-            Settle();
+            Press(view.SelectButton);
             Assert.False(view.SelectButton.interactable);
         }
 

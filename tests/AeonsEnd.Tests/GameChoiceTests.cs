@@ -78,6 +78,8 @@ namespace Handelabra.AeonsEnd.Tests
             Assert.True(card.OwnerLocationController == Mage.Discard);
             Assert.Equal(2, Mage.AetherTotal);
             Assert.Equal(4, crux.NumberOfCards);
+            Assert.Equal("4", View.FindLocationView(crux).CardCountLabel.text);
+            Assert.Equal("1", View.FindLocationView(Mage.Discard).CardCountLabel.text);
         }
 
         [Fact]
@@ -89,10 +91,8 @@ namespace Handelabra.AeonsEnd.Tests
             var breach = Mage.BreachControllers.First(b => b.Number == 2);
             var breachView = View.ActiveMageView.BreachViewParent.GetComponentsInChildren<BreachView>().First(v => v.Location == breach);
 
-            breachView.FocusClicked();
-            Settle();
-            View.ActiveMageView.ChargePanel.Clicked();
-            Settle();
+            Press(breachView.FocusButton);
+            Press(View.ActiveMageView.ChargePanel);
 
             Assert.Equal(1, breach.Rotation);
             Assert.False(breachView.BreachActivation.IsValidFocus());

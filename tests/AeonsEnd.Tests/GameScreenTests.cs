@@ -21,7 +21,7 @@ namespace Handelabra.AeonsEnd.Tests
             Click(crystal);
             Assert.Equal(1, Mage.AetherTotal);
 
-            View.Undo();
+            Program.Click(View.UndoButton.gameObject);
             Settle(2);
 
             Assert.Equal(0, Mage.AetherTotal);
