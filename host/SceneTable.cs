@@ -467,12 +467,15 @@ namespace Handelabra.AeonsEnd.Host
             panel.BlockingPanel.SetActive(false);
         }
 
-        // The card browser: the nemesis's cards are shown on its page, inside its panel; the full
+        // The card browser: the nemesis's cards are shown on its page, inside its panel; the mage's own location is its own; the full
         // card panel, which every page's cards share, is outside the pages.
         private static void SetUpCardBrowser(CardBrowserViewController browser)
         {
             browser.NemesisCardsView.transform.SetParent(browser.NemesisView.transform, false);
             browser.BasicNemesisCardsView.FullCardPanel.transform.SetParent(browser.transform, false);
+            var mageLocation = new GameObject("MageSpecificLocationView");
+            mageLocation.transform.SetParent(browser.MageView.transform, false);
+            browser.MageView.MageSpecificLocationView = mageLocation.AddComponent<LocationView>();
         }
 
         // The card tester: the nemesis its games are made with; it shows card fronts, and its side toggle makes the card again.
