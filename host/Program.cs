@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -121,7 +122,7 @@ namespace Handelabra.AeonsEnd.Host
             int quote = name.IndexOf('"');
             string label = quote < 0 ? null : name.Substring(quote).Trim('"');
             if (quote >= 0) name = name.Substring(0, quote).Trim();
-            var named = AllObjects().Where(g => PathOf(g).EndsWith("/" + name)).ToList();
+            var named = Named(name).ToList();
             if (label != null)
             {
                 var showing = named.Where(g => Shows(g, label)).ToList();
@@ -158,12 +159,14 @@ namespace Handelabra.AeonsEnd.Host
         /// <summary>Types the text into the active input field of that name (or "Parent/Name"), in place of what it held.</summary>
         public static void TypeText(string name, string text)
         {
-            var field = AllObjects().Where(g => PathOf(g).EndsWith("/" + name)).Select(g => g.GetComponent<InputField>()).FirstOrDefault(f => f != null);
+            var field = Named(name).Select(g => g.GetComponent<InputField>()).FirstOrDefault(f => f != null);
             if (field == null) throw new ArgumentException("no active input field named " + name);
             field.text = text;
         }
 
-        // "Parent/Child" names an object by its last names, for objects that share a name.
+        // The active objects of that name, or "Parent/Name": an object is named by its last names, for objects that share a name.
+        private static IEnumerable<GameObject> Named(string name) { return AllObjects().Where(g => PathOf(g).EndsWith("/" + name)); }
+
         private static string PathOf(GameObject go)
         {
             string path = "";

@@ -238,8 +238,8 @@ namespace Handelabra.AeonsEnd.Host
         private static void SetUpAbandonContinuePanel(Scene scene, MainMenuViewController menu)
         {
             var panel = menu.AbandonContinuePanel.transform;
-            Place(scene, panel, "AbandonButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(menu.AbandonContinuePressed);
-            Place(scene, panel, "KeepButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => menu.AbandonContinuePanel.SetActive(false));
+            Button(scene, panel, "AbandonButton", menu.AbandonContinuePressed);
+            Button(scene, panel, "KeepButton", () => menu.AbandonContinuePanel.SetActive(false));
         }
 
         // Which cards a location view shows, and how: an inspector all its cards; hands, play areas and breaches all their cards (and no count);
@@ -459,11 +459,11 @@ namespace Handelabra.AeonsEnd.Host
         // start) with its keep playing button.
         private static void SetUpDemoMenu(Scene scene, DemoMenuViewController menu)
         {
-            Place(scene, menu, "PlayDemoButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(menu.PlayDemoClicked);
+            Button(scene, menu, "PlayDemoButton", menu.PlayDemoClicked);
             var panel = scene.GetRootGameObjects().Select(g => g.GetComponent<DemoPanel>()).First(p => p != null);
             panel.TimeoutSeconds = 120;
             panel.BlockingPanel = Place(scene, panel, "BlockingPanel");
-            Place(scene, panel.BlockingPanel.GetComponent<Transform>(), "KeepPlayingButton").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(panel.KeepPlayingClicked);
+            Button(scene, panel.BlockingPanel.GetComponent<Transform>(), "KeepPlayingButton", panel.KeepPlayingClicked);
             panel.BlockingPanel.SetActive(false);
         }
 
