@@ -100,16 +100,17 @@ namespace Handelabra.AeonsEnd.Host
             {
                 WireButtons(script);
                 if (script is LocationView location) ShowCards(location);
+                // A card back shows no face: no title, body or flavour text, and no tooltip that would name the card.
+                if (script is CardBackView back)
+                {
+                    foreach (var part in new Component[] { back.TitleLabel, back.BodyLabel, back.FlavorTextLabel, back.Tooltip }.Where(l => l != null)) UnityEngine.Object.Destroy(part.gameObject);
+                    back.TitleLabel = back.BodyLabel = back.FlavorTextLabel = null;
+                    back.Tooltip = null;
+                }
                 WireInspecting(script);
                 if (script is NemesisSpecialView special) SetUpSpecialArea(special);
                 // A mage's charge panel shows a slice for each charge, up to the most an ability needs.
                 if (script is ChargePanel charges && charges.ChargeImages.Length == 0) charges.ChargeImages = Places<UnityEngine.UI.Image>(charges, "ChargeImage", 6);
-                // A card back shows no face: no title, body or flavour text.
-                if (script is CardBackView back)
-                {
-                    foreach (var label in new[] { back.TitleLabel, back.BodyLabel, back.FlavorTextLabel }.Where(l => l != null)) UnityEngine.Object.Destroy(label.gameObject);
-                    back.TitleLabel = back.BodyLabel = back.FlavorTextLabel = null;
-                }
                 // A new game's nemesis item shows no special area: it has no place for one.
                 if (script is NewGameNemesisItemView nemesisItem) nemesisItem.SpecialViewParent = null;
                 if (script is CustomizeItemView item) ShowItem(item);
@@ -243,7 +244,7 @@ namespace Handelabra.AeonsEnd.Host
         }
 
         // Which cards a location view shows, and how: an inspector all its cards; hands, play areas and breaches all their cards (and no count);
-        // decks their top card's back; discard piles, supply piles and the rest their top card.
+        // decks their top card's back; discard piles and the rest their top card (supply piles, set up with the game screen, all their cards).
         private static void ShowCards(LocationView view)
         {
             if (view is HandView || view is PlayAreaView || view is BreachView)
@@ -319,7 +320,11 @@ namespace Handelabra.AeonsEnd.Host
             {
                 var pile = new GameObject("SupplyPile" + i);
                 pile.transform.SetParent(game.SupplyView.transform, false);
-                return pile.AddComponent<LocationView>();
+                // A supply pile shows all its cards face up, so after a gain its next card is there to be gained.
+                var view = pile.AddComponent<LocationView>();
+                view.ShowAllCards = true;
+                view.CardViewType = CardViewFactory.CardViewType.SmallCardFront;
+                return view;
             }).ToArray();
         }
 

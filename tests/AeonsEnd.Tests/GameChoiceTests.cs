@@ -80,6 +80,14 @@ namespace Handelabra.AeonsEnd.Tests
             Assert.Equal(4, crux.NumberOfCards);
             Assert.Equal("4", View.FindLocationView(crux).CardCountLabel.text);
             Assert.Equal("1", View.FindLocationView(Mage.Discard).CardCountLabel.text);
+
+            // The pile shows its next card, which can be gained on a later turn.
+            NextTurn();
+            PlayAllGems();
+            Click(crux.TopCard);
+            Assert.Equal(3, crux.NumberOfCards);
+            Assert.Equal("3", View.FindLocationView(crux).CardCountLabel.text);
+            Assert.NotNull(View.FindLocationView(crux).FindCardView(crux.TopCard));
         }
 
         [Fact]

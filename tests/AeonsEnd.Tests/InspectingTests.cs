@@ -152,6 +152,12 @@ namespace Handelabra.AeonsEnd.Tests
 
             helper.HideTooltip();
             Assert.False(spark.Tooltip.gameObject.activeSelf);
+
+            // A face-down card has no tooltip to name it.
+            var back = View.HUDView.TurnTrackerView.FindCardView(Game.TurnOrderDeck.TopCard);
+            Assert.IsType<CardBackView>(back);
+            Assert.Null(back.GetComponent<TooltipHelper>());
+            Assert.Empty(back.GetComponentsInChildren<CardViewTooltip>(true));
         }
 
         [Fact]
