@@ -27,7 +27,10 @@ namespace Handelabra.AeonsEnd.View
         protected T GetValue<T>(string key, T defaultValue = default(T))
         {
             T val = defaultValue;
-            TryGetValue<T>(key, out val);
+            if (!TryGetValue<T>(key, out val))
+            {
+                val = defaultValue;
+            }
             return val;
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using Handelabra.AeonsEnd.View;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -85,6 +86,27 @@ namespace Handelabra.AeonsEnd.Tests
             Settle();
             Assert.Equal(new[] { "MainMenu" }, LoadedScenes());
             Assert.Equal("MainMenu", MenuController.TopViewController);
+
+            // Back with only the root on the stack leaves it there.
+            MenuController.GoBack();
+            Settle();
+            Assert.Equal(new[] { "MainMenu" }, LoadedScenes());
+            Assert.Equal("MainMenu", MenuController.TopViewController);
+        }
+
+        [Fact]
+        public void BackIsIgnoredByAHandlerEnabledBeforeTheMenuControllerExisted()
+        {
+            Start("Options");
+            new GameObject("MenuController").AddComponent<MenuController>();
+            Settle();
+            int logged = Debug.History.Count;
+
+            Input.PressKey(KeyCode.Escape);
+            Settle();
+
+            Assert.DoesNotContain(Debug.History.Skip(logged), line => line.StartsWith("Exception: "));
+            Assert.Equal(new[] { "Options" }, LoadedScenes());
         }
     }
 }

@@ -63,6 +63,34 @@ namespace Handelabra.AeonsEnd.Tests
         }
 
         [Fact]
+        public void AchievementsLoadOnceWhenAskedTwiceAndTheStatisticsScreenLoadsOnceSteamAnswers()
+        {
+            Start("MainMenu");
+            int logged = Debug.History.Count;
+            IAchievement[] first = null, second = null;
+            SteamSocial.Instance.LoadAchievements(a => first = a);
+            SteamSocial.Instance.LoadAchievements(a => second = a);
+            Settle();
+            Assert.NotNull(second);
+            Assert.DoesNotContain(Debug.History.Skip(logged), line => line.StartsWith("Exception: "));
+
+            // Steam cannot be asked: the screen shows the local records without waiting.
+            SteamAPI.Shutdown();
+            MenuController.PushViewController("Statistics");
+            Settle();
+            Assert.False(Find<StatisticsPanel>().IsLoading);
+            Assert.Contains("Akash Record", Find<StatisticsPanel>().Grid.GetComponentsInChildren<StatisticsCell>().Select(c => c.Label.text));
+
+            // Once it can, the next visit loads.
+            SteamAPI.Init();
+            MenuController.PopViewController();
+            Settle();
+            MenuController.PushViewController("Statistics");
+            Settle();
+            Assert.False(Find<StatisticsPanel>().IsLoading);
+        }
+
+        [Fact]
         public void ALeaderboardScoreIsUploadedThenRead()
         {
             Start("MainMenu");

@@ -153,7 +153,7 @@ namespace Handelabra.AeonsEnd.View
                         }
                         else
                         {
-                            SelectedNemesisImage.gameObject.SetActive(false);
+                            SelectedNemesisImage.gameObject.SetActive(NemesisGrid.GetComponentsInChildren<DoubleClickToggle>().Any(t => t.isOn));
                         }
                     });
             }

@@ -28,10 +28,10 @@ namespace Handelabra.AeonsEnd.View
             MenuController.RegisterForBackButton(this);
 
             if (EndGameDataContainer.Instance != null)
-                Destroy(EndGameDataContainer.Instance);
+                Destroy(EndGameDataContainer.Instance.gameObject);
         
             if (NewGameDataContainer.Instance != null)
-                Destroy(NewGameDataContainer.Instance);
+                Destroy(NewGameDataContainer.Instance.gameObject);
 
             MusicHelper.EnsureMusicIsPlaying("MainMenu", false);
 

@@ -61,6 +61,14 @@ namespace Handelabra.AeonsEnd.View
                     .OnMainThread()
                     .ContinueWith(t =>
                     {
+                        if (t.IsFaulted)
+                        {
+                            Debug.LogError("PARSE: Exception querying for news items.");
+                            Debug.LogException(t.Exception);
+                            LastUpdated = DateTime.Now;
+                            return;
+                        }
+
                         CachedNewsItems = t.Result
                             .Where(n =>
                             {
@@ -79,6 +87,8 @@ namespace Handelabra.AeonsEnd.View
                         var totalWeight = CachedNewsItems.Sum(n => n.Weight);
 
                         var choice = UnityEngine.Random.Range(1, totalWeight + 1);
+
+                        DisplayNewsItem = null;
 
                         foreach (var item in CachedNewsItems)
                         {

@@ -61,7 +61,10 @@ namespace Handelabra.AeonsEnd.View
                 (Social.Active as SteamSocial).LoadGlobalStats(globalHistory, (bool success) =>
                 {
                     this.HideLoading();
-                    this.AddStatRows(game, showLocalTotal, showGlobalTotal, globalHistory);
+                    if (this != null)
+                    {
+                        this.AddStatRows(game, showLocalTotal, showGlobalTotal, globalHistory);
+                    }
                 });
             }
             else

@@ -185,7 +185,7 @@ namespace Handelabra {
 			if (PresentedModalViewControllerStack.Count > 0) {
 				// We are showing a modal view controller, dismiss it
 				_DismissModalViewController();
-			} else if (PushedViewControllerStack.Count > 0) {
+			} else if (PushedViewControllerStack.Count > 1) {
 				_PopViewController();
 			} else {
 				Debug.LogWarning("GoBack called with nothing to go back to!");
@@ -312,6 +312,7 @@ namespace Handelabra {
 					_backButtonStack.Pop();
 				} else {
 					Debug.LogWarning("UnregisterForBackButton called with object not on top: " + obj.name, obj);
+					_backButtonStack = new Stack<MonoBehaviour>(_backButtonStack.Where(o => o != obj).Reverse());
 				}
 			} else {
 				Debug.LogWarning("UnregisterForBackButton called with an empty stack: " + obj.name, obj);
@@ -319,7 +320,7 @@ namespace Handelabra {
 		}
 	
 		private bool _ShouldGoBack(MonoBehaviour obj) {
-			if (_allowBackButton && AndroidHelper.IsBackButtonPressed() && obj == _backButtonStack.Peek()) {
+			if (_allowBackButton && AndroidHelper.IsBackButtonPressed() && _backButtonStack.Count > 0 && obj == _backButtonStack.Peek()) {
 				_allowBackButton = false;
 				return true;
 			}

@@ -216,6 +216,12 @@ namespace Handelabra
 				if (!SteamUserStats.RequestCurrentStats())
 				{
 					Debug.LogWarning("SteamUserStats.RequestCurrentStats returned false.");
+					_loadGlobalStatsCurrentStatsSteamCallback.Unregister();
+					_loadGlobalStatsCurrentStatsSteamCallback = null;
+					while (_loadGlobalStatsCallbacks.Count > 0)
+					{
+						_loadGlobalStatsCallbacks.Dequeue()(false);
+					}
 				}
 			}
 			else
@@ -257,7 +263,7 @@ namespace Handelabra
 			while (_loadGlobalStatsCallbacks.Count > 0)
 			{
 				Action<bool> callback = _loadGlobalStatsCallbacks.Dequeue();
-				callback(pCallback.m_eResult == EResult.k_EResultOK);
+				callback(pCallback.m_eResult == EResult.k_EResultOK && !bIOFailure);
 			}
 		}
 
@@ -276,6 +282,12 @@ namespace Handelabra
 					if (!SteamUserStats.RequestCurrentStats())
 					{
 						Debug.LogWarning("SteamUserStats.RequestCurrentStats returned false.");
+						_loadStatsSteamCallback.Unregister();
+						_loadStatsSteamCallback = null;
+						while (_loadStatsCallbacks.Count > 0)
+						{
+							_loadStatsCallbacks.Dequeue()(false);
+						}
 					}
 				}
 				else
@@ -288,7 +300,7 @@ namespace Handelabra
 		private void HandleUserStatsReceivedForLoadStats(UserStatsReceived_t pCallback)
 		{
 			Debug.Log("HandleUserStatsReceivedForLoadStats");
-			_statsLoaded = true;
+			_statsLoaded = pCallback.m_eResult == EResult.k_EResultOK;
 			_loadStatsSteamCallback.Unregister();
 			_loadStatsSteamCallback = null;
 			while (_loadStatsCallbacks.Count > 0)
@@ -309,6 +321,8 @@ namespace Handelabra
 					if (!SteamUserStats.RequestCurrentStats())
 					{
 						Debug.LogWarning("SteamUserStats.RequestCurrentStats returned false.");
+						_reportProgressSteamCallback.Unregister();
+						_reportProgressSteamCallback = null;
 					}
 				}
 				else
@@ -327,7 +341,7 @@ namespace Handelabra
 		private void HandleUserStatsReceivedForReportProgress(UserStatsReceived_t pCallback)
 		{
 			Debug.Log("HandleUserStatsReceivedForReportProgress");
-			_statsLoaded = true;
+			_statsLoaded = pCallback.m_eResult == EResult.k_EResultOK;
 			_reportProgressSteamCallback.Unregister();
 			_reportProgressSteamCallback = null;
 			UpdateAchievementCache();
@@ -361,6 +375,10 @@ namespace Handelabra
 			{
 				return;
 			}
+			if (_loadAchievementsSteamCallback != null)
+			{
+				_loadAchievementsSteamCallback.Unregister();
+			}
 			_loadAchievementsSteamCallback = Callback<UserStatsReceived_t>.Create(HandleUserStatsReceivedForLoadAchievements);
 			_loadAchievementsCallback = callback;
 			if (!SteamUserStats.RequestCurrentStats())
@@ -372,7 +390,7 @@ namespace Handelabra
 		private void HandleUserStatsReceivedForLoadAchievements(UserStatsReceived_t pCallback)
 		{
 			Debug.Log("HandleUserStatsReceivedForLoadAchievements");
-			_statsLoaded = true;
+			_statsLoaded = pCallback.m_eResult == EResult.k_EResultOK;
 			_loadAchievementsSteamCallback.Unregister();
 			_loadAchievementsSteamCallback = null;
 			UpdateAchievementCache();

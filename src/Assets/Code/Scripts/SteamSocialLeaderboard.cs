@@ -118,7 +118,7 @@ namespace Handelabra
 					requestType = ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends;
 				}
 				int rangeStart = this.range.from;
-				int rangeEnd = this.range.from + this.range.count;
+				int rangeEnd = this.range.from + this.range.count - 1;
 				var handle = SteamUserStats.DownloadLeaderboardEntries(_handle.Value, requestType, rangeStart, rangeEnd);
 				_scoresDownloadedSteamCallResult.Set(handle, null);
 			}
@@ -127,6 +127,12 @@ namespace Handelabra
 		private void HandleScoresDownloaded(LeaderboardScoresDownloaded_t callback, bool bIOFailure)
 		{
 			_scoresDownloadedSteamCallResult = null;
+			if (bIOFailure)
+			{
+				Debug.LogWarning("HandleScoresDownloaded: IO failure");
+				FinishDownloading(false);
+				return;
+			}
 			// fill out scores array
 			scores = new IScore[callback.m_cEntryCount];
 			Debug.LogFormat("HandleScoresDownloaded got {0} scores", callback.m_cEntryCount);

@@ -15,6 +15,7 @@ namespace Handelabra.AeonsEnd.View
         private void OnEnable()
         {
             Toggle.isOn = PlayerPrefsX.GetBool(PlayerPrefsKey, DefaultValue);
+            Toggle.onValueChanged.RemoveListener(OnCheckboxChange);
             Toggle.onValueChanged.AddListener(OnCheckboxChange);
         }
 

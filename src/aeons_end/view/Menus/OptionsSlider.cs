@@ -16,6 +16,7 @@ namespace Handelabra.AeonsEnd.View
         private void OnEnable()
         {
             Slider.value = PlayerPrefsX.GetFloat(PlayerPrefsKey, DefaultValue);
+            Slider.onValueChanged.RemoveListener(OnSliderChange);
             Slider.onValueChanged.AddListener(OnSliderChange);
             UpdateHints();
         }
