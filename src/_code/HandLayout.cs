@@ -45,7 +45,7 @@ namespace Handelabra.AeonsEnd.View
 
             var childWidth = rectChildren.Select(c => c.rect.width).Sum();
 
-            if (count > 0 && childWidth > width)
+            if (count > 1 && childWidth > width)
             {
                 spacing = (width - childWidth) / (count - 1);
             }

@@ -23,7 +23,7 @@ namespace Handelabra.AeonsEnd.View
             var childWidth = rectChildren.Select(c => c.rect.width).Sum();
             var spacingX = RegularSpacing;
 
-            if (count > 0 && childWidth > width)
+            if (count > 1 && childWidth > width)
             {
                 spacingX = (width - childWidth) / (count - 1);
             }

@@ -201,6 +201,21 @@ namespace Handelabra.AeonsEnd.Tests
         }
 
         [Fact]
+        public void BlightLordsTokenStepsBackWhenTokensAreLostDuringItsMove()
+        {
+            StartGameAgainst("BlightLord");
+            var special = Assert.IsType<BlightLordSpecialView>(View.NemesisView.SpecialView);
+
+            View.StartCoroutine(Game.DoAction(new AdjustNemesisTokensAction(3)));
+            PlayerLoop.RunSeconds(0.1f);
+            Do(new AdjustNemesisTokensAction(-2));
+            Settle(3);
+
+            Assert.Equal(1, Game.NemesisController.Tokens);
+            Assert.Same(special.CellViews[1].transform, special.TokenImage.transform.parent);
+        }
+
+        [Fact]
         public void TheWaywardOneShiftsItsPositionAndItsAlignmentChangesSpellDamage()
         {
             StartGameAgainst("TheWayward");

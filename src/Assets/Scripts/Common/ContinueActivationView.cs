@@ -108,7 +108,7 @@ namespace Handelabra.AeonsEnd.View
             var button = (ca.SourceController is RevealCardsAction) ? RevealAreaView.ContinueButton : ContinueButton;
 
             bool canDo = _callbacks.Keys.Any(a => a.CanBeUsedByView);
-            ContinueButton.Button.interactable = canDo;
+            button.Button.interactable = canDo;
 
             if (ca.CanBeUsedByView)
             {

@@ -87,7 +87,7 @@ namespace Handelabra.AeonsEnd.View
                 {
                     // Use their discard instead
                     var mage = mageControllers.First();
-                    location = " " + mage.Title + "'s discard on the right";
+                    location = mage.Title + "'s discard on the right";
                 }
 
                 HintLabel.text = ("Click or drag " + word + " to " + location + ".").ReplaceTemplates();

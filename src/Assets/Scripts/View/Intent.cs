@@ -175,7 +175,7 @@ namespace Handelabra.AeonsEnd.View
                                                         IEnumerable<LocationController> choices = supply.DestinationChoices.Where(d => !d.IsDiscard);
                                                         if (choices.Any())
                                                         {
-                                                            IOrderedEnumerable<BreachController> breaches = choices.Where(d => d.IsBreach).Cast<BreachController>().OrderBy(b => b.OwnerMageController == supply.MageToGainCard).OrderByDescending(b => b is VortexBreachController).ThenByDescending(b => b.IsOpen).ThenByDescending(b => b.Number);
+                                                            IOrderedEnumerable<BreachController> breaches = choices.Where(d => d.IsBreach).Cast<BreachController>().OrderByDescending(b => b.OwnerMageController == supply.MageToGainCard).ThenByDescending(b => b is VortexBreachController).ThenByDescending(b => b.IsOpen).ThenByDescending(b => b.Number);
                                                             if (breaches.Any())
                                                             {
                                                                 locationController = breaches.First();

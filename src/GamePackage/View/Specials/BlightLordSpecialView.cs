@@ -92,6 +92,11 @@ namespace Handelabra.AeonsEnd.View
                     // Add one border for each gained token
                     ShowBorder(true);
                 }
+                for (int i = 0; i < -adjustTokensAction.AdjustmentActual; i++)
+                {
+                    // Hide one border for each lost token
+                    HideBorder(true);
+                }
             }
             else if (action is Engine.Controller.MoveCardAction)
             {
@@ -124,7 +129,7 @@ namespace Handelabra.AeonsEnd.View
                     }
                     else
                     {
-                        AnimateTokenToIndex(index + 1);
+                        AnimateTokenToIndex(_targetCellIndex > index ? index + 1 : index - 1);
                     }
                 });
         }

@@ -159,6 +159,10 @@ namespace Handelabra.AeonsEnd.View
                 image.transform.DOScale(1f, scaleDuration);
 
                 yield return new WaitForSeconds(scaleDuration / 2f);
+                if (image == null)
+                {
+                    yield break;
+                }
                 float duration = animated ? 0.6f : 0f;
                 image.RectTransform.DOAnchorPos(target, duration);
                 image.transform.DORotate(rotation, duration);

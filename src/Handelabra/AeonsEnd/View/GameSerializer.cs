@@ -381,7 +381,7 @@ namespace Handelabra.AeonsEnd.View
         public static bool HasPastGames()
         {
             string folder = GetSaveFolder();
-            string[] files = Directory.GetFiles(folder, "*" + SaveGameSuffix);
+            string[] files = Directory.GetFiles(folder, EndGameFilenamePrefix + "*" + SaveGameSuffix);
             return files.Length > 0;
         }
 
@@ -648,7 +648,7 @@ namespace Handelabra.AeonsEnd.View
             foreach (var ass in assemblies)
             {
                 var name = ass.GetName();
-                if (reArgs.Name.StartsWith(name.Name))
+                if (new AssemblyName(reArgs.Name).Name == name.Name)
                 {
                     return ass;
                 }

@@ -350,7 +350,7 @@ namespace Handelabra.AeonsEnd.View
                     newView.FullCardPanel = FullCardPanel;
                     newView.DeckView.InspectorPanel = ActiveMageView.DeckView.InspectorPanel;
                     newView.DiscardView.InspectorPanel = ActiveMageView.DiscardView.InspectorPanel;
-                    newView.HandView.InspectorPanel = ActiveMageView.DiscardView.InspectorPanel;
+                    newView.HandView.InspectorPanel = ActiveMageView.HandView.InspectorPanel;
                     newView.ZoomDimmingPanel = MageZoomDimmingPanel;
                     newView.Configure(mage);
                     _turnTakerViews[mage] = newView;

@@ -102,20 +102,20 @@ namespace Handelabra.AeonsEnd.View
                     AudioController.Play("PrinceOfGluttonsBite");
 
                     float chompDuration = GameConstants.GetAnimationDuration(1);
-                    view.transform.DOPunchPosition(view.transform.localPosition + (Vector3.up * 10) + (Vector3.left * 10), chompDuration/4, 10, 1);
+                    view.transform.DOPunchPosition((Vector3.up * 10) + (Vector3.left * 10), chompDuration/4, 10, 1);
                     view.EnableMask(0, true);
 
                     yield return new WaitForSeconds(chompDuration / 2);
                     AudioController.Play("PrinceOfGluttonsBite");
 
-                    view.transform.DOPunchPosition(view.transform.localPosition + (Vector3.down * 10) + (Vector3.right * 10), chompDuration/4, 10, 1);
+                    view.transform.DOPunchPosition((Vector3.down * 10) + (Vector3.right * 10), chompDuration/4, 10, 1);
                     view.EnableMask(1, true);
 
                     yield return new WaitForSeconds(chompDuration / 2);
                 }
 
 
-                fromView.AdjustCardCount(-1);
+                fromView?.AdjustCardCount(-1);
 
                 bool flip = from.Location.LocationType != LocationType.Deck;
 
@@ -152,7 +152,7 @@ namespace Handelabra.AeonsEnd.View
                 newView.transform.position = halfwayPosition;
                 newView.transform.localScale = halfwayScale;
 
-                fromView.RemoveCardView(view);
+                fromView?.RemoveCardView(view);
                 GameObject.Destroy(view.gameObject);
 
                 newView.transform.DOMove(target.position, duration/2).SetEase(Ease.OutQuad);
@@ -226,7 +226,7 @@ namespace Handelabra.AeonsEnd.View
                     }
 
                     // If we're taking the top card off of a deck, make a temp view for the next card under it
-                    if (from.IsDeck && fromView.ShowTopCard)
+                    if (from.IsDeck && fromView?.ShowTopCard == true)
                     {
                         CardController next = from.TopCard;
                         if (next != null)
@@ -236,12 +236,12 @@ namespace Handelabra.AeonsEnd.View
                     }
 
                     // Remove this view from the location view's stuff
-                    fromView.AdjustCardCount(-1);
+                    fromView?.AdjustCardCount(-1);
                     destroyAfter = false;
                     view.transform.DOScale(0.01f, animationDuration);
                     view.transform.DOMove(target.position, animationDuration).OnComplete(() =>
                     {
-                        fromView.RemoveCardView(view);
+                        fromView?.RemoveCardView(view);
                         GameObject.Destroy(view.gameObject);
                     });
 
@@ -256,7 +256,7 @@ namespace Handelabra.AeonsEnd.View
 
                 if(destroyAfter && view != null && view.gameObject != null)
                 {
-                    fromView.RemoveCardView(view);
+                    fromView?.RemoveCardView(view);
                     GameObject.Destroy(view.gameObject);
                 }
             }

@@ -93,6 +93,7 @@ namespace Handelabra.AeonsEnd.View
 			{
 				this.CanvasGroup = base.gameObject.AddComponent<CanvasGroup>();
 			}
+			this.CanvasGroup.DOKill();
 			if (duration > 0f)
 			{
 				this.CanvasGroup.DOFade(alpha, duration);

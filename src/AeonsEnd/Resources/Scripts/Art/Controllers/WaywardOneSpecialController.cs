@@ -85,7 +85,7 @@ namespace Handelabra.AeonsEnd.View
             DOTween.To(()=> startingEffect.volume, x=> startingEffect.volume = x, targetVolume, time).SetEase(Ease.Flash, numberFlickers, flickerAmplitude);
             yield return canvasGroup.DOFade(alpha, time).SetEase(Ease.Flash, numberFlickers, flickerAmplitude).WaitForCompletion();
             startingEffect.volume = targetVolume;
-            DOTween.To(() => startingEffect.volume, x => startingEffect.volume = x, 0, 0.35f).WaitForCompletion();
+            yield return DOTween.To(() => startingEffect.volume, x => startingEffect.volume = x, 0, 0.35f).WaitForCompletion();
 
             // Move the object right off.
             PositionView positionView = PositionViews[pos - 1];

@@ -18,7 +18,7 @@ namespace Handelabra.AeonsEnd.View
                 {
                     EffectsHelper.PlayEffect("AbilityReady");
                 }
-                else if (charges > 0)
+                else if (charges > 0 && adjustAction.AdjustmentValue > 0)
                 {
                     EffectsHelper.PlayEffect($"GainCharge{charges}");
                 }

@@ -252,6 +252,7 @@ namespace Handelabra.AeonsEnd.View
             {
                 _castSpellActivationHandlers.Remove(activation);
             }
+            _clickActivations.Remove(activation);
             UpdateInteractions();
         }
 
@@ -470,6 +471,7 @@ namespace Handelabra.AeonsEnd.View
                     LineRenderer.Points = null;
                     LineRenderer.gameObject.SetActive(value: false);
                     TargetingImage.gameObject.SetActive(value: false);
+                    TargetingGlowImage.DOKill();
                     Cursor.visible = true;
                 }
                 if (CanCastSpell(false))
