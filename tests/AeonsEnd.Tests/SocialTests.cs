@@ -67,8 +67,8 @@ namespace Handelabra.AeonsEnd.Tests
         {
             Start("MainMenu");
             int logged = Debug.History.Count;
-            IAchievement[] first = null, second = null;
-            SteamSocial.Instance.LoadAchievements(a => first = a);
+            IAchievement[] second = null;
+            SteamSocial.Instance.LoadAchievements(a => { });
             SteamSocial.Instance.LoadAchievements(a => second = a);
             Settle();
             Assert.NotNull(second);
