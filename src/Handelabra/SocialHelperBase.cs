@@ -1,6 +1,4 @@
-using Parse.ParseSocialization;
 using UnityEngine;
-using UnityEngine.Purchasing.Security;
 using UnityEngine.SocialPlatforms;
 using System;
 using System.Collections;

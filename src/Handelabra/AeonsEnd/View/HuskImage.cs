@@ -1,5 +1,4 @@
 using DG.Tweening;
-using EngineCommon;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -2,7 +2,6 @@ using Handelabra.AeonsEnd.Engine;
 using System.Collections;
 using Parse;
 using UnityEngine;
-using UnityEngine.Networking;
 using Handelabra.AeonsEnd.Engine.Controller;
 using Handelabra;
 using System.Collections.Generic;

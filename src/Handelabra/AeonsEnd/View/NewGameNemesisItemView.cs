@@ -1,8 +1,6 @@
 using Handelabra.AeonsEnd.Engine;
 using Handelabra.AeonsEnd.Engine.Controller;
 using Handelabra.AeonsEnd.Engine.Model;
-using Handelabra.AeonsEnd.Engine.Model.Cards;
-using Handelabra.TouchToPlay.Managers;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 using UnityEngine.UI;
-using UnityEngine.Video;
 using UnityEngine.CrashReportHandler;
 
 namespace Handelabra.AeonsEnd.View
