@@ -78,9 +78,9 @@ namespace Handelabra.AeonsEnd.View
                 else
                 {
                     // Find the cell the token currently sits in
-                    var token = TokenImage.transform.parent.GetComponent<TaintedTrackCellView>();
-                    int? targetCell = CellViews.IndexOf(token);
-                    _targetCellIndex = targetCell + adjustTokensAction.AdjustmentActual;
+                    var tokenCell = TokenImage.transform.parent.GetComponent<TaintedTrackCellView>();
+                    int? tokenCellIndex = CellViews.IndexOf(tokenCell);
+                    _targetCellIndex = tokenCellIndex + adjustTokensAction.AdjustmentActual;
                     AnimateTokenToIndex(_targetCellIndex.Value);
                 }
 
