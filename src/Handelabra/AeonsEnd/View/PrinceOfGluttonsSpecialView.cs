@@ -29,8 +29,8 @@ namespace Handelabra.AeonsEnd.View
 
         private float GetScale()
         {
-            var totalCardsCost = this.NemesisView.NemesisController.GameController.FindCardControllers((CardController c) => c.IsPlayerCard && c.Cost > 0).Count();
-            var ratio = (float)this.NemesisView.NemesisController.NemesisSpecificDeck.NumberOfCards / totalCardsCost;
+            var playerCardCount = this.NemesisView.NemesisController.GameController.FindCardControllers((CardController c) => c.IsPlayerCard && c.Cost > 0).Count();
+            var ratio = (float)this.NemesisView.NemesisController.NemesisSpecificDeck.NumberOfCards / playerCardCount;
 
             return Mathf.Lerp(MinScale, MaxScale, ratio);
         }
