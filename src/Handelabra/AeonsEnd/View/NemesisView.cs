@@ -122,10 +122,10 @@ namespace Handelabra.AeonsEnd.View
                     // So that VenariStormcallers top-of-deck-card-flip animation doesn't
                     // reveal the card we are animating.
 
-                    var card2 = locationView.Location.CardControllers.Reverse().Skip(1).FirstOrDefault();
-                    if (card2 != null)
+                    var cardBelow = locationView.Location.CardControllers.Reverse().Skip(1).FirstOrDefault();
+                    if (cardBelow != null)
                     {
-                        locationView.CreateCardView(card2, CardViewFactory.CardViewType.SmallCardBack);
+                        locationView.CreateCardView(cardBelow, CardViewFactory.CardViewType.SmallCardBack);
                     }
                 }
 
