@@ -13,7 +13,7 @@ namespace Handelabra.AeonsEnd.View
         {
             EmptyView.SetActive(!show);
             TargetView.gameObject.SetActive(show);
-            if(target != null & show)
+            if(target != null && show)
             {
                 TargetView.Configure(target);
                 TargetView.LifeLabel.text = target.Life.ToString();
