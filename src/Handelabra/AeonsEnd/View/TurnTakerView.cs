@@ -171,15 +171,15 @@ namespace Handelabra.AeonsEnd.View
 
         public void SetupShowFull(FullCardPanel fullCardPanel, Func<TurnTakerController, IEnumerable<TurnTakerController>> context)
         {
-            ShowFullTurnTaker showBG = this.GetComponent<ShowFullTurnTaker>();
-            if (showBG == null)
+            ShowFullTurnTaker showFull = this.GetComponent<ShowFullTurnTaker>();
+            if (showFull == null)
             {
-                showBG = this.gameObject.AddComponent<ShowFullTurnTaker>();
+                showFull = this.gameObject.AddComponent<ShowFullTurnTaker>();
             }
 
-            showBG.FullCardPanel = fullCardPanel;
-            showBG.MainView = this;
-            showBG.Context = context;
+            showFull.FullCardPanel = fullCardPanel;
+            showFull.MainView = this;
+            showFull.Context = context;
         }
 
         public void ActivateForSelectEffect(SelectEffectActivation activation, Action<Effect> completionHandler)
