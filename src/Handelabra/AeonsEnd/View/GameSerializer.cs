@@ -166,7 +166,7 @@ namespace Handelabra.AeonsEnd.View
             if (tipFilename != null)
                 tipFileIndex = GetUndoFileIndex(tipFilename) + 1;
             var nextFilename = string.Format("{0}-{1:000}", UndoFilenamePrefix, tipFileIndex);
-            var continueBytes = (byte[])null;
+            byte[] continueBytes = null;
             // Copy ContinueGame to next undo file
             var continueFile = GetContinueGameFileName();
             if (continueFile != null)
@@ -411,7 +411,7 @@ namespace Handelabra.AeonsEnd.View
                     AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple
                 };
 
-                var path = (string)null;
+                string path = null;
                 if (allowCloudSave && UseSteamCloud)
                 {
                     path = name;
@@ -645,12 +645,12 @@ namespace Handelabra.AeonsEnd.View
         static Assembly OnAssemblyResolve(object sender, ResolveEventArgs reArgs)
         {
             var assemblies = AppDomain.CurrentDomain.GetAssemblies();
-            foreach (var ass in assemblies)
+            foreach (var assembly in assemblies)
             {
-                var name = ass.GetName();
+                var name = assembly.GetName();
                 if (new AssemblyName(reArgs.Name).Name == name.Name)
                 {
-                    return ass;
+                    return assembly;
                 }
             }
             return null;
