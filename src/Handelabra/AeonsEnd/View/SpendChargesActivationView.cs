@@ -7,11 +7,11 @@ namespace Handelabra.AeonsEnd.View
 		public override void Activate(Activation activation, bool allowProceed)
 		{
 			base.Activate(activation, allowProceed);
-			SpendChargesActivation activation2 = activation as SpendChargesActivation;
-			MageView mageView = base.GameViewController.FindMageView(activation2.MageToCharge);
+			SpendChargesActivation spendChargesActivation = activation as SpendChargesActivation;
+			MageView mageView = base.GameViewController.FindMageView(spendChargesActivation.MageToCharge);
 			if (mageView != null)
 			{
-				mageView.ChargePanel.ActivateForSpendCharges(activation2, delegate()
+				mageView.ChargePanel.ActivateForSpendCharges(spendChargesActivation, delegate()
 				{
 					base.IntendActivation(activation, allowProceed, null);
 				});
@@ -21,11 +21,11 @@ namespace Handelabra.AeonsEnd.View
 		public override bool Deactivate(Activation activation)
 		{
 			base.Deactivate(activation);
-			SpendChargesActivation activation2 = activation as SpendChargesActivation;
-			MageView mageView = base.GameViewController.FindMageView(activation2.MageToCharge);
+			SpendChargesActivation spendChargesActivation = activation as SpendChargesActivation;
+			MageView mageView = base.GameViewController.FindMageView(spendChargesActivation.MageToCharge);
 			if (mageView != null)
 			{
-				mageView.ChargePanel.DeactivateForSpendCharges(activation2);
+				mageView.ChargePanel.DeactivateForSpendCharges(spendChargesActivation);
 			}
 			return true;
 		}
@@ -33,8 +33,8 @@ namespace Handelabra.AeonsEnd.View
 		public override void UpdateDisplay(Activation activation)
 		{
 			base.UpdateDisplay(activation);
-			SpendChargesActivation activation2 = activation as SpendChargesActivation;
-			MageView mageView = base.GameViewController.FindMageView(activation2.MageToCharge);
+			SpendChargesActivation spendChargesActivation = activation as SpendChargesActivation;
+			MageView mageView = base.GameViewController.FindMageView(spendChargesActivation.MageToCharge);
 			if (mageView != null)
 			{
 				mageView.ChargePanel.UpdateButton();
