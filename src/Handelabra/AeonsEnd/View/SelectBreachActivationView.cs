@@ -25,7 +25,7 @@ namespace Handelabra.AeonsEnd.View
 
         public override bool Deactivate(Activation activation)
         {
-            bool temp = base.Deactivate(activation);
+            bool result = base.Deactivate(activation);
 
             var selectBreachActivation = activation as SelectBreachActivation;
             foreach(var choice in selectBreachActivation.BreachChoices)
@@ -36,7 +36,7 @@ namespace Handelabra.AeonsEnd.View
                     breachView.DeactivateForSelectBreach(selectBreachActivation);
                 }
             }
-            return temp;
+            return result;
         }
 
         protected override bool UseDimmingPanel(Activation activation)

@@ -56,7 +56,7 @@ namespace Handelabra.AeonsEnd.View
 
         public override bool Deactivate(Activation activation)
         {
-            bool temp = base.Deactivate(activation);
+            bool result = base.Deactivate(activation);
 
             var selectCardActivation = activation as SelectCardActivation;
             foreach (var choice in selectCardActivation.CardChoices)
@@ -70,14 +70,14 @@ namespace Handelabra.AeonsEnd.View
 
             ClearUnhandledActivation(activation);
 
-            return temp;
+            return result;
         }
 
         public override void UpdateHint(Activation activation, bool? shouldShow = null)
         {
             base.UpdateHint(activation, shouldShow);
 
-            if ((HintLabel != null))
+            if (HintLabel != null)
             {
                 var selectCardActivation = activation as SelectCardActivation;
 

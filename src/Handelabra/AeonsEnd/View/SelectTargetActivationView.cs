@@ -41,7 +41,7 @@ namespace Handelabra.AeonsEnd.View
 
         public override bool Deactivate(Activation activation)
         {
-            bool temp = base.Deactivate(activation);
+            bool result = base.Deactivate(activation);
 
             var selectTargetActivation = activation as SelectTargetActivation;
             foreach (var choice in selectTargetActivation.TargetChoices)
@@ -66,7 +66,7 @@ namespace Handelabra.AeonsEnd.View
                     }
                 }
             }
-            return temp;
+            return result;
         }
 
         public override void UpdateHint(Activation activation, bool? shouldShow = null)
