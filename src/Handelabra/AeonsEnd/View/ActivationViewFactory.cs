@@ -94,9 +94,7 @@ namespace Handelabra.AeonsEnd.View
 		}
 
 		public bool ShouldCardViewUseActivation( CardView view, Activation activation ) {
-			bool use = false;
-
-			return use;
+			return false;
 		}
 	}
 }

@@ -61,7 +61,7 @@ namespace Handelabra.AeonsEnd.View
 				LocationView locationView = base.GameViewController.FindLocationView(locationController);
 				if (locationView != null)
 				{
-					locationView.SetHighlighted(false, default(int?));
+					locationView.SetHighlighted(false);
 				}
 			}
 		}
