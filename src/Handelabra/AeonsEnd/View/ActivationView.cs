@@ -92,7 +92,7 @@ namespace Handelabra.AeonsEnd.View
 					LocationView locView = GameViewController.FindLocationView(option);
 					if (locView != null)
 					{
-						locView.SetHighlighted(locView.AcceptsDroppedCardView(cardView), 0);
+						locView.SetHighlighted(locView.AcceptsDroppedCardView(cardView), LocationView.CanDropHighlightIndex);
 					}
 				}
 			}

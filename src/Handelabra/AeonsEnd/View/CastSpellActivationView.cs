@@ -62,12 +62,12 @@ namespace Handelabra.AeonsEnd.View
 
 			foreach(DamageTargetView dmgNode in this.NemesisView.GetComponentsInChildren<DamageTargetView>().Where(t => t.Target != null && cast.IsTargetAllowed(t.Target)))
 			{
-				dmgNode.SetHighlighted(true, 0);
+				dmgNode.SetHighlighted(true, DamageTargetView.CanTargetHighlightIndex);
 			}
 
 			if (cast.IsTargetAllowed(NemesisHPDamageTargetView.Target))
 			{
-				NemesisHPDamageTargetView.SetHighlighted(true, 0);
+				NemesisHPDamageTargetView.SetHighlighted(true, DamageTargetView.CanTargetHighlightIndex);
 			}
 		}
 
