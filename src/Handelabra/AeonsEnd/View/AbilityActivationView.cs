@@ -19,7 +19,7 @@ namespace Handelabra.AeonsEnd.View
 				});
 
 				if (UseDimmingPanel(activation))
-					mageView.ChargePanel.SetInFront(true, 2);
+					mageView.ChargePanel.SetInFront(true, GameConstants.ChargePanelSortingOrder);
 			}
 		}
 
@@ -34,7 +34,7 @@ namespace Handelabra.AeonsEnd.View
 				mageView.ChargePanel.DeactivateForAbility(abilityActivation);
 
 				if (UseDimmingPanel(activation))
-					mageView.ChargePanel.SetInFront(false, 2, false);
+					mageView.ChargePanel.SetInFront(false, GameConstants.ChargePanelSortingOrder, false);
 			}
 
 			return true;

@@ -82,7 +82,7 @@ namespace Handelabra.AeonsEnd.View
             {
                 if ((ca.ContinueReason == ContinueReason.SkipAbility && ca.GameController.StateController.OwnerMageController == null) || ca.ContinueReason == ContinueReason.KeepCharge)
                 {
-                    button.SetInFront(true, 2, true);
+                    button.SetInFront(true, GameConstants.ContinueButtonSortingOrder, true);
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace Handelabra.AeonsEnd.View
             RevealAreaView.ContinueButton.gameObject.SetActive(false);
             RemoveCallback(ca, true);
 
-            ContinueButton.SetInFront(false, 2, false);
+            ContinueButton.SetInFront(false, GameConstants.ContinueButtonSortingOrder, false);
             return true;
         }
 
