@@ -297,7 +297,7 @@ namespace Handelabra.AeonsEnd.View
             if (Application.isMobilePlatform)
             {
                 //A second click within 0.35 seconds is a double click and cancels the pending single click.
-                if (Time.time - _lastClickTime <= 0.35f)
+                if (Time.time - _lastClickTime <= GameConstants.MobileDoubleTapDelay)
                 {
                     CancelInvoke(nameof(HandleClick));
 
@@ -307,7 +307,7 @@ namespace Handelabra.AeonsEnd.View
                     return;
                 }
                 _lastClickTime = Time.time;
-                Invoke(nameof(HandleClick), 0.35f);
+                Invoke(nameof(HandleClick), GameConstants.MobileDoubleTapDelay);
                 return;
             }
 
@@ -319,7 +319,7 @@ namespace Handelabra.AeonsEnd.View
             float? pressTime = Time.time - _touchDownTime;
             _touchDownTime = null;
 
-            if (Application.isMobilePlatform && pressTime >= 1)
+            if (Application.isMobilePlatform && pressTime >= GameConstants.MobileLongPressDelay)
             {
                 Debug.Log("CardView.Click canceling click from long press");
                 //Cancel the click because it was actually a long press
@@ -355,7 +355,7 @@ namespace Handelabra.AeonsEnd.View
 
         protected int GetGainHighlightIndex()
         {
-            int index = 0;
+            int index = MainHighlightIndex;
             switch (Card.ToPlayerCard().PlayerCardType)
             {
                 case PlayerCardType.Gem:

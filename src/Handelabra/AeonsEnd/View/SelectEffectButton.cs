@@ -58,7 +58,7 @@ namespace Handelabra.AeonsEnd.View
             _touchDownTime = null;
             Debug.Log("SelectEffectButton.HandleClick timeSinceTouchDown = " + timeSinceTouchDown);
             
-            if (Application.isMobilePlatform && timeSinceTouchDown >= 1f)
+            if (Application.isMobilePlatform && timeSinceTouchDown >= GameConstants.MobileLongPressDelay)
             {
                 Debug.Log("SelectEffectButton.HandleClick canceling click from long press");
                 var tooltipHelper = GetComponentInParent<TooltipHelper>();
