@@ -48,7 +48,7 @@ namespace Handelabra.AeonsEnd.View
             Nemesis = null;
             Mages.Clear();
             SupplyCards.Clear();
-            Difficulty = (Difficulty)PlayerPrefsX.GetInt("DifficultyLevel", 0);
+            Difficulty = (Difficulty)PlayerPrefsX.GetInt(GameConstants.DifficultyLevelKey, (int)GameConstants.DifficultyLevelDefaultValue);
             NemesisCards = null;
             IsTutorial = false;
         }

@@ -43,7 +43,7 @@ namespace Handelabra.AeonsEnd.View
             // Initialize RNG
             _rng = new System.Random((int)DateTime.Now.ToFileTimeUtc());
 
-            MusicHelper.EnsureMusicIsPlaying("MainMenu");
+            MusicHelper.EnsureMusicIsPlaying(GameConstants.MainMenuMusic);
             if (NewGameDataContainer.Instance == null)
             {
                 NewGameDataContainer.CreateInstance();
@@ -62,7 +62,7 @@ namespace Handelabra.AeonsEnd.View
             var game = new GameController(new Game(TARGET_NEMESIS, GameConstants.AvailableMageIdentifiers, supplyIdentifiers));
             List<MageController> mages = game.MageControllers.ToList();
 
-            var sortingMethod = (GameConstants.CardSorting) PlayerPrefsX.GetInt("MageSorting", (int)GameConstants.MageSortingDefaultValue);
+            var sortingMethod = (GameConstants.CardSorting) PlayerPrefsX.GetInt(GameConstants.MageSortingKey, (int)GameConstants.MageSortingDefaultValue);
             foreach (MageController mage in SortMages(mages, sortingMethod))
             {
                 NewGameMageItemView itemView = Instantiate(MageItemPrefab, MageGrid.transform);
@@ -118,7 +118,7 @@ namespace Handelabra.AeonsEnd.View
                 var g = new GameController(new Game(nemesis, new[] { MAGE_IDENTIFIER }, supplyIdentifiers));
                 nemeses.Add(g.NemesisController);
             }
-            sortingMethod = (GameConstants.CardSorting)PlayerPrefsX.GetInt("NemesisSorting", (int)GameConstants.NemesisSortingDefaultValue);
+            sortingMethod = (GameConstants.CardSorting)PlayerPrefsX.GetInt(GameConstants.NemesisSortingKey, (int)GameConstants.NemesisSortingDefaultValue);
             foreach (NemesisController nemesis in SortNemeses(nemeses, sortingMethod))
             {
                 NewGameNemesisItemView itemView = Instantiate(NemesisItemPrefab, NemesisGrid.transform);
@@ -163,7 +163,7 @@ namespace Handelabra.AeonsEnd.View
             //
 
             MarketSetupDropdown.ClearOptions();
-            var selectedMarketSetupIdentifier = PlayerPrefsX.GetString("MarketSetup", "RandomSetup");
+            var selectedMarketSetupIdentifier = PlayerPrefsX.GetString(GameConstants.MarketSetupKey, GameConstants.MarketSetupDefaultValue);
             var marketSetupDefinitions = Constants.AvailableMarketSetupIdentifiers.Select(s => DefinitionCache.GetMarketSetupDefinition(s));
             MarketSetupDropdown.AddOptions(marketSetupDefinitions.Select(s => s.Title).ToList());
 
@@ -172,8 +172,8 @@ namespace Handelabra.AeonsEnd.View
 
             PopulateSupplyGrid();
 
-            UpdateSortingLabel(NemesisSortingLabel, "NemesisSorting", GameConstants.NemesisSortingDefaultValue);
-            UpdateSortingLabel(MageSortingLabel, "MageSorting", GameConstants.MageSortingDefaultValue);
+            UpdateSortingLabel(NemesisSortingLabel, GameConstants.NemesisSortingKey, GameConstants.NemesisSortingDefaultValue);
+            UpdateSortingLabel(MageSortingLabel, GameConstants.MageSortingKey, GameConstants.MageSortingDefaultValue);
         }
 
         private void Update()
@@ -186,7 +186,7 @@ namespace Handelabra.AeonsEnd.View
 
         private void PopulateSupplyGrid()
         {
-            var selectedMarketSetupIdentifier = PlayerPrefsX.GetString("MarketSetup", "RandomSetup");
+            var selectedMarketSetupIdentifier = PlayerPrefsX.GetString(GameConstants.MarketSetupKey, GameConstants.MarketSetupDefaultValue);
             var marketSetup = DefinitionCache.GetMarketSetupDefinition(selectedMarketSetupIdentifier);
             Debug.Log("Setup: " + marketSetup.Title);
 
@@ -294,7 +294,7 @@ namespace Handelabra.AeonsEnd.View
                 container.SupplyCards.Clear();
                 container.SupplyCards.AddRange(selectedSupplyCards);
 
-                PlayerPrefsX.SetInt("DifficultyLevel", (int)container.Difficulty);
+                PlayerPrefsX.SetInt(GameConstants.DifficultyLevelKey, (int)container.Difficulty);
                 SaveMarketSetup();
                 PlayerPrefsX.Save();
 
@@ -392,7 +392,7 @@ namespace Handelabra.AeonsEnd.View
         private void SaveMarketSetup()
         {
             var selectedMarketSetupIdentifier = Constants.AvailableMarketSetupIdentifiers.ElementAt(MarketSetupDropdown.value);
-            PlayerPrefsX.SetString("MarketSetup", selectedMarketSetupIdentifier);
+            PlayerPrefsX.SetString(GameConstants.MarketSetupKey, selectedMarketSetupIdentifier);
         }
 
         public void MarketSetupChanged()
@@ -404,7 +404,7 @@ namespace Handelabra.AeonsEnd.View
 
         public void RandomizeSupply()
         {
-            var selectedMarketSetupIdentifier = PlayerPrefsX.GetString("MarketSetup", "RandomSetup");
+            var selectedMarketSetupIdentifier = PlayerPrefsX.GetString(GameConstants.MarketSetupKey, GameConstants.MarketSetupDefaultValue);
             var marketSetup = DefinitionCache.GetMarketSetupDefinition(selectedMarketSetupIdentifier);
 
             // Clear any existing items
@@ -493,9 +493,9 @@ namespace Handelabra.AeonsEnd.View
 
         private void UpdateAllPurchaseIndicators()
         {
-            foreach (var nemeshis in NemesisGrid.transform.GetComponentsInChildren<NewGameNemesisItemView>())
+            foreach (var nemesis in NemesisGrid.transform.GetComponentsInChildren<NewGameNemesisItemView>())
             {
-                nemeshis.UpdatePurchaseIndicator();
+                nemesis.UpdatePurchaseIndicator();
             }
             foreach (var mage in MageGrid.transform.GetComponentsInChildren<NewGameMageItemView>())
             {
@@ -509,7 +509,7 @@ namespace Handelabra.AeonsEnd.View
 
         public void ToggleNemesisSorting()
         {
-            var currentSorting = (GameConstants.CardSorting)PlayerPrefsX.GetInt("NemesisSorting", (int) GameConstants.NemesisSortingDefaultValue);
+            var currentSorting = (GameConstants.CardSorting)PlayerPrefsX.GetInt(GameConstants.NemesisSortingKey, (int) GameConstants.NemesisSortingDefaultValue);
             switch (currentSorting)
             {
                 case GameConstants.CardSorting.ReleaseDate:
@@ -522,9 +522,9 @@ namespace Handelabra.AeonsEnd.View
                     currentSorting = GameConstants.CardSorting.ReleaseDate;
                     break;
             }
-            PlayerPrefsX.SetInt("NemesisSorting", (int)currentSorting);
+            PlayerPrefsX.SetInt(GameConstants.NemesisSortingKey, (int)currentSorting);
 
-            UpdateSortingLabel(NemesisSortingLabel, "NemesisSorting", GameConstants.NemesisSortingDefaultValue);
+            UpdateSortingLabel(NemesisSortingLabel, GameConstants.NemesisSortingKey, GameConstants.NemesisSortingDefaultValue);
 
             var items = NemesisGrid.GetComponentsInChildren<NewGameNemesisItemView>();
             var cards = items.Select(view => view.NemesisController);
@@ -537,7 +537,7 @@ namespace Handelabra.AeonsEnd.View
 
         public void ToggleMageSorting()
         {
-            var currentSorting = (GameConstants.CardSorting)PlayerPrefsX.GetInt("MageSorting", (int)GameConstants.MageSortingDefaultValue);
+            var currentSorting = (GameConstants.CardSorting)PlayerPrefsX.GetInt(GameConstants.MageSortingKey, (int)GameConstants.MageSortingDefaultValue);
             switch (currentSorting)
             {
                 case GameConstants.CardSorting.ReleaseDate:
@@ -547,9 +547,9 @@ namespace Handelabra.AeonsEnd.View
                     currentSorting = GameConstants.CardSorting.ReleaseDate;
                     break;
             }
-            PlayerPrefsX.SetInt("MageSorting", (int)currentSorting);
+            PlayerPrefsX.SetInt(GameConstants.MageSortingKey, (int)currentSorting);
 
-            UpdateSortingLabel(MageSortingLabel, "MageSorting", GameConstants.MageSortingDefaultValue);
+            UpdateSortingLabel(MageSortingLabel, GameConstants.MageSortingKey, GameConstants.MageSortingDefaultValue);
 
             var items = MageGrid.GetComponentsInChildren<NewGameMageItemView>();
             var cards = items.Select(view => view.MageController);
