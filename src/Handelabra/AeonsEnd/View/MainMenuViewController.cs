@@ -33,7 +33,7 @@ namespace Handelabra.AeonsEnd.View
             if (NewGameDataContainer.Instance != null)
                 Destroy(NewGameDataContainer.Instance.gameObject);
 
-            MusicHelper.EnsureMusicIsPlaying("MainMenu", false);
+            MusicHelper.EnsureMusicIsPlaying(GameConstants.MainMenuMusic, false);
 
             ContinueButton.gameObject.SetActive(GameSerializer.HasContinue());
 
@@ -88,8 +88,8 @@ namespace Handelabra.AeonsEnd.View
         {
             // Only show the tutorial popup if we haven't chosen to never show it
             // and we haven't completed the tutorial
-            return !PlayerPrefsX.GetBool("PreventTutorialPopup")
-                && !PlayerPrefsX.GetBool("CompletedTutorial");
+            return !PlayerPrefsX.GetBool(GameConstants.PreventTutorialPopupKey)
+                && !PlayerPrefsX.GetBool(GameConstants.CompletedTutorialKey);
         }
 
         public IEnumerator InterruptNewGameIfNecessary(Action originalAction)
@@ -125,7 +125,7 @@ namespace Handelabra.AeonsEnd.View
 
         public void PreventTutorialPopupClicked()
         {
-            PlayerPrefsX.SetBool("PreventTutorialPopup", true);
+            PlayerPrefsX.SetBool(GameConstants.PreventTutorialPopupKey, true);
             PlayerPrefsX.Save();
             TutorialPopup.SetActive(false);
         }
