@@ -61,17 +61,17 @@ namespace Handelabra.AeonsEnd.View
 
         private IEnumerable<Resolution> AvailableResolutions()
         {
-            List<Resolution> models = new List<Resolution>();
+            List<Resolution> resolutions = new List<Resolution>();
 
             foreach(var res in Screen.resolutions)
             {
-                if(res.width >= 1024 && !models.Any(r => r.width == res.width && r.height == res.height))
+                if(res.width >= 1024 && !resolutions.Any(r => r.width == res.width && r.height == res.height))
                 {
-                    models.Add(res);
+                    resolutions.Add(res);
                 }
             }
 
-            return models;
+            return resolutions;
         }
 
         private int? IndexOfCurrentResolution(IEnumerable<Resolution> availableResolutions)
@@ -96,8 +96,8 @@ namespace Handelabra.AeonsEnd.View
         private void SaveResolution(Resolution res)
         {
             Debug.Log("Saving resolution " + res.width + " x " + res.height);
-            PlayerPrefsX.SetInt("ScreenResolutionWidth", res.width);
-            PlayerPrefsX.SetInt("ScreenResolutionHeight", res.height);
+            PlayerPrefsX.SetInt(GameConstants.ScreenResolutionWidthKey, res.width);
+            PlayerPrefsX.SetInt(GameConstants.ScreenResolutionHeightKey, res.height);
             PlayerPrefsX.Save();
             Screen.SetResolution(res.width, res.height, Screen.fullScreen);
         }
@@ -106,10 +106,10 @@ namespace Handelabra.AeonsEnd.View
         {
             Resolution res = new Resolution();
 
-            if(PlayerPrefsX.HasKey("ScreenResolutionWidth") && PlayerPrefsX.HasKey("ScreenResolutionHeight"))
+            if(PlayerPrefsX.HasKey(GameConstants.ScreenResolutionWidthKey) && PlayerPrefsX.HasKey(GameConstants.ScreenResolutionHeightKey))
             {
-                res.width = PlayerPrefsX.GetInt("ScreenResolutionWidth");
-                res.height = PlayerPrefsX.GetInt("ScreenResolutionHeight");
+                res.width = PlayerPrefsX.GetInt(GameConstants.ScreenResolutionWidthKey);
+                res.height = PlayerPrefsX.GetInt(GameConstants.ScreenResolutionHeightKey);
             }
             else
             {

@@ -57,9 +57,9 @@ namespace Handelabra.AeonsEnd.View
             CrashReportHandler.SetUserMetadata("hgiStore", BuildInfo.Store);
             CrashReportHandler.SetUserMetadata("hgiBuildType", BuildInfo.BuildType);
 
-            if (PlayerPrefs.HasKey("ScreenResolutionWidth") && PlayerPrefs.HasKey("ScreenResolutionHeight"))
+            if (PlayerPrefs.HasKey(GameConstants.ScreenResolutionWidthKey) && PlayerPrefs.HasKey(GameConstants.ScreenResolutionHeightKey))
             {
-                Screen.SetResolution(PlayerPrefs.GetInt("ScreenResolutionWidth"), PlayerPrefs.GetInt("ScreenResolutionHeight"), Screen.fullScreen);
+                Screen.SetResolution(PlayerPrefs.GetInt(GameConstants.ScreenResolutionWidthKey), PlayerPrefs.GetInt(GameConstants.ScreenResolutionHeightKey), Screen.fullScreen);
             }
 
             if (QualitySettings.GetQualityLevel() == 0 && !PlayerPrefsX.HasKey("QualityResetCheck"))
@@ -85,7 +85,6 @@ namespace Handelabra.AeonsEnd.View
             yield return new WaitForSeconds(BreachViewFadeDuration);
 
             var loadOperation = SceneManager.LoadSceneAsync(_initialScene, LoadSceneMode.Additive);
-            bool loadedMenu = false;
 
             yield return loadOperation;
 
@@ -96,7 +95,6 @@ namespace Handelabra.AeonsEnd.View
 
                 if(MenuController.Instance != null)
                 {
-                    loadedMenu = true;
                     MenuController.SetRootViewController();
 
                     yield return null;
