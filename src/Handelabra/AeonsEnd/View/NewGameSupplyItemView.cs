@@ -123,7 +123,7 @@ namespace Handelabra.AeonsEnd.View
             }
 
             EffectsHelper.PlayEffect(
-                Card == null ? "ClickHeavy" : "ClickLight");
+                Card == null ? GameConstants.EffectClickHeavy : GameConstants.EffectClickLight);
 
             Debug.Log("NewGameSupplyItemView.Clicked");
 

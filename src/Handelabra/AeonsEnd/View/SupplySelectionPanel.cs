@@ -77,10 +77,10 @@ namespace Handelabra.AeonsEnd.View
                 PlayerCard card = new PlayerCard(def, null, null, null);
                 PlayerCardController cc = new PlayerCardController(null, card);
 
-                NewGameSupplyItemView vn = Instantiate(SupplyItemPrefab, Grid.transform);
-                vn.name = def.Identifier;
-                vn.ShowFullCard.FullCardPanel = this.FullCardPanel;
-                vn.Configure(playerCardType, cc, null, null, (view) =>
+                NewGameSupplyItemView itemView = Instantiate(SupplyItemPrefab, Grid.transform);
+                itemView.name = def.Identifier;
+                itemView.ShowFullCard.FullCardPanel = this.FullCardPanel;
+                itemView.Configure(playerCardType, cc, null, null, (view) =>
                 {
                     AEAnalyticsHelper.LogSupplyCardChosen(def.Identifier);
                     _clickHandler(cc);
