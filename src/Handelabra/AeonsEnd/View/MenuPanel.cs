@@ -30,7 +30,7 @@ namespace Handelabra.AeonsEnd.View
             HelpViewController.ShowForGameState(GameViewController.GameController.StateController);
         }
 
-        private void SceneManager_sceneUnloaded(UnityEngine.SceneManagement.Scene obj)
+        private void SceneManager_sceneUnloaded(UnityEngine.SceneManagement.Scene scene)
         {
             ShowCanvasGroup(true);
             UnityEngine.SceneManagement.SceneManager.sceneUnloaded -= SceneManager_sceneUnloaded;
