@@ -79,8 +79,7 @@ namespace Handelabra {
 
 
 		public static void SetRootViewController() {
-			Scene currentScene = SceneManager.GetActiveScene();
-			string sceneName = currentScene.name;
+			string sceneName = SceneManager.GetActiveScene().name;
 			if (Instance != null) {
 				if (sceneName != Instance.RootViewControllerName) {
 					Instance._SetRootViewController(sceneName);
@@ -203,10 +202,10 @@ namespace Handelabra {
 			levelName = GetActualLevelName(levelName);
 
 			if (PushedViewControllerStack.Contains(levelName)) {
-				string m = PushedViewControllerStack.Peek();
-				while (m != levelName && PushedViewControllerStack.Count > 0) {
+				string top = PushedViewControllerStack.Peek();
+				while (top != levelName && PushedViewControllerStack.Count > 0) {
 					PushedViewControllerStack.Pop();
-					m = PushedViewControllerStack.Peek();
+					top = PushedViewControllerStack.Peek();
 				}
 				AnalyticsHelper.LogScreenVisit(levelName);
 				SceneManager.LoadScene(levelName, LoadSceneMode.Single);
@@ -286,41 +285,41 @@ namespace Handelabra {
 		/// * Update: "if (MenuController.ShouldGoBack(this))"
 		/// * UnregisterForBackButton: OnDisable of component
 		/// </summary>
-		public static void RegisterForBackButton(MonoBehaviour obj) {
+		public static void RegisterForBackButton(MonoBehaviour handler) {
 			if (Instance != null) {
-				Instance._RegisterForBackButton(obj);
+				Instance._RegisterForBackButton(handler);
 			}
 		}
 		
-		public static void UnregisterForBackButton(MonoBehaviour obj) {
+		public static void UnregisterForBackButton(MonoBehaviour handler) {
 			if (Instance != null) {
-				Instance._UnregisterForBackButton(obj);
+				Instance._UnregisterForBackButton(handler);
 			}
 		}
 		
-		public static bool ShouldGoBack(MonoBehaviour obj) {
-			return Instance != null && Instance._ShouldGoBack(obj);
+		public static bool ShouldGoBack(MonoBehaviour handler) {
+			return Instance != null && Instance._ShouldGoBack(handler);
 		}
 		
-		private void _RegisterForBackButton(MonoBehaviour obj) {
-			_backButtonStack.Push(obj);
+		private void _RegisterForBackButton(MonoBehaviour handler) {
+			_backButtonStack.Push(handler);
 		}
 		
-		private void _UnregisterForBackButton(MonoBehaviour obj) {
+		private void _UnregisterForBackButton(MonoBehaviour handler) {
 			if (_backButtonStack.Count > 0) {
-				if (obj == _backButtonStack.Peek()) {
+				if (handler == _backButtonStack.Peek()) {
 					_backButtonStack.Pop();
 				} else {
-					Debug.LogWarning("UnregisterForBackButton called with object not on top: " + obj.name, obj);
-					_backButtonStack = new Stack<MonoBehaviour>(_backButtonStack.Where(o => o != obj).Reverse());
+					Debug.LogWarning("UnregisterForBackButton called with object not on top: " + handler.name, handler);
+					_backButtonStack = new Stack<MonoBehaviour>(_backButtonStack.Where(o => o != handler).Reverse());
 				}
 			} else {
-				Debug.LogWarning("UnregisterForBackButton called with an empty stack: " + obj.name, obj);
+				Debug.LogWarning("UnregisterForBackButton called with an empty stack: " + handler.name, handler);
 			}
 		}
 	
-		private bool _ShouldGoBack(MonoBehaviour obj) {
-			if (_allowBackButton && AndroidHelper.IsBackButtonPressed() && _backButtonStack.Count > 0 && obj == _backButtonStack.Peek()) {
+		private bool _ShouldGoBack(MonoBehaviour handler) {
+			if (_allowBackButton && AndroidHelper.IsBackButtonPressed() && _backButtonStack.Count > 0 && handler == _backButtonStack.Peek()) {
 				_allowBackButton = false;
 				return true;
 			}
