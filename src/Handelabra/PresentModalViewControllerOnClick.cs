@@ -17,10 +17,7 @@ namespace Handelabra {
 	
 		void Push() {
 			if (!string.IsNullOrEmpty(LevelName)) {
-				string levelName = LevelName;
-				string vcName = ViewControllerName;
-				object[] args = Arguments;
-				MenuController.PresentModalViewController(levelName, vcName, args);
+				MenuController.PresentModalViewController(LevelName, ViewControllerName, Arguments);
 			} else {
 				Debug.LogWarning("LevelName not set on PresentModalViewControllerOnClick", this);
 			}
