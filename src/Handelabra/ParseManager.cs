@@ -6,7 +6,7 @@ namespace Handelabra
 {
     public static class ParseManager
     {
-        /// <summary>Whether the Parse client is set up: here, whether the stand-in knows the news file's folder.</summary>
+        /// <summary>Whether the Parse client is set up.</summary>
         public static bool Initialized { get { return Parse.ParseClient.IsInitialized; } }
     }
 }
