@@ -10,14 +10,14 @@ namespace Handelabra {
 		public string Prefix;
 
 		void Start() {
-			string s = Prefix + BuildInfo.VersionString;
+			string label = Prefix + BuildInfo.VersionString;
 			Text t = GetComponent<Text>();
 			if (t != null) {
-				t.text = s;
+				t.text = label;
 			}
 			TextMeshProUGUI tmpUGUI = GetComponent<TextMeshProUGUI>();
 			if (tmpUGUI != null) {
-				tmpUGUI.text = s;
+				tmpUGUI.text = label;
 			}
 		}
 	}
