@@ -60,22 +60,19 @@ namespace Handelabra
 			for (uint i = 0; i < achievementCount; ++i)
 			{
 				string achID = SteamUserStats.GetAchievementName(i);
-				bool bAchieved = false;
+				bool completed = false;
 				uint unlockTime = new uint();
-				SteamUserStats.GetAchievementAndUnlockTime(achID, out bAchieved, out unlockTime);
+				SteamUserStats.GetAchievementAndUnlockTime(achID, out completed, out unlockTime);
 				DateTime lastReported = DateTime.Now;
-				bool completed = bAchieved;
 				if (completed)
 				{
-					var dt = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-					lastReported = dt.AddSeconds(unlockTime).ToLocalTime();
+					lastReported = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(unlockTime).ToLocalTime();
 				}
 				double percentComplete = completed ? 100.0 : 0.0;
 				bool hidden = !completed && "1".Equals(SteamUserStats.GetAchievementDisplayAttribute(achID, "hidden"));
 				if (percentComplete > 0)
 				{
-					var achievement = new SteamSocialAchievement(achID, completed, hidden, percentComplete, lastReported);
-					_achievementCache[achID] = achievement;
+					_achievementCache[achID] = new SteamSocialAchievement(achID, completed, hidden, percentComplete, lastReported);
 				}
 			}
 		}
@@ -363,8 +360,7 @@ namespace Handelabra
 				string title = SteamUserStats.GetAchievementDisplayAttribute(achID, "name");
 				string desc = SteamUserStats.GetAchievementDisplayAttribute(achID, "desc");
 				bool hidden = SteamUserStats.GetAchievementDisplayAttribute(achID, "hidden") == "1";
-				var description = new SteamSocialAchievementDescription(achID, title, desc, hidden);
-				descriptions.Add(description);
+				descriptions.Add(new SteamSocialAchievementDescription(achID, title, desc, hidden));
 			}
 			callback(descriptions.ToArray());
 		}
@@ -396,8 +392,7 @@ namespace Handelabra
 			UpdateAchievementCache();
 			if (_loadAchievementsCallback != null)
 			{
-				var achievements = _achievementCache.Values.ToArray<IAchievement>();
-				_loadAchievementsCallback(achievements);
+				_loadAchievementsCallback(_achievementCache.Values.ToArray<IAchievement>());
 				_loadAchievementsCallback = null;
 			}
 		}
