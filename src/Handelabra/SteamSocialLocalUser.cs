@@ -43,10 +43,7 @@ namespace Handelabra
 
 		public IUserProfile[] friends
 		{
-			get {
-				IUserProfile[] friends = _friends.ToArray();
-				return friends;
-			}
+			get { return _friends.ToArray(); }
 		}
 
 		public bool authenticated
@@ -86,10 +83,7 @@ namespace Handelabra
 
 		public override Texture2D image
 		{
-			get {
-				Texture2D image = null;
-				return image;
-			}
+			get { return null; }
 		}
 	}
 }

@@ -42,10 +42,7 @@ namespace Handelabra
 
 		public virtual Texture2D image
 		{
-			get {
-				Texture2D image = null;
-				return image;
-			}
+			get { return null; }
 		}
 
 		protected UserState PersonaStateToUserState( EPersonaState steamState )
