@@ -113,13 +113,13 @@ namespace Handelabra.AeonsEnd.View
             float pressEndTime = Time.time;
             if (_touchDownTime != null)
             {
-                pressDuration = pressEndTime - _touchDownTime.GetValueOrDefault();
+                pressDuration = pressEndTime - _touchDownTime.Value;
             }
             _touchDownTime = null;
 
             // HACK: prevent long-press from also counting as a click
             // mostly useful for arenabound jade potency - it feels weird to tap and find out you're giving away two charges
-            if (Application.isMobilePlatform && pressDuration >= 1.0f)
+            if (Application.isMobilePlatform && pressDuration >= GameConstants.MobileLongPressDelay)
             {
                 Debug.Log("ChargePanel.Click canceling click from long press");
                 return;
@@ -199,7 +199,7 @@ namespace Handelabra.AeonsEnd.View
             _spendChargesCompletionHandler = null;
 
             UpdateButton();
-            SetInFront(false, SpendChargesHighlightIndex, false);
+            SetInFront(false, GameConstants.ChargePanelSortingOrder, false);
         }
 
         public void ActivateForAbility(AbilityActivation activation, Action completionHandler)
