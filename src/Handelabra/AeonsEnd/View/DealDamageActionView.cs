@@ -99,16 +99,16 @@ namespace Handelabra.AeonsEnd.View
 			}
 			else if (dealDamage.DamageTarget is CardController)
 			{
-				MinionCardView targetView2 = GameViewController.FindCardView(dealDamage.DamageTarget as CardController) as MinionCardView;
-				if (targetView2 != null && targetView2.LifeLabel != null)
+				MinionCardView minionView = GameViewController.FindCardView(dealDamage.DamageTarget as CardController) as MinionCardView;
+				if (minionView != null && minionView.LifeLabel != null)
 				{
 					EffectsHelper.PlayEffect("TakeDamageMinion", true);
 
-					targetView2.LifeLabel.text = string.Format("{0}", dealDamage.DamageTarget.Life);
+					minionView.LifeLabel.text = string.Format("{0}", dealDamage.DamageTarget.Life);
 
 					animationPrefab = DefaultAnimationPrefab;
 
-					location = targetView2.DamageTargetView.transform;
+					location = minionView.DamageTargetView.transform;
 				}
 				
 				targetView = GameViewController.FindDamageTargetView(dealDamage.DamageTarget);
