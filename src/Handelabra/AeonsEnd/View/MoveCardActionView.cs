@@ -96,8 +96,7 @@ namespace Handelabra.AeonsEnd.View
             }
             else if (toLocation.IsDiscard)
             {
-                bool destroyCard = false;
-                yield return StartCoroutine(AnimateMovingCardToDiscard(card, fromLocation, toLocation, fromView, toView, destroyCard));
+                yield return StartCoroutine(AnimateMovingCardToDiscard(card, fromLocation, toLocation, fromView, toView, false));
             }
             else if (toLocation.LocationType == LocationType.HeroDeck)
             {
