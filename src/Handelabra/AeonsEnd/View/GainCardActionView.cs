@@ -18,7 +18,7 @@ namespace Handelabra.AeonsEnd.View
 
             }
 
-            AESocialHelper.CheckGainCardAction(action as GainCardAction);
+            AESocialHelper.CheckGainCardAction(gain);
             yield return null;
         }
     }

@@ -39,7 +39,7 @@ namespace Handelabra.AeonsEnd.View
             yield return new WaitForSeconds(GameConstants.FadeDuration);
 
             var endgame = EndGameDataContainer.CreateInstance(true);
-            endgame.GameOverAction = action as GameOverAction;
+            endgame.GameOverAction = gameover;
 
             if (GameViewController.IsTutorialEnabled)
             {
