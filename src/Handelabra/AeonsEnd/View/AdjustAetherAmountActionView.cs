@@ -17,7 +17,7 @@ namespace Handelabra.AeonsEnd.View
             var adjustAetherAction = action as AdjustAetherAmountAction;
             if (adjustAetherAction.AdjustmentValue > 0)
             {
-                var audioObject = (AudioObject)null;
+                AudioObject audioObject = null;
                 if (adjustAetherAction.SourceCardController?.Identifier == "TaintedJade")
                 {
                     audioObject = EffectsHelper.PlayEffect("GainAether-" + (adjustAetherAction.SourceCardController?.Identifier));

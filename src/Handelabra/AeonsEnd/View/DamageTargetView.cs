@@ -218,8 +218,7 @@ namespace Handelabra.AeonsEnd.View
             if (LifeLabel != null)
             {
                 _showingMaxLife = !_showingMaxLife;
-                int? life = (_showingMaxLife ? _target.MaxLife : _target.Life);
-                LifeLabel.text = life.ToString();
+                LifeLabel.text = (_showingMaxLife ? _target.MaxLife : _target.Life).ToString();
             }
         }
     }

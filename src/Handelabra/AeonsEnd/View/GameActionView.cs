@@ -36,7 +36,7 @@ namespace Handelabra.AeonsEnd.View
             bool flip = fromView.Location?.IsDeck ?? false;
 
             GameObject tempObj = new GameObject("Temp " + card.Identifier);
-            var rt = tempObj.AddComponent<RectTransform>();
+            tempObj.AddComponent<RectTransform>();
             tempObj.transform.SetParent(toView.CardParent);
             yield return new WaitForEndOfFrame();
 
