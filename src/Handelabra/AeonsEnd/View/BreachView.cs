@@ -16,10 +16,10 @@ namespace Handelabra.AeonsEnd.View
 	{
 		protected override void Update()
 		{
-			float num = base.RectTransform.rect.width / 100f;
+			float scale = base.RectTransform.rect.width / 100f;
 			if (this.BlockingHemisphere != null)
 			{
-				this.BlockingHemisphere.localScale = Vector3.one * 35f * num;
+				this.BlockingHemisphere.localScale = Vector3.one * 35f * scale;
 			}
 		}
 
@@ -33,13 +33,13 @@ namespace Handelabra.AeonsEnd.View
 			this._overlay1Tween = this.UpdateAnimation(this.OverlayImage1, this.Overlay1Speeds, this._overlay1Tween, rotationIndex);
 			this._overlay2Tween = this.UpdateAnimation(this.OverlayImage2, this.Overlay2Speeds, this._overlay2Tween, rotationIndex);
 			this._overlay3Tween = this.UpdateAnimation(this.OverlayImage3, this.Overlay3Speeds, this._overlay3Tween, rotationIndex);
-			int num = (rotationIndex != null) ? (rotationIndex.Value + 1) : 0;
-			Vector3 vector = new Vector3(0f, this.BlockingRotations[num], -90f);
+			int rotationSlot = (rotationIndex != null) ? (rotationIndex.Value + 1) : 0;
+			Vector3 angles = new Vector3(0f, this.BlockingRotations[rotationSlot], -90f);
 			if (this._breach is VortexBreachController)
 			{
-				vector.x = (this._breach.HasBeenFocusedThisTurn ? this.VortexFocusRotation : 0f);
+				angles.x = (this._breach.HasBeenFocusedThisTurn ? this.VortexFocusRotation : 0f);
 			}
-			Quaternion quaternion = Quaternion.Euler(vector);
+			Quaternion quaternion = Quaternion.Euler(angles);
 			if (this.BlockingHemisphere != null)
 			{
 				if (animated)
@@ -53,13 +53,13 @@ namespace Handelabra.AeonsEnd.View
 
 		private Tween UpdateAnimation(Image image, float[] speeds, Tween tween, int? rotationIndex)
 		{
-			int num = (rotationIndex != null) ? (rotationIndex.Value + 1) : 0;
-			float d = speeds[num] * UnityEngine.Random.Range(0.9f, 1.1f);
+			int rotationSlot = (rotationIndex != null) ? (rotationIndex.Value + 1) : 0;
+			float speed = speeds[rotationSlot] * UnityEngine.Random.Range(0.9f, 1.1f);
 			if (tween != null)
 			{
 				tween.Kill(false);
 			}
-			return image.transform.DOBlendableRotateBy(new Vector3(0f, 0f, -360f), d, RotateMode.FastBeyond360).SetSpeedBased(true).SetLoops(-1, LoopType.Incremental).SetEase(Ease.Linear);
+			return image.transform.DOBlendableRotateBy(new Vector3(0f, 0f, -360f), speed, RotateMode.FastBeyond360).SetSpeedBased(true).SetLoops(-1, LoopType.Incremental).SetEase(Ease.Linear);
 		}
 
 		public BreachActivation BreachActivation
@@ -77,13 +77,13 @@ namespace Handelabra.AeonsEnd.View
 			this._breach = breachController;
 			if (this.MainImage != null && this.SupportAtlas != null)
 			{
-				string str = breachController.Rotation.HasValue ? "Closed" : "Open";
-				string name = breachController.Identifier + "-" + str;
+				string state = breachController.Rotation.HasValue ? "Closed" : "Open";
+				string name = breachController.Identifier + "-" + state;
 				this.MainImage.sprite = this.SupportAtlas.GetSprite(name);
 				if (breachController.Rotation != null)
 				{
-					int num = 180 + breachController.Rotation.Value * 90;
-					this.MainImage.transform.localRotation = Quaternion.Euler(0f, 0f, (float)num);
+					int angle = 180 + breachController.Rotation.Value * 90;
+					this.MainImage.transform.localRotation = Quaternion.Euler(0f, 0f, angle);
 				}
 			}
 			if (this.NameLabel != null)
@@ -111,45 +111,27 @@ namespace Handelabra.AeonsEnd.View
 
 		public void OpenClicked()
 		{
-			BreachActivation breachActivation = this._breachActivation;
-			if (breachActivation == null || !breachActivation.CanBeUsedByView)
+			if (this._breachActivation == null || !this._breachActivation.CanBeUsedByView)
 			{
 				return;
 			}
-			Action<bool> breachCompletionHandler = this._breachCompletionHandler;
-			if (breachCompletionHandler == null)
-			{
-				return;
-			}
-			breachCompletionHandler(true);
+			this._breachCompletionHandler?.Invoke(true);
 		}
 
 		public void FocusClicked()
 		{
-			BreachActivation breachActivation = this._breachActivation;
-			if (breachActivation != null && breachActivation.CanBeUsedByView)
+			if (this._breachActivation != null && this._breachActivation.CanBeUsedByView)
 			{
-				Action<bool> breachCompletionHandler = this._breachCompletionHandler;
-				if (breachCompletionHandler == null)
-				{
-					return;
-				}
-				breachCompletionHandler(false);
+				this._breachCompletionHandler?.Invoke(false);
 				return;
 			}
 			else
 			{
-				SelectBreachActivation selectBreachActivation = this._selectBreachActivation;
-				if (selectBreachActivation == null || !selectBreachActivation.CanBeUsedByView)
+				if (this._selectBreachActivation == null || !this._selectBreachActivation.CanBeUsedByView)
 				{
 					return;
 				}
-				Action selectBreachCompletionHandler = this._selectBreachCompletionHandler;
-				if (selectBreachCompletionHandler == null)
-				{
-					return;
-				}
-				selectBreachCompletionHandler();
+				this._selectBreachCompletionHandler?.Invoke();
 				return;
 			}
 		}
@@ -185,87 +167,84 @@ namespace Handelabra.AeonsEnd.View
 		public void UpdateDisplay(bool animated)
 		{
 			BreachController breachController = this.Location as BreachController;
-			bool flag = breachController.OwnerMageController == breachController.GameController.MageController;
-			bool flag2 = this._breachActivation != null && this._breachActivation.CanBeUsedByView && this._breachActivation.IsValidOpen();
-			bool flag3 = this._selectBreachActivation != null && this._selectBreachActivation.CanBeUsedByView;
-			bool flag4 = (this._breachActivation != null && this._breachActivation.CanBeUsedByView && this._breachActivation.IsValidFocus()) || flag3;
+			bool ownerIsActive = breachController.OwnerMageController == breachController.GameController.MageController;
+			bool canOpen = this._breachActivation != null && this._breachActivation.CanBeUsedByView && this._breachActivation.IsValidOpen();
+			bool canSelect = this._selectBreachActivation != null && this._selectBreachActivation.CanBeUsedByView;
+			bool canFocus = (this._breachActivation != null && this._breachActivation.CanBeUsedByView && this._breachActivation.IsValidFocus()) || canSelect;
 			if (this.OpenButton != null)
 			{
-				this.OpenButton.interactable = flag2;
+				this.OpenButton.interactable = canOpen;
 			}
 			if (this.OpenLabel != null && this.OpenGlowImage != null)
 			{
-				string text = null;
-				if (!breachController.IsOpen && breachController.OpenCost != null && (flag || flag2) && !breachController.IsDestroyed)
+				string openText = null;
+				if (!breachController.IsOpen && breachController.OpenCost != null && (ownerIsActive || canOpen) && !breachController.IsDestroyed)
 				{
-					int? openCost = breachController.OpenCost;
-					int num = 10;
-					if (openCost.GetValueOrDefault() >= num & openCost != null)
+					if (breachController.OpenCost >= 10)
 					{
-						string text2 = "<sprite name=\"GainAether\"><space=-1.3em><sprite name=\"1\"><space=-0.65em><sprite name=\"{0}\"> Open";
-						text = string.Format(text2, breachController.OpenCost - 10);
+						openText = string.Format("<sprite name=\"GainAether\"><space=-1.3em><sprite name=\"1\"><space=-0.65em><sprite name=\"{0}\"> Open", breachController.OpenCost - 10);
 					}
 					else
 					{
-						text = string.Format("<sprite name=\"GainAether\"><space=-1.1em><sprite name=\"{0}\"> Open", breachController.OpenCost);
+						openText = string.Format("<sprite name=\"GainAether\"><space=-1.1em><sprite name=\"{0}\"> Open", breachController.OpenCost);
 					}
 				}
-				if (text != null)
+				if (openText != null)
 				{
-					this.OpenLabel.text = text;
+					this.OpenLabel.text = openText;
 				}
-				this.OpenLabel.gameObject.SetActive(text != null);
-				this.OpenButton.gameObject.SetActive(text != null);
-				this.OpenGlowImage.gameObject.SetActive(text != null);
+				this.OpenLabel.gameObject.SetActive(openText != null);
+				this.OpenButton.gameObject.SetActive(openText != null);
+				this.OpenGlowImage.gameObject.SetActive(openText != null);
 			}
 			if (this.FocusButton != null)
 			{
-				this.FocusButton.interactable = flag4;
-				if (!flag4)
+				this.FocusButton.interactable = canFocus;
+				if (!canFocus)
 				{
 					this.ShowTutorialEffects(false);
 				}
 			}
 			if (this.FocusLabel != null && this.FocusGlowImage != null)
 			{
-				string text3 = null;
-				bool flag5 = false;
+				string focusText = null;
+				bool inFront = false;
 				if (this._selectBreachActivation != null && this._selectBreachActivation.CanBeUsedByView)
 				{
 					switch (this._selectBreachActivation.SelectBreachReason)
 					{
 					case SelectBreachReason.Prep:
-						text3 = "Prep";
+						focusText = "Prep";
 						if (this._selectBreachActivation.IsExclusive)
 						{
-							flag5 = true;
+							inFront = true;
 						}
 						break;
 					case SelectBreachReason.Destroy:
-						text3 = "Destroy";
-						flag5 = true;
+						focusText = "Destroy";
+						inFront = true;
 						break;
 					case SelectBreachReason.Focus:
-						text3 = "Focus";
-						flag5 = true;
+						focusText = "Focus";
+						inFront = true;
 						break;
 					default:
-						text3 = "Unknown SelectBreachReason";
+						focusText = "Unknown SelectBreachReason";
 						break;
 					}
 				}
-				else if (!breachController.IsOpen && breachController.FocusCost != null && (flag || flag4) && !breachController.IsDestroyed)
+				else if (!breachController.IsOpen && breachController.FocusCost != null && (ownerIsActive || canFocus) && !breachController.IsDestroyed)
 				{
-					text3 = string.Format("<sprite name=\"GainAether\"><space=-1.1em><sprite name=\"{0}\"> Focus", breachController.FocusCost);
+					focusText = string.Format("<sprite name=\"GainAether\"><space=-1.1em><sprite name=\"{0}\"> Focus", breachController.FocusCost);
 				}
-				if (text3 != null)
+				if (focusText != null)
 				{
-					this.FocusLabel.text = text3;
+					this.FocusLabel.text = focusText;
 				}
-				this.FocusLabel.gameObject.SetActive(text3 != null);
-				this.FocusButton.gameObject.SetActive(text3 != null);
-				this.FocusGlowImage.gameObject.SetActive(text3 != null);
-				bool show = text3 != null && flag5;
+				this.FocusLabel.gameObject.SetActive(focusText != null);
+				this.FocusButton.gameObject.SetActive(focusText != null);
+				this.FocusGlowImage.gameObject.SetActive(focusText != null);
+				bool show = focusText != null && inFront;
 				this.SetInFront(show, 2, true, null);
 			}
 			if (this.TooltipPanel != null)
@@ -283,19 +262,19 @@ namespace Handelabra.AeonsEnd.View
 			}
 			if (this.ModifierLabel != null)
 			{
-				bool flag6 = false;
+				bool showModifier = false;
 				if (breachController.AdjustDamage != null)
 				{
-					flag6 = true;
+					showModifier = true;
 					int value = breachController.AdjustDamage.Value;
 					this.ModifierLabel.text = (breachController.IsOpen ? string.Format("+{0} Damage\non Cast", value) : string.Format("Once Opened:\n+{0} Damage", value));
 				}
 				else if (breachController is VortexBreachController)
 				{
-					flag6 = true;
+					showModifier = true;
 					this.ModifierLabel.text = "Permanent +1 Damage on Cast";
 				}
-				this.ModifierLabel.gameObject.SetActive(flag6);
+				this.ModifierLabel.gameObject.SetActive(showModifier);
 				this.ModifierLabel.color = (breachController.IsOpen ? this.OpenTextColor : this.ClosedTextColor);
 			}
 		}
@@ -318,16 +297,16 @@ namespace Handelabra.AeonsEnd.View
 
 		public override bool AcceptsDroppedCardView(CardView cardView)
 		{
-			bool flag = base.AcceptsDroppedCardView(cardView);
-			if (!flag)
+			bool accepts = base.AcceptsDroppedCardView(cardView);
+			if (!accepts)
 			{
 				PlayerCardView playerCardView = cardView as PlayerCardView;
 				if (playerCardView?.PrepSpellActivation != null && playerCardView?.PrepSpellActivation.IsEnabled == true && playerCardView?.PrepSpellActivation.IsValidBreachPlacement(this.Location as BreachController) == true)
 				{
-					flag = true;
+					accepts = true;
 				}
 			}
-			return flag;
+			return accepts;
 		}
 
 		public override LocationView GetAlternateHighlightedLocationView(CardView cardView)
@@ -339,19 +318,18 @@ namespace Handelabra.AeonsEnd.View
 				if ((playerCardView = (cardView as PlayerCardView)) != null)
 				{
 					SpellPlayerCardController spellToPrep = playerCardView.PrepSpellActivation?.SpellToPrep;
-					bool flag = ((spellToPrep != null) ? spellToPrep.NumberOfBreachesRequired : null) > 1;
-					if (flag)
+					if (spellToPrep?.NumberOfBreachesRequired > 1)
 					{
-						IEnumerable<BreachController> source = from b in this._breach.AdjacentBreaches
+						IEnumerable<BreachController> adjacentBreaches = from b in this._breach.AdjacentBreaches
 						orderby b.Number
 						select b;
-						BreachController breachController = source.FirstOrDefault(new Func<BreachController, bool>(playerCardView.PrepSpellActivation.IsValidBreachPlacement));
-						if (breachController != null)
+						BreachController otherBreach = adjacentBreaches.FirstOrDefault(new Func<BreachController, bool>(playerCardView.PrepSpellActivation.IsValidBreachPlacement));
+						if (otherBreach != null)
 						{
-							MageView componentInParent = base.GetComponentInParent<MageView>();
-							if (componentInParent != null)
+							MageView mageView = base.GetComponentInParent<MageView>();
+							if (mageView != null)
 							{
-								result = componentInParent.FindLocationView(breachController);
+								result = mageView.FindLocationView(otherBreach);
 							}
 						}
 					}
@@ -387,8 +365,8 @@ namespace Handelabra.AeonsEnd.View
 		{
 			if (card.OwnerLocationControllers.Count<LocationController>() > 1)
 			{
-				LocationController locationController = card.OwnerLocationControllers.Where((LocationController l) => l != this._breach).First<LocationController>();
-				Debug.Log("Card has another owner too: " + locationController.Identifier);
+				LocationController otherOwner = card.OwnerLocationControllers.Where((LocationController l) => l != this._breach).First<LocationController>();
+				Debug.Log("Card has another owner too: " + otherOwner.Identifier);
 				viewType = CardViewFactory.CardViewType.DoublePreppedSpellCard;
 			}
 			return base.CreateCardView(card, viewType, contextCards);
