@@ -23,9 +23,9 @@ namespace Handelabra.AeonsEnd.View
 			{
 				this.Grid.constraint = GridLayoutGroup.Constraint.Flexible;
 			}
-			string text = null;
-			string text2 = null;
-			string text3 = null;
+			string subtitleText = null;
+			string topLeftHintText = null;
+			string bottomRightHintText = null;
 			if (view.Location.NumberOfCards > 1)
 			{
 				switch (view.Location.LocationType)
@@ -33,70 +33,68 @@ namespace Handelabra.AeonsEnd.View
 				case LocationType.Deck:
 					if (view.Location.OwnerMageController != null || view.Location.OverrideShowCardsFaceUp)
 					{
-						text2 = "bottom card";
-						text3 = "top card";
+						topLeftHintText = "bottom card";
+						bottomRightHintText = "top card";
 					}
 					else
 					{
-						text = "(order not as shown)";
+						subtitleText = "(order not as shown)";
 					}
 					break;
 				case LocationType.Discard:
-					text2 = "top card";
-					text3 = "bottom card";
+					topLeftHintText = "top card";
+					bottomRightHintText = "bottom card";
 					break;
 				}
 			}
 			if (view.Location.LocationType == LocationType.Destroyed)
 			{
-				text = "Destroyed cards are permanently removed from the game.";
+				subtitleText = "Destroyed cards are permanently removed from the game.";
 			}
-			this.SubtitleLabel.gameObject.SetActive(text != null);
-			if (text != null)
+			this.SubtitleLabel.gameObject.SetActive(subtitleText != null);
+			if (subtitleText != null)
 			{
-				this.SubtitleLabel.text = text;
+				this.SubtitleLabel.text = subtitleText;
 			}
-			this.TopLeftHint.SetActive(text2 != null);
-			if (text2 != null)
+			this.TopLeftHint.SetActive(topLeftHintText != null);
+			if (topLeftHintText != null)
 			{
-				this.TopLeftHintLabel.text = text2;
+				this.TopLeftHintLabel.text = topLeftHintText;
 			}
-			this.BottomRightHint.SetActive(text3 != null);
-			if (text3 != null)
+			this.BottomRightHint.SetActive(bottomRightHintText != null);
+			if (bottomRightHintText != null)
 			{
-				this.BottomRightHintLabel.text = text3;
+				this.BottomRightHintLabel.text = bottomRightHintText;
 			}
 			if (view.InspectorAlignment != LocationView.InspectorAnchor.Center)
 			{
-				Vector3[] array = new Vector3[4];
-				view.RectTransform.GetWorldCorners(array);
-				Vector3 worldPoint = array[1];
-				Vector2 vector = RectTransformUtility.WorldToScreenPoint(Camera.main, worldPoint);
-				Vector3 worldPoint2 = array[2];
-				Vector2 vector2 = RectTransformUtility.WorldToScreenPoint(Camera.main, worldPoint2);
+				Vector3[] corners = new Vector3[4];
+				view.RectTransform.GetWorldCorners(corners);
+				Vector2 topLeft = RectTransformUtility.WorldToScreenPoint(Camera.main, corners[1]);
+				Vector2 topRight = RectTransformUtility.WorldToScreenPoint(Camera.main, corners[2]);
 				Vector2 screenPoint = Vector2.zero;
-				float d = 0f;
+				float offset = 0f;
 				switch (view.InspectorAlignment)
 				{
 				case LocationView.InspectorAnchor.Left:
-					screenPoint = vector;
-					d = -this.OffsetAmount;
+					screenPoint = topLeft;
+					offset = -this.OffsetAmount;
 					this.Window.pivot = new Vector2(1f, 0.5f);
 					break;
 				case LocationView.InspectorAnchor.Right:
-					screenPoint = vector2;
-					d = this.OffsetAmount;
+					screenPoint = topRight;
+					offset = this.OffsetAmount;
 					this.Window.pivot = new Vector2(0f, 0.5f);
 					break;
 				case LocationView.InspectorAnchor.Middle:
-					screenPoint = Vector2.Lerp(vector, vector2, 0.5f);
+					screenPoint = Vector2.Lerp(topLeft, topRight, 0.5f);
 					this.Window.pivot = new Vector2(0.5f, 0.5f);
 					break;
 				}
-				Vector3 b;
-				RectTransformUtility.ScreenPointToWorldPointInRectangle(this.Window, screenPoint, null, out b);
+				Vector3 worldPoint;
+				RectTransformUtility.ScreenPointToWorldPointInRectangle(this.Window, screenPoint, null, out worldPoint);
 				Vector3 position = this.Window.position;
-				position.x = b.x + d;
+				position.x = worldPoint.x + offset;
 				this.Window.position = position;
 			}
 			else
