@@ -106,15 +106,9 @@ namespace Handelabra.AeonsEnd.View
 		{
 			for (int i = 0; i < this.HighlightGraphics.Length; i++)
 			{
-				int? flag;
-				if (index != null)
+				if (index != null && index != i)
 				{
-					flag = index;
-					int num = i;
-					if (!(flag.GetValueOrDefault() == num & flag != null))
-					{
-						continue;
-					}
+					continue;
 				}
 				HighlightGraphic highlightGraphic = this.HighlightGraphics[i];
 				if (highlightGraphic != null)

@@ -11,12 +11,12 @@ namespace Handelabra.AeonsEnd.View
 	{
 		public override bool AcceptsDroppedCardView(CardView cardView)
 		{
-			bool flag = base.AcceptsDroppedCardView(cardView);
-			if (!flag && ((cardView.DiscardPlayerCardActivation != null) ? new bool?(cardView.DiscardPlayerCardActivation.CanBeUsedByView) : null).GetValueOrDefault())
+			bool accepts = base.AcceptsDroppedCardView(cardView);
+			if (!accepts && cardView.DiscardPlayerCardActivation?.CanBeUsedByView == true)
 			{
-				flag = true;
+				accepts = true;
 			}
-			return flag;
+			return accepts;
 		}
 
 		protected override void HandleDroppedCardView(CardView cardView)
