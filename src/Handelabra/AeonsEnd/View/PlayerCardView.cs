@@ -21,7 +21,6 @@ namespace Handelabra.AeonsEnd.View
 
             public ActivationHandler(T activation, U view, Action<V> completion)
             {
-                this = default(ActivationHandler<T, U, V>);
                 Activation = activation;
                 ActivationView = view;
                 CompletionHandler = completion;
@@ -109,27 +108,26 @@ namespace Handelabra.AeonsEnd.View
         {
             string bodyText = base.GetBodyText(shortText);
             PlayerCardController playerCard = Card as PlayerCardController;
-            IEnumerable<string> enumerable = (shortText ? playerCard.ShortCastEffectBody : playerCard.CastEffectBody);
-            if (enumerable != null)
+            IEnumerable<string> castEffectBody = (shortText ? playerCard.ShortCastEffectBody : playerCard.CastEffectBody);
+            if (castEffectBody != null)
             {
-                string text = enumerable.ToRecursiveString(Environment.NewLine);
+                string castText = castEffectBody.ToRecursiveString(Environment.NewLine);
                 if (!UseShortBody)
                 {
-                    text = "<b>Cast:</b> " + text;
+                    castText = "<b>Cast:</b> " + castText;
                 }
                 if (!string.IsNullOrEmpty(bodyText))
                 {
                     bodyText += Environment.NewLine;
                 }
-                bodyText += TextHelper.ReplaceTemplates(text, null, shortText, false);
+                bodyText += TextHelper.ReplaceTemplates(castText, null, shortText, false);
             }
             return bodyText;
         }
 
         public void ActivateForPlayCard(PlayCardActivationView view, PlayCardActivation activation, Action<PlayerCardController> completionHandler)
         {
-            ActivationHandler<PlayCardActivation, PlayCardActivationView, PlayerCardController> value = new ActivationHandler<PlayCardActivation, PlayCardActivationView, PlayerCardController>(activation, view, completionHandler);
-            _playCardActivationHandlers[activation] = value;
+            _playCardActivationHandlers[activation] = new ActivationHandler<PlayCardActivation, PlayCardActivationView, PlayerCardController>(activation, view, completionHandler);
             _dragCardActivations.Add(activation);
             _clickActivations.Add(activation);
             UpdateInteractions();
@@ -196,8 +194,7 @@ namespace Handelabra.AeonsEnd.View
 
         public void ActivateForSupplyPile(SupplyPileActivationView view, SupplyPileActivation activation, Action<LocationController> completionHandler)
         {
-            ActivationHandler<SupplyPileActivation, SupplyPileActivationView, LocationController> value = new ActivationHandler<SupplyPileActivation, SupplyPileActivationView, LocationController>(activation, view, completionHandler);
-            _supplyPileActivationHandlers[activation] = value;
+            _supplyPileActivationHandlers[activation] = new ActivationHandler<SupplyPileActivation, SupplyPileActivationView, LocationController>(activation, view, completionHandler);
             _dragCardActivations.Add(activation);
             _clickActivations.Add(activation);
             UpdateInteractions();
@@ -237,8 +234,7 @@ namespace Handelabra.AeonsEnd.View
 
         public void ActivateForCastSpell(CastSpellActivationView view, CastSpellActivation activation, Action<DamageTargetController> completionHandler)
         {
-            ActivationHandler<CastSpellActivation, CastSpellActivationView, DamageTargetController> value = new ActivationHandler<CastSpellActivation, CastSpellActivationView, DamageTargetController>(activation, view, completionHandler);
-            _castSpellActivationHandlers[activation] = value;
+            _castSpellActivationHandlers[activation] = new ActivationHandler<CastSpellActivation, CastSpellActivationView, DamageTargetController>(activation, view, completionHandler);
             if (activation.DelayedTargeting)
             {
                 _clickActivations.Add(activation);
@@ -320,10 +316,10 @@ namespace Handelabra.AeonsEnd.View
         {
             if (SelectEffectButtonParent != null)
             {
-                SelectEffectButton componentInChildren = SelectEffectButtonParent.GetComponentInChildren<SelectEffectButton>(includeInactive: true);
-                if (componentInChildren != null)
+                SelectEffectButton selectEffectButton = SelectEffectButtonParent.GetComponentInChildren<SelectEffectButton>(includeInactive: true);
+                if (selectEffectButton != null)
                 {
-                    componentInChildren.gameObject.SetActive(activation.CanBeUsedByView);
+                    selectEffectButton.gameObject.SetActive(activation.CanBeUsedByView);
                 }
             }
             UpdateInteractions();
@@ -331,31 +327,31 @@ namespace Handelabra.AeonsEnd.View
 
         public override bool UpdateInteractions()
         {
-            bool flag = base.UpdateInteractions();
-            if (!flag)
+            bool highlighted = base.UpdateInteractions();
+            if (!highlighted)
             {
                 if (CanCastSpell(null))
                 {
-                    SetHighlighted(highlighted: true, 0);
-                    flag = true;
+                    SetHighlighted(highlighted: true, MainHighlightIndex);
+                    highlighted = true;
                 }
             }
             else if (CanGainCard())
             {
-                SetHighlighted(highlighted: false, 0);
+                SetHighlighted(highlighted: false, MainHighlightIndex);
                 SetHighlighted(highlighted: true, GetGainHighlightIndex());
             }
-            if (!flag)
+            if (!highlighted)
             {
                 ShowTutorialEffects(show: false);
             }
-            return flag;
+            return highlighted;
         }
 
         protected override bool HandleClick()
         {
-            bool flag = base.HandleClick();
-            if (!flag)
+            bool handled = base.HandleClick();
+            if (!handled)
             {
                 Debug.Log("PlayerCardView.Clicked: " + Card.Identifier, this);
                 if (CanPlayCard())
@@ -375,7 +371,7 @@ namespace Handelabra.AeonsEnd.View
                     ProceedWithCastSpell(null, delayedTargeting: true);
                 }
             }
-            return flag;
+            return handled;
         }
 
         public override void OnBeginDrag(PointerEventData eventData)
