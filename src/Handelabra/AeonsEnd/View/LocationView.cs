@@ -325,7 +325,7 @@ namespace Handelabra.AeonsEnd.View
 
             // Enhance visibility during animation
             view.TargetZValue = targetPosition.z;
-            view.SetInFront(true, 200);
+            view.SetInFront(true, GameConstants.FullCardAnimationSortingOrder);
 
             // Start the first half of the card animation: Show front of card
             view.transform.DOMove(targetPosition, halfDuration).SetEase(Ease.InCubic);
@@ -340,7 +340,7 @@ namespace Handelabra.AeonsEnd.View
             fullView.transform.position = view.transform.position * 1.05f; // Push it forward to get its shadow a better position
             fullView.transform.localScale = Vector3.one * 0.18f;
             fullView.transform.localRotation = Quaternion.Euler(0, 90f, 0);
-            fullView.SetInFront(true, 200);
+            fullView.SetInFront(true, GameConstants.FullCardAnimationSortingOrder);
             Destroy(view.gameObject); // Destroy the other card at half time so the transition is smoother
 
             // Show front of full card
