@@ -41,7 +41,6 @@ namespace Handelabra.AeonsEnd.View
 					if (!_shouldBeShown)
 					{
 						gameObject.SetActive(false);
-						return;
 					}
 				});
 				return;
@@ -52,7 +51,6 @@ namespace Handelabra.AeonsEnd.View
 		public void Clicked()
 		{
 			Hide();
-			return;
 		}
 
 	}
