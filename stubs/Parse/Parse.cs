@@ -225,7 +225,7 @@ namespace Parse
             }
             catch (Exception e)
             {
-                return Task.FromException<IEnumerable<T>>(new ParseAggregateException(e));
+                return Task.FromException<IEnumerable<T>>(new AggregateException(e));
             }
         }
     }

@@ -111,7 +111,7 @@ namespace Handelabra.AeonsEnd.View
                         LastUpdated = DateTime.Now;
                     });
             }
-            catch (System.ParseAggregateException exception)
+            catch (System.AggregateException exception)
             {
                 Debug.LogError("PARSE: Exception querying for news items, Parse is probably not initialized.");
 
