@@ -109,8 +109,7 @@ namespace Handelabra.AeonsEnd.View
                         ReportHashsetProgress(Achievement_DefeatCore + Achievement_Extinction_Suffix, nemesisKey, 4, 1);
                     }
                 }
-                string lossString = Stat_Wins_Prefix + nemesisKey;
-                incrementStats.Add(lossString);
+                incrementStats.Add(Stat_Wins_Prefix + nemesisKey);
 
                 if (game.IsSoloMode)
                 {
