@@ -125,17 +125,17 @@ namespace Handelabra.AeonsEnd.View
                 }
             }
 
-            this.AddStatRow("DamageTakenMages", game, showLocalTotal, showGlobalTotal, globalHistory);
-            this.AddStatRow("DamageTakenGravehold", game, showLocalTotal, showGlobalTotal, globalHistory);
-            this.AddStatRow("DamageTakenEnemies", game, showLocalTotal, showGlobalTotal, globalHistory);
-            this.AddStatRow("SpellsCast", game, showLocalTotal, showGlobalTotal, globalHistory);
-            this.AddStatRow("TimesExhausted", game, showLocalTotal, showGlobalTotal, globalHistory);
-            this.AddStatRow("CardsGained", game, showLocalTotal, showGlobalTotal, globalHistory);
-            this.AddStatRow("AetherGained", game, showLocalTotal, showGlobalTotal, globalHistory);
-            this.AddStatRow("AetherSpent", game, showLocalTotal, showGlobalTotal, globalHistory);
-            this.AddStatRow("ChargesGained", game, showLocalTotal, showGlobalTotal, globalHistory);
-            this.AddStatRow("ChargesSpent", game, showLocalTotal, showGlobalTotal, globalHistory);
-            this.AddStatRow("AbilitiesUsed", game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_DamageTakenMages, game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_DamageTakenGravehold, game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_DamageTakenEnemies, game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_SpellsCast, game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_TimesExhausted, game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_CardsGained, game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_AetherGained, game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_AetherSpent, game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_ChargesGained, game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_ChargesSpent, game, showLocalTotal, showGlobalTotal, globalHistory);
+            this.AddStatRow(AESocialHelper.Stat_AbilitiesUsed, game, showLocalTotal, showGlobalTotal, globalHistory);
         }
 
         private void AddHeaderRow(GameController game, bool showLocalTotal, bool showGlobalTotal)
@@ -184,13 +184,13 @@ namespace Handelabra.AeonsEnd.View
             string title = $"{this.GetTitleForTurnTaker(id)} Record";
             this.AddCell(title, this.RowHeaderCellPrefab, this.Grid);
 
-            string winID = $"Wins_{id}";
-            string lossID = $"Losses_{id}";
+            string winID = AESocialHelper.Stat_Wins_Prefix + id;
+            string lossID = AESocialHelper.Stat_Losses_Prefix + id;
             string formatString = "{0}-{1}";
             if (game != null)
             {
                 string won = (game.GameOverEndingResult == EndingResult.AchievedRuleLimit || game.GameOverEndingResult == EndingResult.DefeatedNemesisHouse) ? "Won" : "Lost";
-                this.AddCell($"{won}", this.ValueCellPrefab, this.Grid);
+                this.AddCell(won, this.ValueCellPrefab, this.Grid);
             }
             if (showLocalTotal)
             {
@@ -270,37 +270,37 @@ namespace Handelabra.AeonsEnd.View
         {
             switch (statID)
             {
-                case "DamageTakenMages":
+                case AESocialHelper.Stat_DamageTakenMages:
                     return game.Journal.FindDealDamageJournalEntries((DealDamageJournalEntry ddje) => ddje.DamageTarget is Mage).Sum(ddje => ddje.DamageAmount);
 
-                case "DamageTakenGravehold":
+                case AESocialHelper.Stat_DamageTakenGravehold:
                     return game.Journal.FindDealDamageJournalEntries((DealDamageJournalEntry ddje) => ddje.DamageTarget.Identifier == "Gravehold").Sum(ddje => ddje.DamageAmount);
 
-                case "DamageTakenEnemies":
+                case AESocialHelper.Stat_DamageTakenEnemies:
                     return game.Journal.FindDealDamageJournalEntries((DealDamageJournalEntry ddje) => !(ddje.DamageTarget is Mage) && ddje.DamageTarget.Identifier != "Gravehold").Sum(ddje => ddje.DamageAmount);
 
-                case "SpellsCast":
+                case AESocialHelper.Stat_SpellsCast:
                     return game.Journal.FindCastSpellJournalEntries((CastSpellJournalEntry csje) => !csje.DelayedTargeting).Count();
 
-                case "TimesExhausted":
+                case AESocialHelper.Stat_TimesExhausted:
                     return game.MageControllers.Where(m => m.IsExhausted).Count();
 
-                case "CardsGained":
+                case AESocialHelper.Stat_CardsGained:
                     return game.Journal.FindGainCardJournalEntries((GainCardJournalEntry gcje) => true).Count();
 
-                case "AetherGained":
+                case AESocialHelper.Stat_AetherGained:
                     return game.Journal.FindAdjustAetherJournalEntries((AdjustAetherJournalEntry aaje) => !aaje.WasReset && aaje.AdjustmentValue > 0).Sum(aaje => aaje.AdjustmentValue);
 
-                case "AetherSpent":
+                case AESocialHelper.Stat_AetherSpent:
                     return game.Journal.FindAdjustAetherJournalEntries((AdjustAetherJournalEntry aaje) => !aaje.WasReset && aaje.AdjustmentValue < 0).Sum(aaje => aaje.AdjustmentValue * -1);
 
-                case "ChargesGained":
+                case AESocialHelper.Stat_ChargesGained:
                     return game.Journal.FindAdjustChargesJournalEntries((AdjustChargesJournalEntry acje) => !acje.WereLost && acje.AdjustmentValue > 0).Sum(acje => acje.AdjustmentValue);
 
-                case "ChargesSpent":
+                case AESocialHelper.Stat_ChargesSpent:
                     return game.Journal.FindAdjustChargesJournalEntries((AdjustChargesJournalEntry acje) => !acje.WereLost && acje.AdjustmentValue < 0).Sum(acje => acje.AdjustmentValue * -1);
 
-                case "AbilitiesUsed":
+                case AESocialHelper.Stat_AbilitiesUsed:
                     return game.Journal.FindUseAbilityJournalEntries((UseAbilityJournalEntry uaje) => true).Count();
 
             }
