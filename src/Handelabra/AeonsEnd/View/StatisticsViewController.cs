@@ -60,10 +60,10 @@ namespace Handelabra.AeonsEnd.View
             {
                 SocialHelper.DebugClearStat(statID);
             }
-            foreach(string mageIdent in Handelabra.AeonsEnd.Engine.Constants.AvailableNemesisIdentifiers.Concat(Handelabra.AeonsEnd.Engine.Constants.AvailableMageIdentifiers))
+            foreach(string identifier in Handelabra.AeonsEnd.Engine.Constants.AvailableNemesisIdentifiers.Concat(Handelabra.AeonsEnd.Engine.Constants.AvailableMageIdentifiers))
             {
-                SocialHelper.DebugClearStat("Wins_" + mageIdent);
-                SocialHelper.DebugClearStat("Losses_" + mageIdent);
+                SocialHelper.DebugClearStat(AESocialHelper.Stat_Wins_Prefix + identifier);
+                SocialHelper.DebugClearStat(AESocialHelper.Stat_Losses_Prefix + identifier);
             }
             PlayerPrefsX.Save();
             Steamworks.SteamUserStats.ResetAllStats(false);
