@@ -10,10 +10,10 @@ namespace Handelabra.AeonsEnd.View
         public float Scale = 1f;
         private void Start()
         {
-            string[] id = Handelabra.AeonsEnd.Engine.Constants.AvailableMageIdentifiers;
-            string[] identifiers = Handelabra.AeonsEnd.Engine.Constants.AvailableSupplyIdentifiers;
-            string[] cardids = Handelabra.AeonsEnd.Engine.Constants.AvailableBasicNemesisCardIdentifiers;
-            CardController cardController = new GameController(new Handelabra.AeonsEnd.Engine.Model.Game(Nemesis, id, identifiers, null, cardids, null, null, null, null)).FindCardController(CardIdentifier);
+            string[] mageIdentifiers = Handelabra.AeonsEnd.Engine.Constants.AvailableMageIdentifiers;
+            string[] supplyIdentifiers = Handelabra.AeonsEnd.Engine.Constants.AvailableSupplyIdentifiers;
+            string[] basicNemesisCardIdentifiers = Handelabra.AeonsEnd.Engine.Constants.AvailableBasicNemesisCardIdentifiers;
+            CardController cardController = new GameController(new Handelabra.AeonsEnd.Engine.Model.Game(Nemesis, mageIdentifiers, supplyIdentifiers, null, basicNemesisCardIdentifiers, null, null, null, null)).FindCardController(CardIdentifier);
             if (cardController != null)
             {
                 CardView cardView = CardViewFactory.CreateCardView(cardController, CardViewType, base.transform);
