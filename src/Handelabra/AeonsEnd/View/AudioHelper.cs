@@ -19,13 +19,13 @@ namespace Handelabra.AeonsEnd.View
 
 		public static void UpdateMusicVolumeFromPrefs()
 		{
-			AudioHelper.UpdateVolumeFromPrefs("Music", "MusicVolume", 0.8f);
+			AudioHelper.UpdateVolumeFromPrefs("Music", "MusicVolume", GameConstants.MusicVolumeDefaultValue);
 		}
 
 		public static void UpdateEffectsVolumeFromPrefs()
 		{
-			AudioHelper.UpdateVolumeFromPrefs("Effects", "EffectsVolume", 1f);
-			AudioHelper.UpdateVolumeFromPrefs("LoopingEffects", "EffectsVolume", 1f);
+			AudioHelper.UpdateVolumeFromPrefs("Effects", "EffectsVolume", GameConstants.EffectsVolumeDefaultValue);
+			AudioHelper.UpdateVolumeFromPrefs("LoopingEffects", "EffectsVolume", GameConstants.EffectsVolumeDefaultValue);
 		}
 
 		protected static void UpdateVolumeFromPrefs(string category, string prefsKey, float defaultValue)
@@ -38,7 +38,7 @@ namespace Handelabra.AeonsEnd.View
 		public static void FadeOutMusicAndEffects()
 		{
 			AudioHelper.CreateAudioControllerIfNecessary();
-			AudioController.StopAll(2f);
+			AudioController.StopAll(GameConstants.MusicFadeOutTime);
 		}
 	}
 }

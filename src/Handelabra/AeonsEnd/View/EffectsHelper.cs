@@ -24,7 +24,7 @@ namespace Handelabra.AeonsEnd.View
 
 		public static void StopLoopingEffects()
 		{
-			AudioController.StopCategory("LoopingEffects", 1f);
+			AudioController.StopCategory("LoopingEffects", GameConstants.LoopingEffectFadeOutTime);
 		}
 	}
 }

@@ -14,12 +14,12 @@ namespace Handelabra.AeonsEnd.View
 			float volume = 1f;
 			float delay = 0f;
 			float startTime = 0f;
-			bool flag = true;
+			bool startMusic = true;
 			if (audioObject != null)
 			{
 				if (audioObject.audioID == musicID)
 				{
-					flag = false;
+					startMusic = false;
 				}
 				else if (switchAtSameTimeIndex)
 				{
@@ -27,11 +27,11 @@ namespace Handelabra.AeonsEnd.View
 				}
 				else
 				{
-					AudioController.StopCategory("Music", 2f);
-					delay = 2f;
+					AudioController.StopCategory("Music", GameConstants.MusicFadeOutTime);
+					delay = GameConstants.MusicFadeOutTime;
 				}
 			}
-			if (flag)
+			if (startMusic)
 			{
 				audioObject = AudioController.PlayMusic(musicID, volume, delay, startTime);
 				if (audioObject == null)
@@ -60,8 +60,7 @@ namespace Handelabra.AeonsEnd.View
 		public static IEnumerator DuckMusic(float duckTime)
 		{
 			float volume = AudioController.GetCategoryVolume("Music");
-			float num = 0.5f * volume;
-			AudioController.SetCategoryVolume("Music", num);
+			AudioController.SetCategoryVolume("Music", GameConstants.MusicDuckVolume * volume);
 			yield return new WaitForSeconds(duckTime);
 			AudioController.SetCategoryVolume("Music", volume);
 			yield break;
