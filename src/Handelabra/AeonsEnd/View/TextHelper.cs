@@ -47,26 +47,26 @@ namespace Handelabra.AeonsEnd.View
                 {
                     return "<b>OR</b>";
                 }
-                int i;
-                if (int.TryParse(pattern.Substring(pattern.Length - 2), out i))
+                int number;
+                if (int.TryParse(pattern.Substring(pattern.Length - 2), out number))
                 {
-                    string x = pattern.Substring(0, pattern.Length - 2);
-                    char a = i.ToString().First();
-                    char b = i.ToString().Last();
+                    string symbol = pattern.Substring(0, pattern.Length - 2);
+                    char firstDigit = number.ToString().First();
+                    char lastDigit = number.ToString().Last();
                     return string.Format("<sprite name=\"{0}\" color=#{1}><space=-0.95em><sprite name=\"{2}\" color=#{3}><space=-0.55em><sprite name=\"{4}\" color=#{5}>",
-                        x, hexColor, a, hexColor, b, hexColor);
+                        symbol, hexColor, firstDigit, hexColor, lastDigit, hexColor);
                 }
-                string c = pattern.Substring(pattern.Length - 1);
-                if (int.TryParse(c, out i))
+                string lastCharacter = pattern.Substring(pattern.Length - 1);
+                if (int.TryParse(lastCharacter, out number))
                 {
-                    string m = pattern.Substring(0, pattern.Length - 1);
+                    string symbol = pattern.Substring(0, pattern.Length - 1);
                     return string.Format("<sprite name=\"{0}\" color=#{1}><space=-0.8em><sprite name=\"{2}\" color=#{3}>",
-                        m, hexColor, i, hexColor);
+                        symbol, hexColor, number, hexColor);
                 }
-                else if (c == "X")
+                else if (lastCharacter == "X")
                 {
-                    string dex = pattern.Substring(0, pattern.Length - 1);
-                    return "<sprite name=\"" + dex + "\" color=#" + hexColor + "><space=-0.8em><sprite name=\"X\" color=#" + hexColor + ">";
+                    string symbol = pattern.Substring(0, pattern.Length - 1);
+                    return "<sprite name=\"" + symbol + "\" color=#" + hexColor + "><space=-0.8em><sprite name=\"X\" color=#" + hexColor + ">";
                 }
                 return "<sprite name=\"" + pattern + "\" color=#" + hexColor + ">";
             };
