@@ -40,10 +40,10 @@ namespace Handelabra.AeonsEnd.View
 
             _rng = new System.Random(gc.Game.RandomSeed ?? 0);
 
-            var gvHealth = gc.GraveholdController.MaxLife - gc.GraveholdController.Life;
-            if (gvHealth > 0)
+            var graveholdDamage = gc.GraveholdController.MaxLife - gc.GraveholdController.Life;
+            if (graveholdDamage > 0)
             {
-                AdjustGraveholdLife(-gvHealth.Value, gc.GraveholdController, false);
+                AdjustGraveholdLife(-graveholdDamage.Value, gc.GraveholdController, false);
             }
         }
 
