@@ -1369,7 +1369,7 @@ namespace Handelabra.AeonsEnd.View
             }
 
             // Tutorial: leave discard card as last option
-            if (IsTutorialEnabled && GameController.TurnIndex < 8
+            if (IsTutorialEnabled && GameController.TurnIndex < GameConstants.TutorialAutoDiscardTurnIndexExpiry
                 && activations.All(a => a.IsEnabled && a is DiscardPlayerCardActivation)
                 && activations.Cast<DiscardPlayerCardActivation>().FirstOrDefault(a => a.PlayerCardToDiscard.Identifier != "Crystal") is DiscardPlayerCardActivation discardActivation)
             {

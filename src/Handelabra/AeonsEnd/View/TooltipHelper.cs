@@ -12,7 +12,7 @@ namespace Handelabra.AeonsEnd.View
 		{
 			if (eventData.pointerDrag == null)
 			{
-				Invoke("ShowTooltip", 0.5f);
+				Invoke("ShowTooltip", GameConstants.TooltipShowDelay);
 			}
 		}
 
