@@ -7,11 +7,11 @@ namespace Handelabra.AeonsEnd.View
     {
         public RFX4_ParticleTrail[] Trails;
 
-        public void SetTarget(GameObject obj)
+        public void SetTarget(GameObject target)
         {
             foreach(RFX4_ParticleTrail trail in this.Trails)
             {
-                trail.Target = obj;
+                trail.Target = target;
             }
         }
 
