@@ -323,7 +323,7 @@ namespace Handelabra.AeonsEnd.View
 						IEnumerable<BreachController> adjacentBreaches = from b in this._breach.AdjacentBreaches
 						orderby b.Number
 						select b;
-						BreachController otherBreach = adjacentBreaches.FirstOrDefault(new Func<BreachController, bool>(playerCardView.PrepSpellActivation.IsValidBreachPlacement));
+						BreachController otherBreach = adjacentBreaches.FirstOrDefault(playerCardView.PrepSpellActivation.IsValidBreachPlacement);
 						if (otherBreach != null)
 						{
 							MageView mageView = base.GetComponentInParent<MageView>();

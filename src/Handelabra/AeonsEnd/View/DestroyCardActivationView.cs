@@ -83,7 +83,7 @@ namespace Handelabra.AeonsEnd.View
             }
         }
 
-        public override void UpdateHint(Activation activation, bool? shouldShow = default(bool?))
+        public override void UpdateHint(Activation activation, bool? shouldShow = null)
         {
             base.UpdateHint(activation, shouldShow);
             string hintText = null;

@@ -132,7 +132,7 @@ namespace Handelabra.AeonsEnd.View
                 locationView.AdjustCardCount(-1);
 
                 // Begin tween
-                cardView.SetInFront(true, 200);
+                cardView.SetInFront(true, GameConstants.FullCardAnimationSortingOrder);
                 cardView.transform.DOMove(targetPosition, halfDuration).SetEase(Ease.InCubic);
                 cardView.transform.DOLocalRotate(new Vector3(0, -90, 0), quarterDuration).SetEase(Ease.InCubic);
 
@@ -145,7 +145,7 @@ namespace Handelabra.AeonsEnd.View
                 fullView.transform.position = cardView.transform.position * 1.05f;
                 fullView.transform.localScale = Vector3.one * 0.18f;
                 fullView.transform.localRotation = Quaternion.Euler(0, 90, 0);
-                fullView.SetInFront(true, 200);
+                fullView.SetInFront(true, GameConstants.FullCardAnimationSortingOrder);
 
                 Destroy(cardView.gameObject);
 
@@ -181,7 +181,7 @@ namespace Handelabra.AeonsEnd.View
                 var cachedPosition = smallView.transform.position;
 
                 // now put it back where it was, in the right size
-                smallView.SetInFront(true, 200);
+                smallView.SetInFront(true, GameConstants.FullCardAnimationSortingOrder);
                 smallView.IgnoreLayout(true);
                 smallView.transform.position = targetPosition;
                 smallView.transform.localScale = Vector3.one * 4.4f;
