@@ -22,8 +22,7 @@ namespace Handelabra {
 			}
 		}
 
-		// The only caller is MenuPanel.QuitClicked ("Quit", true, true); the two flags carry no
-		// data it needs recorded, so the event is sent without parameters.
+		// The two flags are not recorded: the event is sent without parameters.
 		public static void LogEvent(string name, bool p1, bool p2) {
 			LogEvent(name, null);
 		}
