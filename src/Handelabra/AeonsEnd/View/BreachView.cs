@@ -209,7 +209,7 @@ namespace Handelabra.AeonsEnd.View
 			{
 				string focusText = null;
 				bool inFront = false;
-				if (this._selectBreachActivation != null && this._selectBreachActivation.CanBeUsedByView)
+				if (canSelect)
 				{
 					switch (this._selectBreachActivation.SelectBreachReason)
 					{
